@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using Lidgren.Network;
+using UnityEngine;
+
+[Factory("Placeables","CommandCenter")]
+public class CommandCenter : PlaceableScript
+{
+	private SoundInstance operatingLoop;
+
+	private bool loaded;
+
+	private DynamicPointLight lightSource;
+
+	public event OnBaseAlert onAlert;
+
+	public event onCallback onCheckUpdate;
+
+	public CommandCenter()
+	{
+	}
+
+	public override void OnPlaced(PlayerEntity placer)
+	{
+		this.operatingLoop = PlaceableScript.gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>(((CommandCenterData)base.placeable.data).loopSound), base.placeable.GetPosition());
+		this.operatingLoop.loop = true;
+		base.placeable.NameTag = String.Concat(new object[] { base.placeable.data.name, " : [", (int)base.placeable.Middle.x, ", ", (int)base.placeable.Middle.y, "]" });
+		if (PlaceableScript.gc.net.IsClient)
+		{
+			NetOutgoingMessage netOutgoingMessage = PlaceableScript.gc.net.CreateMessage();
+			netOutgoingMessage.Write((byte)0);
+			netOutgoingMessage.Write(base.placeable.NameTag);
+			base.placeable.SendMessage(netOutgoingMessage, false);
+		}
+		if (this.lightSource == null)
+		{
+			this.lightSource = base.placeable.world.nLighting.CreatePointLight(base.placeable.Middle, 10f, 0.8f);
+		}
+	}
+
+	public override void OnRemoved()
+	{
+		this.loaded = false;
+		if (this.operatingLoop != null)
+		{
+			this.operatingLoop.Stop();
+			this.operatingLoop = null;
+		}
+		if (this.lightSource != null)
+		{
+			this.lightSource.Remove();
+		}
+	}
+
+	public override void OnWorldReady()
+	{
+		this.loaded = true;
+		if (this.lightSource == null)
+		{
+			this.lightSource = base.placeable.world.nLighting.CreatePointLight(base.placeable.Middle, 10f, 0.8f);
+		}
+	}
+
+	public override void OnVisibleUpdate()
+	{
+		if (!base.placeable.IsDisabled)
+		{
+			base.placeable.currentAnimation = base.placeable.animations["Operating"];
+		}
+		else
+		{
+			base.placeable.currentAnimation = base.placeable.animations["Alert"];
+		}
+		if (this.loaded && this.operatingLoop == null)
+		{
+			this.operatingLoop = PlaceableScript.gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>(((CommandCenterData)base.placeable.data).loopSound), base.placeable.GetPosition());
+			this.operatingLoop.loop = true;
+		}
+	}
+
+	public void OnCheck()
+	{
+		if (this.onCheckUpdate != null)
+		{
+			this.onCheckUpdate();
+		}
+	}
+
+	public override void OnAlert(BaseAlertType alert, int x, int y)
+	{
+		if (this.onAlert != null)
+		{
+			this.onAlert(alert, x, y);
+		}
+	}
+
+	public override bool CanActivate()
+	{
+		return true;
+	}
+
+	public override void OnActivate(PlayerEntity activator)
+	{
+		if (activator != EGame.i.getLocalPlayer())
+		{
+			return;
+		}
+		if (!EGame.i.getLocalPlayer().checkStationValid(base.placeable.data.guid))
+		{
+			return;
+		}
+		if (!base.placeable.IsDisabled)
+		{
+			UIManager.SendPlaceableMessage(base.placeable, new object[] { "CLIENT_ACCESS_COMMAND_CENTER" });
+		}
+	}
+
+	public override void OnPlayerExit(PlayerEntity player)
+	{
+		if (player != EGame.i.getLocalPlayer())
+		{
+			return;
+		}
+		UIManager.SendPlaceableMessage(base.placeable, new object[] { "UI_CLOSE" });
+		UIManager.SendPlaceableMessage(base.placeable, new object[] { "CLIENT_CLOSE_COMMAND_CENTER" });
+	}
+
+	public override void OnGUIMessage(string message)
+	{
+		string value = string.Empty;
+		if (message.StartsWith("CLIENT_RENAME_COMMAND_CENTER|"))
+		{
+			value = message.Replace("CLIENT_RENAME_COMMAND_CENTER|", string.Empty);
+			message = "CLIENT_TELEPORT_TO_LOCATION";
+		}
+		if (message.StartsWith("UI_RENAME_COMMAND_CENTER|"))
+		{
+			string text = message.Replace("UI_RENAME_COMMAND_CENTER|", string.Empty);
+			base.placeable.NameTag = String.Concat(new object[] { text, " : [", (int)base.placeable.Middle.x, ", ", (int)base.placeable.Middle.y, "]" });
+			Debug.Log("Command center name tag : " + base.placeable.NameTag);
+			if (PlaceableScript.gc.net.IsClient)
+			{
+				NetOutgoingMessage netOutgoingMessage = PlaceableScript.gc.net.CreateMessage();
+				netOutgoingMessage.Write((byte)0);
+				netOutgoingMessage.Write(base.placeable.NameTag);
+				base.placeable.SendMessage(netOutgoingMessage, true);
+			}
+			return;
+		}
+		switch (message)
+		{
+		case "CLIENT_RELOAD_TELEPORTER_LIST":
+		{
+			UIManager.SendPlaceableMessage(base.placeable, new object[] { "CLIENT_RELOAD_TELEPORTER_LIST", this.GetTeleporters() });
+			break;
+		}
+		case "CLIENT_TELEPORT_TO_LOCATION":
+		{
+			int num2 = int.Parse(value);
+			List<Placeable> placeables = EGame.i.GetUniversalPlaceables().GetPlaceables("CommandCenter");
+			List<Placeable> placeables2 = EGame.i.GetUniversalPlaceables().GetPlaceables("Teleporter_Module");
+			List<Placeable> list = new List<Placeable>();
+			if (placeables != null)
+			{
+				for (int i = 0; i < placeables.Count; i++)
+				{
+					if (placeables[i].UniqueID != base.placeable.UniqueID)
+					{
+						list.Add(placeables[i]);
+					}
+				}
+			}
+			if (placeables2 != null)
+			{
+				for (int j = 0; j < placeables2.Count; j++)
+				{
+					if (placeables2[j].UniqueID != base.placeable.UniqueID)
+					{
+						list.Add(placeables2[j]);
+					}
+				}
+			}
+			if (num2 >= list.Count)
+			{
+				break;
+			}
+			EGame.i.WarpEntity(list[num2].Middle, EGame.i.getLocalPlayer(), EGame.i.getOverworld(), false, true);
+			break;
+		}
+		}
+	}
+
+	public override void OnReceiveMessage(NetIncomingMessage msg)
+	{
+		CommandCenterMessage commandCenterMessage = (CommandCenterMessage)msg.ReadByte();
+		if (commandCenterMessage == CommandCenterMessage.CC_MSG_RENAME)
+		{
+			base.placeable.NameTag = msg.ReadString();
+		}
+	}
+
+	public override bool IsUniversalPlaceable()
+	{
+		return true;
+	}
+
+	private TeleportInfo[] GetTeleporters()
+	{
+		int num = 0;
+		List<Placeable> placeables = EGame.i.GetUniversalPlaceables().GetPlaceables("CommandCenter");
+		List<Placeable> placeables2 = EGame.i.GetUniversalPlaceables().GetPlaceables("Teleporter_Module");
+		List<TeleportInfo> list = new List<TeleportInfo>();
+		if (placeables != null)
+		{
+			for (int i = 0; i < placeables.Count; i++)
+			{
+				if (placeables[i].UniqueID != base.placeable.UniqueID)
+				{
+					TeleportInfo teleportInfo = default(TeleportInfo);
+					teleportInfo.id = num++;
+					teleportInfo.name = placeables[i].NameTag;
+					TeleportInfo item = teleportInfo;
+					Placeable placeable = placeables[i];
+					item.posX = placeable.Middle.x;
+					item.posY = placeable.Middle.y;
+					list.Add(item);
+				}
+			}
+		}
+		if (placeables2 != null)
+		{
+			for (int j = 0; j < placeables2.Count; j++)
+			{
+				if (placeables2[j].UniqueID != base.placeable.UniqueID)
+				{
+					TeleportInfo teleportInfo2 = default(TeleportInfo);
+					teleportInfo2.id = num++;
+					teleportInfo2.name = placeables2[j].NameTag;
+					TeleportInfo item2 = teleportInfo2;
+					Placeable placeable2 = placeables2[j];
+					item2.posX = placeable2.Middle.x;
+					item2.posY = placeable2.Middle.y;
+					list.Add(item2);
+				}
+			}
+		}
+		return list.ToArray();
+	}
+
+	public override string GetHoverText()
+	{
+		return base.placeable.NameTag;
+	}
+}

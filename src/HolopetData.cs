@@ -1,0 +1,49 @@
+using UnityEngine;
+using LitJson;
+
+[Factory("Tangibles", "holopet")]
+public class HolopetData : TangibleData
+{
+	public string sprite;
+	public AnimationInfo[] animations;
+	public Vector2 animFrames;
+	public Vector2 colliderSize;
+	public PlayerAttributes attributes;
+	public string actionGUID;
+	
+	public HolopetData(JsonData json) : base(json)
+	{
+		
+		TangibleData.getString( rootJson, "actionGUID" ,out actionGUID);
+		TangibleData.getAnimations( rootJson, "animations", out animations);
+		TangibleData.getString( rootJson, "sprite" ,out sprite);
+		TangibleData.getVector2( rootJson, "animFrames", out animFrames);
+		TangibleData.getPlayerAttributes(rootJson,"attributes", out attributes);
+		
+		if (!TangibleData.getVector2( rootJson, "colliderSize", out colliderSize))
+		{
+			colliderSize = Vector2.one;
+		}
+		itemDefine = "HolopetDefine";
+	}
+	
+	protected override ElementLayout	_GetToolTip(Item item, bool addIcon)
+	{
+		ElementLayout Layout = base._GetToolTip(item, addIcon);
+		
+		HolopetData data = item.getTangibleData() as HolopetData;
+		PlayerAttributes attribs = data.attributes;
+
+		// Lists only the non-zero attributes, by index 0 to 48 of PlayerAttribute.
+		for (int i = 0; i < 49; i++)
+		{
+			PlayerAttribute ia = (PlayerAttribute)i;
+			if (attribs[ia] != 0)
+			{
+				Layout.AddAttribute(PlayerAttributes.attributeName[i] + string.Empty, attribs.Get(ia), null);
+			}
+		}
+        
+		return Layout;
+	}
+}

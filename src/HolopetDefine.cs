@@ -1,0 +1,5 @@
+[SingletonSet("ItemDefines","HolopetDefine")]
+public class HolopetDefine : ItemDefine
+{
+	
+}

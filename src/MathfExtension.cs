@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MathfExtension : MonoBehaviour
+{
+	void Start()
+	{
+	}
+	void Update()
+	{
+	}
+}

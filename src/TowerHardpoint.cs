@@ -1,0 +1,365 @@
+using System;
+using UnityEngine;
+using Lidgren.Network;
+[Factory("Placeables", "TowerHardpoint")]
+public class TowerHardpoint : PlaceableScript
+{
+	private TowerScript towerScript;
+	private TowerType activeTower;
+	public int style;
+	private byte upgradeValue;
+	private Animation constructionFX = new Animation(new AnimationSheet("effect_construction", 64, 64, "center"), 0.11f, new int[]
+	{
+		0,
+		1,
+		2,
+		3,
+		4,
+		5
+	}, false);
+	private Timer constructionTimer = new Timer(1.0);
+
+	public TowerHardpoint()
+	{
+	}
+	private TowerType ActiveTower
+	{
+		get
+		{
+			byte data = 0;
+			if (this.placeable.customData.get<byte>("towertype", out data) && (int)data < TowerHardpoint.towerScripts.Length)
+			{
+				this.activeTower = (TowerType)data;
+			}
+			return this.activeTower;
+		}
+		set
+		{
+			this.activeTower = value;
+			this.placeable.customData.set("towertype", (byte)this.activeTower);
+		}
+	}
+
+	public byte UpgradeValue
+	{
+		get
+		{
+			this.placeable.customData.get<byte>("towerUpgradeValue", out this.upgradeValue);
+			return this.upgradeValue;
+		}
+		set
+		{
+			this.upgradeValue = value;
+			this.placeable.customData.set("towerUpgradeValue", this.upgradeValue);
+		}
+	}
+
+	public override void OnInit()
+	{
+	}
+
+	public bool HasTower()
+	{
+		return this.ActiveTower != TowerType.None;
+	}
+
+	public override void OnPostLoad()
+	{
+		if (this.placeable.data.guid == "plc_tower_small")
+		{
+			this.style = 1;
+			Animation animation = new Animation(new AnimationSheet("effect_construction_spheres", 64, 64, "center"), 0.11f, new int[]
+			{
+				0,
+				1,
+				2,
+				3,
+				4,
+				5
+			}, false);
+		}
+		if (this.ActiveTower != TowerType.None)
+		{
+			this.BuildTower(this.ActiveTower);
+		}
+	}
+
+	public override void OnPlayerExit(PlayerEntity player)
+	{
+		UIManager.SendPlaceableMessage(this.placeable, new object[]
+		{
+			"Exit"
+		});
+	}
+
+	public override void OnActivate(PlayerEntity activator)
+	{
+		if (!activator.occupyingPlaceables.Contains(this.placeable))
+		{
+			return;
+		}
+		if (activator == EGame.i.getLocalPlayer())
+		{
+			if (this.ActiveTower == TowerType.None)
+			{
+				UIManager.SendPlaceableMessage(this.placeable, new object[]
+				{
+					"towerSelect",
+					this.ActiveTower.ToString(),
+					this.UpgradeValue,
+					TowerHardpoint.towerCost[(int)this.ActiveTower]
+				});
+			}
+			else
+			{
+				UIManager.SendPlaceableMessage(this.placeable, new object[]
+				{
+					"towerSelect",
+					this.ActiveTower.ToString(),
+					this.UpgradeValue,
+					TowerHardpoint.upgradeCost[(int)this.ActiveTower]
+				});
+			}
+		}
+	}
+
+	public override void OnGUIMessage(string message)
+	{
+		string name = "charge";
+		string str = "towers";
+		if (this.placeable.data.guid == "plc_tower_small")
+		{
+			name = "element115";
+			str = "lightweapons";
+		}
+		if (message.StartsWith("TowerSelect_"))
+		{
+			string name2 = message.Split(new char[]{'_'})[1];
+			TowerType towerType = (TowerType)((int)Enum.Parse(typeof(TowerType), name2, true));
+			if (EGame.i.getLocalPlayer().Container.inventory.getTotal(name) >= TowerHardpoint.towerCost[(int)towerType] && EGame.i.getLocalPlayer().Container.inventory.RemoveCharge(name, TowerHardpoint.towerCost[(int)towerType]))
+			{
+				this.BuildTower(towerType);
+				if (gc.net.IsClient)
+				{
+					NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage(0);
+					netOutgoingMessage.Write((byte)0);
+					netOutgoingMessage.Write((byte)towerType);
+					this.placeable.SendMessage(netOutgoingMessage, true);
+				}
+			}
+			else
+			{
+				BannerTextUIAPI.AddWarningBannerText("Need More " + str);
+			}
+		}
+		else
+		{
+			switch (message)
+			{
+			case "Destroy":
+				if (this.ActiveTower != TowerType.None)
+				{
+					this.DestroyTower();
+					if (gc.net.IsClient)
+					{
+						NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage(0);
+						netOutgoingMessage.Write((byte)1);
+						this.placeable.SendMessage(netOutgoingMessage, true);
+					}
+				}
+				break;
+			case "TowerUpgrade":
+				if (this.ActiveTower != TowerType.None && this.CanUpgrade())
+				{
+					if (EGame.i.getLocalPlayer().Container.inventory.getTotal(name) >= TowerHardpoint.upgradeCost[(int)this.ActiveTower] && EGame.i.getLocalPlayer().Container.inventory.RemoveCharge(name, TowerHardpoint.upgradeCost[(int)this.ActiveTower]))
+					{
+						this.Upgrade(this);
+						if (gc.net.IsClient)
+						{
+							NetOutgoingMessage netOutgoingMessage2 = gc.net.CreateMessage(0);
+							netOutgoingMessage2.Write((byte)2);
+							netOutgoingMessage2.Write(this.UpgradeValue);
+							this.placeable.SendMessage(netOutgoingMessage2, true);
+						}
+					}
+					else
+					{
+						BannerTextUIAPI.AddWarningBannerText("Need More " + str);
+					}
+				}
+				break;
+			}
+		}
+	}
+
+	public override void OnReceiveMessage(NetIncomingMessage msg)
+	{
+		TowerPacket towerPacket = (TowerPacket)msg.ReadByte();
+		switch (towerPacket)
+		{
+		case TowerPacket.Build:
+		{
+			TowerType tower = (TowerType)msg.ReadByte();
+			if (TowerHardpoint.IsBuildableTower(tower))
+			{
+				this.BuildTower(tower);
+			}
+			break;
+		}
+		case TowerPacket.Destroy:
+			this.DestroyTower();
+			break;
+		case TowerPacket.Upgrade:
+			this.UpgradeValue = msg.ReadByte();
+			if (this.towerScript != null)
+			{
+				this.towerScript.OnUpgraded(this, (int)this.UpgradeValue);
+			}
+			break;
+		case TowerPacket.TowerMessage:
+			if (this.towerScript != null)
+			{
+				this.towerScript.OnMessage(this, msg);
+			}
+			break;
+		}
+	}
+
+	public void SendTowerMessage(NetOutgoingMessage msg, bool replicated = false)
+	{
+		NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage(0);
+		netOutgoingMessage.Write((byte)3);
+		netOutgoingMessage.Write(msg);
+		this.placeable.SendMessage(netOutgoingMessage, replicated);
+	}
+
+	private void DestroyTower()
+	{
+		if (this.towerScript != null)
+		{
+			this.towerScript.OnDestroy(this);
+		}
+		this.towerScript = null;
+		this.ActiveTower = TowerType.None;
+		this.UpgradeValue = 0;
+		UIManager.SendPlaceableMessage(this.placeable, new object[]
+		{
+			"towerRebuild",
+			this.ActiveTower.ToString(),
+			0,
+			TowerHardpoint.towerCost[(int)this.ActiveTower]
+		});
+		this.placeable.currentAnimation.alpha = 1f;
+	}
+
+	private void BuildTower(TowerType tower)
+	{
+		this.constructionTimer.set(1.0);
+		Type type = TowerHardpoint.towerScripts[(int)tower];
+		this.towerScript = (TowerScript)Activator.CreateInstance(type);
+		this.ActiveTower = tower;
+		if (this.towerScript != null)
+		{
+			this.towerScript.OnCreated(this);
+		}
+		UIManager.SendPlaceableMessage(this.placeable, new object[]
+		{
+			"towerRebuild",
+			tower.ToString(),
+			0,
+			TowerHardpoint.upgradeCost[(int)this.ActiveTower]
+		});
+		this.placeable.currentAnimation.alpha = 0f;
+	}
+
+	public override void OnDraw()
+	{
+		if (this.towerScript != null)
+		{
+			this.towerScript.Draw(this);
+		}
+	}
+
+	public override void OnLastDraw()
+	{
+		if (!this.constructionTimer.expired())
+		{
+			this.constructionFX.draw(this.placeable.GetPosition().x, this.placeable.GetPosition().y + 0.1f, Color.white);
+		}
+	}
+
+	public override void OnUpdate()
+	{
+		this.constructionFX.update();
+		if (this.towerScript != null)
+		{
+			this.towerScript.OnUpdate(this);
+		}
+	}
+
+	private static bool IsBuildableTower(TowerType tower)
+	{
+		int index = (int)tower;
+		return index >= 0 && index < TowerHardpoint.towerScripts.Length && TowerHardpoint.towerScripts[index] != null;
+	}
+
+	private bool CanUpgrade()
+	{
+		return this.ActiveTower != TowerType.None && this.UpgradeValue != 2;
+	}
+
+	public void Upgrade(TowerHardpoint hardpoint)
+	{
+		if (!this.CanUpgrade())
+		{
+			return;
+		}
+		this.UpgradeValue += 1;
+		if (this.towerScript != null)
+		{
+			this.towerScript.OnUpgraded(hardpoint, (int)this.UpgradeValue);
+		}
+		UIManager.SendPlaceableMessage(this.placeable, new object[]
+		{
+			"towerRebuild",
+			this.ActiveTower.ToString(),
+			this.UpgradeValue,
+			TowerHardpoint.upgradeCost[(int)this.ActiveTower]
+		});
+	}
+
+	public override void OnVisibleUpdate()
+	{
+		if (this.towerScript != null)
+		{
+			this.towerScript.OnVisualUpdate(this);
+		}
+	}
+
+	private static Type[] towerScripts = new Type[]
+	{
+		null,
+		typeof(ProjectileTower),
+		typeof(BeamTower),
+		typeof(AOETower),
+		typeof(SlowTower)
+	};
+
+	private static int[] towerCost = new int[]
+	{
+		0,
+		5,
+		5,
+		5,
+		5
+	};
+
+	private static int[] upgradeCost = new int[]
+	{
+		0,
+		15,
+		15,
+		15,
+		15
+	};
+}
