@@ -205,11 +205,11 @@ public class StatsUIAPI
 		{
 			// A marker's position is (marker XP - lastXP) / (nextXP - lastXP). For example, with
 			// lastXP 100, nextXP 300 and a marker at 200, that is 100 / 200 = 50%. If nextXP
-			// equals lastXP the divisor is zero.
+			// equals lastXP the marker sits at the end.
 			float num2 = (float)(nextXP - lastXP);
 			float num3 = (float)num - (float)lastXP;
 			float num4 = (float)list[j].xpRequirement - (float)lastXP;
-			float num5 = num4 / num2;
+			float num5 = num2 != 0f ? num4 / num2 : 1f;
 			ElementLayout elementLayout2 = new ElementLayout();
 			elementLayout2.AddParagraph("RANK " + list[j].name, "categoryTitle");
 			elementLayout2.AddParagraph(string.Concat(new object[]

@@ -189,7 +189,7 @@ public class TaskUIAPI {
                         if(quest.State == QuestState.Failed) {
                             gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>("SndQuestFailed"), EGame.i.getLocalPlayer().pos);
                         } else {
-                            gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>("SndQuestFailed"), EGame.i.getLocalPlayer().pos);
+                            gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>("SndQuestAborted"), EGame.i.getLocalPlayer().pos);
                         }
                     }
                     break;

@@ -78,7 +78,7 @@ public class UIManager : MonoBehaviour {
 					break;
 				}
 			}));
-			RegisterEvent("CSReady", new Action(() => ThreadEvents.Main(() => v.TriggerEvent("Initialize"))));
+			RegisterEvent("CSReady", new System.Action(() => ThreadEvents.Main(() => v.TriggerEvent("Initialize"))));
 			RegisterEvent("Initialize", new System.Action(() => {
 				EGame.i.OnUIReady();
 				if(reloaded)
@@ -119,7 +119,7 @@ public class UIManager : MonoBehaviour {
 				ENet.i.ConnectServer (host, port);
 				LoadingUI.Open ();
 			}));
-			RegisterEvent("Cancel", new Action(() => {
+			RegisterEvent("Cancel", new System.Action(() => {
 				ENet.i.stop();
 			}));
 			RegisterEvent("OpenURL", new Action<string>((url)=>{
@@ -142,8 +142,8 @@ public class UIManager : MonoBehaviour {
 				Logmister.SendTicket(ticket, response => {
 				});
 			}));
-			RegisterEvent("EmptyTrash", new Action(() => EGame.i.getLocalPlayer().trashItem.Empty(returnToInventory:true)));
-			RegisterEvent("Respawn", new Action(() => {
+			RegisterEvent("EmptyTrash", new System.Action(() => EGame.i.getLocalPlayer().trashItem.Empty(returnToInventory:true)));
+			RegisterEvent("Respawn", new System.Action(() => {
 				EGame.i.ExitToMainMenu(!ENet.i.IsClient);
 				if(ENet.i.IsClient){
 					ENet.i.stop();
@@ -152,7 +152,7 @@ public class UIManager : MonoBehaviour {
 			RegisterEvent("Patch Timer", new Func<float>(() => {
 				return (float)(patchTime - System.DateTime.Now).TotalSeconds;
 			}));
-			RegisterEvent("RequestAllPlayerData", new Action(() => {
+			RegisterEvent("RequestAllPlayerData", new System.Action(() => {
 				if(EGame.i.getLocalPlayer() != null){
 					StatsUIAPI.SendKitCount((int)EGame.i.getLocalPlayer().Stats.attributes[PlayerAttribute.Kits]);
 					EGame.i.getLocalPlayer().Container.toolbar.RefreshSelected(EGame.i.getSettings().toolbarInInventory);
@@ -212,7 +212,7 @@ public class UIManager : MonoBehaviour {
 			}));
 			RegisterEvent("Inventory Max Size", new Func<int>(() => SlotInfo.inventorySlots.Length));
 			RegisterEvent("Inventory Current Size", new Func<int>(() => EGame.i.getLocalPlayer() != null ? (int)EGame.i.getLocalPlayer().Stats.attributes[PlayerAttribute.InventorySize] : 0));
-			RegisterEvent("SetHelmet", new Action(() => {
+			RegisterEvent("SetHelmet", new System.Action(() => {
 				if(EGame.i.getLocalPlayer() == null){
 					return;
 				}
@@ -283,19 +283,19 @@ public class UIManager : MonoBehaviour {
 				}
 				return null;
 			}));
-			RegisterEvent("QuitEditor", new Action(() => {
+			RegisterEvent("QuitEditor", new System.Action(() => {
 				#if UNITY_EDITOR
 				UnityEditor.EditorApplication.isPlaying = false;
 				#endif
 			}));
-			RegisterEvent("ResetEditor", new Action(() => {
+			RegisterEvent("ResetEditor", new System.Action(() => {
 				#if UNITY_EDITOR
 				UnityEditor.EditorApplication.ExecuteMenuItem("Edit/Play");
 				#endif
 			}));
             RegisterEvent("UpdateQuestUIMessage", new Action<string>(OnQuestUIMessage));
-			RegisterEvent("PauseGame", new Action(() => gc.system.SetPause(true)));
-			RegisterEvent("UnpauseGame", new Action(() => gc.system.SetPause(false)));
+			RegisterEvent("PauseGame", new System.Action(() => gc.system.SetPause(true)));
+			RegisterEvent("UnpauseGame", new System.Action(() => gc.system.SetPause(false)));
 			RegisterEvent("changeWindowPosition", new System.Action<string, string, string>((window, left, top) => {
 				float xf = -1000f;
 				float yf = -1000f;
@@ -594,7 +594,7 @@ public class UIManager : MonoBehaviour {
 		});
 	}
 
-	public static void SendPlaceableMessage(Placeable placeable, object[] message){
+	public static void SendPlaceableMessage(Placeable placeable, params object[] message){
 		if(v == null)
 			return;
 		int placeableID = EdgeWorld.GetPointHash((ushort)placeable.area[0].x, (ushort)placeable.area[0].y);

@@ -83,10 +83,16 @@ namespace UnityEngine
     /// <summary>An orthographic camera whose screen is the world: one pixel a unit, the origin at the origin.</summary>
     public class Camera : Behaviour
     {
+        public int pixelWidth = 1280, pixelHeight = 720;
+
         public Vector3 ScreenToWorldPoint(Vector3 position) { return new Vector3(position.x, position.y, 0); }
     }
 
-    public class Material : Object { }
+    public class Material : Object
+    {
+        public void SetFloat(string name, float value) { }
+        public bool SetPass(int pass) { return true; }
+    }
 
     public class Mesh : Object
     {

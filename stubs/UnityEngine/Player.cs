@@ -13,7 +13,7 @@ namespace UnityPlayer
     {
         /// <summary>Each scene's components, by type name, on one game object.</summary>
         static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]> {
-            { "Game", new[] { "EGame", "UIManager", "Coherent.UI.CoherentUIView" } },
+            { "Game", new[] { "EGame", "UIManager", "Coherent.UI.CoherentUIView", "UnityEngine.Camera" } },
             { "testConnections", new[] { "testConnections" } },
             { "testPolygon", new[] { "testPolygon", "UnityEngine.Camera" } },
         };

@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The tasks a player can take: every quest whose data is marked "billboard" and that the player
+/// doesn't have. Accepting one (ClickAccept, from the task panel) adds it to the quest log.
+/// </summary>
+public class Billboard
+{
+	/// <summary>How long a listing stays offered, in seconds.</summary>
+	public const double ListingTime = 3600.0;
+
+	private readonly PlayerEntity player;
+	private readonly List<QuestListingInfo> listings = new List<QuestListingInfo>();
+
+	public Billboard(PlayerEntity player)
+	{
+		this.player = player;
+		if (EGame.i == null || EGame.i.getDatabase() == null)
+			return;
+		foreach (QuestData quest in EGame.i.getDatabase().getTangibles<QuestData>())
+		{
+			if (quest.billboard)
+				listings.Add(new QuestListingInfo { quest = quest, seed = StableSeed(quest.guid), timeRemaining = ListingTime });
+		}
+	}
+
+	private static int StableSeed(string text)
+	{
+		int seed = 17;
+		foreach (char c in text ?? string.Empty)
+			seed = (seed * 31 + c) & 0xFFFF;
+		return seed;
+	}
+
+	public QuestListingInfo[] GetQuestListings()
+	{
+		return listings.ToArray();
+	}
+
+	/// <summary>Offers a quest (the page hears of it).</summary>
+	public void AddListing(QuestData quest, int seed, double timeRemaining)
+	{
+		if (quest == null)
+			return;
+		QuestListingInfo info = new QuestListingInfo { quest = quest, seed = seed, timeRemaining = timeRemaining };
+		listings.Add(info);
+		if (player.IsLocal)
+			TaskUIAPI.OnBillboardEvent(BillboardEvent.Added, info);
+	}
+
+	/// <summary>The player took the listing of that quest and seed: it leaves the board and becomes an active quest.</summary>
+	public void ClickAccept(string guid, int seed)
+	{
+		QuestListingInfo info = null;
+		foreach (QuestListingInfo listing in listings)
+		{
+			if (listing.quest.guid == guid && listing.seed == seed)
+			{
+				info = listing;
+				break;
+			}
+		}
+		if (info == null)
+			return;
+		if (player.Stats.quests.GetActiveQuest(guid) != null)
+		{
+			BannerTextUIAPI.AddWarningBannerText("You already have this task.");
+			return;
+		}
+		listings.Remove(info);
+		if (player.IsLocal)
+			TaskUIAPI.OnBillboardEvent(BillboardEvent.Accept, info);
+		player.Stats.quests.AddQuest(info.quest, info.seed);
+	}
+}

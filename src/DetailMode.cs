@@ -1,0 +1,5 @@
+public enum DetailMode
+{
+	Low,
+	High
+}

@@ -1,0 +1,43 @@
+/// <summary>
+/// The loading screen: shown while the world around the player streams in. Loading tells whether
+/// it is up, whether or not a UI page shows it.
+/// </summary>
+public static class LoadingUI
+{
+	static string infoText = "";
+
+	public static bool Loading { get; private set; }
+
+	/// <summary>The line under the loading bar; setting it shows it.</summary>
+	public static string InfoText
+	{
+		get { return infoText; }
+		set
+		{
+			infoText = value;
+			Fire("loading.info", value);
+		}
+	}
+
+	public static void Open()
+	{
+		Loading = true;
+		Fire("loading.open");
+	}
+
+	public static void Close()
+	{
+		Loading = false;
+		Fire("loading.close");
+	}
+
+	static void Fire(string name, params object[] args)
+	{
+		if (UIManager.v == null)
+			return;
+		ThreadEvents.Main(() => {
+			if (UIManager.v != null)
+				UIManager.v.TriggerEvent(name, args);
+		});
+	}
+}

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The placeables of a world, with a lookup from every covered tile to its placeable.
+/// </summary>
+public class PlaceableLayer
+{
+	public EdgeDynamicWorld world;
+	public List<Placeable> placeables = new List<Placeable>();
+	private readonly Dictionary<int, Placeable> byTile = new Dictionary<int, Placeable>();
+
+	public PlaceableLayer(EdgeDynamicWorld world)
+	{
+		this.world = world;
+	}
+
+	private bool InWorld(int x, int y)
+	{
+		return x >= 0 && y >= 0 && x <= ushort.MaxValue && y <= ushort.MaxValue && (world == null || world.InBounds(x, y));
+	}
+
+	/// <summary>The placeable covering that tile, or null.</summary>
+	public Placeable GetPlaceable(Point p)
+	{
+		return GetPlaceable(p.x, p.y);
+	}
+
+	public Placeable GetPlaceable(int x, int y)
+	{
+		if (!InWorld(x, y))
+			return null;
+		Placeable placeable;
+		return byTile.TryGetValue(EdgeWorld.GetPointHash((ushort)x, (ushort)y), out placeable) ? placeable : null;
+	}
+
+	/// <summary>True when every tile of a width x height box from (x, y) is in the world and free.</summary>
+	public bool IsFree(int x, int y, int width, int height)
+	{
+		for (int dy = 0; dy < height; dy++)
+			for (int dx = 0; dx < width; dx++)
+				if (!InWorld(x + dx, y + dy) || GetPlaceable(x + dx, y + dy) != null)
+					return false;
+		return true;
+	}
+
+	/// <summary>
+	/// Builds a placeable of that data with its top-left tile at (x, y), or returns null when the
+	/// tiles are taken or outside the world.
+	/// </summary>
+	public Placeable AddPlaceable(PlaceableData data, int x, int y)
+	{
+		if (data == null || !IsFree(x, y, data.width < 1 ? 1 : data.width, data.height < 1 ? 1 : data.height))
+			return null;
+		Placeable placeable = new Placeable(world, data, x, y);
+		placeables.Add(placeable);
+		foreach (Point p in placeable.area)
+			byTile[EdgeWorld.GetPointHash((ushort)p.x, (ushort)p.y)] = placeable;
+		return placeable;
+	}
+
+	/// <summary>Takes the placeable out of the layer and tells its script.</summary>
+	public bool RemovePlaceable(Placeable placeable)
+	{
+		if (placeable == null || !placeables.Remove(placeable))
+			return false;
+		foreach (Point p in placeable.area)
+		{
+			int key = EdgeWorld.GetPointHash((ushort)p.x, (ushort)p.y);
+			Placeable there;
+			if (byTile.TryGetValue(key, out there) && there == placeable)
+				byTile.Remove(key);
+		}
+		if (placeable.script != null)
+			placeable.script.OnRemoved();
+		return true;
+	}
+}

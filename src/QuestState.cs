@@ -1,0 +1,8 @@
+/// <summary>Where a quest stands.</summary>
+public enum QuestState
+{
+	Active,
+	Complete,
+	Failed,
+	Aborted
+}

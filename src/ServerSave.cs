@@ -1,0 +1,5 @@
+public class ServerSave
+{
+	public string address;
+	public string nickname;
+}

@@ -1,0 +1,9 @@
+using LitJson;
+
+[FactoryAttribute("Tangibles", "sound")]
+public class SoundData : TangibleData
+{
+	public SoundData(JsonData data) : base(data)
+	{
+	}
+}

@@ -1,0 +1,5 @@
+public class SoundInstance
+{
+	public SoundData sound;
+	public bool loop;
+}

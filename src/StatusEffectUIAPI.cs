@@ -1,0 +1,32 @@
+/// <summary>
+/// The local player's status effect icons. The effects themselves come in a later issue, so an
+/// effect goes to the page as its text.
+/// </summary>
+public static class StatusEffectUIAPI
+{
+	public static void Bind()
+	{
+	}
+
+	public static void AddStatusEffect(object effect)
+	{
+		Fire("statuseffect.add", effect);
+	}
+
+	/// <summary>Handler for StatusEffectContainer.onStatusEffectUpdated (an OnStatusEffectUpdated).</summary>
+	public static void onStatusEffectUpdated(object effect)
+	{
+		Fire("statuseffect.update", effect);
+	}
+
+	static void Fire(string name, object effect)
+	{
+		if (UIManager.v == null || effect == null)
+			return;
+		string text = effect.ToString();
+		ThreadEvents.Main(() => {
+			if (UIManager.v != null)
+				UIManager.v.TriggerEvent(name, text);
+		});
+	}
+}

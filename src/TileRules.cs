@@ -1,0 +1,22 @@
+/// <summary>
+/// What each TerrainType is: visible tiles are drawn; solid tiles block from every side;
+/// platforms block only an entity coming down onto them from above.
+/// </summary>
+public static class TileRules
+{
+	public static bool IsVisible(TerrainType t)
+	{
+		return t != TerrainType.Empty && t != TerrainType.Air;
+	}
+
+	public static bool IsPlatform(TerrainType t)
+	{
+		return t == TerrainType.Platform || t == TerrainType.ArkPlatform;
+	}
+
+	/// <summary>Blocks from every side. Platforms are not solid (see IsPlatform).</summary>
+	public static bool IsSolid(TerrainType t)
+	{
+		return IsVisible(t) && !IsPlatform(t);
+	}
+}
