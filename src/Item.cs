@@ -15,7 +15,7 @@ public class Item
 	public ulong serialID;
 	public CustomData customData = new CustomData();
 
-	private int charges;
+	private int charges = 1;
 	private List<ItemSlot> slots;
 
 	public int Charges

@@ -100,15 +100,20 @@ public class ItemSlot
 			item = newItem;
 			item.AddSlot(this);
 		}
-		if ((item.TangibleGUID ?? string.Empty) != sentGUID || item.Charges != sentCharges)
+		if ((item.TangibleGUID ?? string.Empty) != sentGUID || ShownCharges != sentCharges)
 			RefreshIcon();
+	}
+
+	int ShownCharges
+	{
+		get { return item.isEmpty() ? 0 : item.Charges; }
 	}
 
 	/// <summary>Sends the page the item's icon: "ItemSlot.Update" (id, guid, charges).</summary>
 	public void RefreshIcon()
 	{
 		sentGUID = item.TangibleGUID ?? string.Empty;
-		sentCharges = item.Charges;
+		sentCharges = ShownCharges;
 		if (UIManager.v != null)
 			UIManager.v.TriggerEvent("ItemSlot.Update", id, sentGUID, sentCharges);
 	}

@@ -89,7 +89,7 @@ public class PlayerAttributes
 		a.values[(int)PlayerAttribute.EnergyRegen] = 5f;
 		a.values[(int)PlayerAttribute.ShieldRegen] = 2f;
 		a.values[(int)PlayerAttribute.Speed] = 8f;
-		a.values[(int)PlayerAttribute.Jump] = 14f;
+		a.values[(int)PlayerAttribute.Jump] = 22f;
 		a.values[(int)PlayerAttribute.JetpackThrust] = 90f;
 		a.values[(int)PlayerAttribute.JetpackSpeed] = 8f;
 		a.values[(int)PlayerAttribute.InventorySize] = 32f;

@@ -8,7 +8,7 @@ using LitJson;
 /// </summary>
 public class Settings
 {
-	public const string SavePath = "settings.json";
+	const string SavePath = "settings.json";
 
 	public bool toolbarInInventory;
 	public bool reverseToolbar;

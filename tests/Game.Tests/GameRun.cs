@@ -9,6 +9,22 @@ using System.Linq;
 /// </summary>
 public static class GameRun
 {
+    /// <summary>The game scene after the UI page's handshake (CSReady, Initialize) and the player's landing, then the lines given.</summary>
+    public static List<string> Game(params string[] input)
+    {
+        return Lines("", new[] { "wait 0.05", "ui CSReady", "wait 0.05", "ui Initialize", "wait 0.5" }.Concat(input).ToArray());
+    }
+
+    /// <summary>The local player's position as the chat's /pos answers it, the last time it was asked.</summary>
+    public static float[] Position(List<string> lines)
+    {
+        string line = lines.Last(l => l.StartsWith("ui: ReceiveChatLine \"Position: "));
+        string[] xy = line.Substring(line.IndexOf(": ", 4) + 2).TrimEnd('"').Split(", ");
+        return new[] { float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture) };
+    }
+
+    public const string Pos = "ui ReceiveChatLine \"/pos\"";
+
     public static List<string> Lines(string args, params string[] input)
     {
         string dir = Path.GetDirectoryName(typeof(GameRun).Assembly.Location);
