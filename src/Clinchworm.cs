@@ -194,8 +194,6 @@ public class Clinchworm : BaseCreature
 
     List<Entity> GetNearPlayers()
     {
-        // Other checks here stop at the first entry that is not faction 1, so players found after
-        // a non-player are dropped.
         int count = scriptedEntity.EOSWorld.getEntitiesInRange(scriptedEntity.pos, MAX_TRACK_FIRE_DISTANCE, scriptedEntity, ref entities);
         List<Entity> retVal = new List<Entity>();
         for (int i = 0; i < count; i++)
@@ -205,7 +203,7 @@ public class Clinchworm : BaseCreature
 
 
             if (entities[i].factionID != 1)
-                break;
+                continue;
 
             retVal.Add(entities[i]);
         }
@@ -479,7 +477,7 @@ public class Clinchworm : BaseCreature
     {
         switch (evt)
         {
-            case ProjectileEvent.OnUpdate:
+            case ProjectileEvent.update:
                 if (projectile.customEntity != null)
                 {
                     Vector2 toMove = (projectile.customEntity.pos-projectile.pos).normalized * 20.0f;

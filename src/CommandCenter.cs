@@ -22,12 +22,12 @@ public class CommandCenter : PlaceableScript
 
 	public override void OnPlaced(PlayerEntity placer)
 	{
-		this.operatingLoop = PlaceableScript.gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>(((CommandCenterData)base.placeable.data).loopSound), base.placeable.GetPosition());
+		this.operatingLoop = gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>(((CommandCenterData)base.placeable.data).loopSound), base.placeable.GetPosition());
 		this.operatingLoop.loop = true;
 		base.placeable.NameTag = String.Concat(new object[] { base.placeable.data.name, " : [", (int)base.placeable.Middle.x, ", ", (int)base.placeable.Middle.y, "]" });
-		if (PlaceableScript.gc.net.IsClient)
+		if (gc.net.IsClient)
 		{
-			NetOutgoingMessage netOutgoingMessage = PlaceableScript.gc.net.CreateMessage();
+			NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage();
 			netOutgoingMessage.Write((byte)0);
 			netOutgoingMessage.Write(base.placeable.NameTag);
 			base.placeable.SendMessage(netOutgoingMessage, false);
@@ -73,7 +73,7 @@ public class CommandCenter : PlaceableScript
 		}
 		if (this.loaded && this.operatingLoop == null)
 		{
-			this.operatingLoop = PlaceableScript.gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>(((CommandCenterData)base.placeable.data).loopSound), base.placeable.GetPosition());
+			this.operatingLoop = gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>(((CommandCenterData)base.placeable.data).loopSound), base.placeable.GetPosition());
 			this.operatingLoop.loop = true;
 		}
 	}
@@ -138,9 +138,9 @@ public class CommandCenter : PlaceableScript
 			string text = message.Replace("UI_RENAME_COMMAND_CENTER|", string.Empty);
 			base.placeable.NameTag = String.Concat(new object[] { text, " : [", (int)base.placeable.Middle.x, ", ", (int)base.placeable.Middle.y, "]" });
 			Debug.Log("Command center name tag : " + base.placeable.NameTag);
-			if (PlaceableScript.gc.net.IsClient)
+			if (gc.net.IsClient)
 			{
-				NetOutgoingMessage netOutgoingMessage = PlaceableScript.gc.net.CreateMessage();
+				NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage();
 				netOutgoingMessage.Write((byte)0);
 				netOutgoingMessage.Write(base.placeable.NameTag);
 				base.placeable.SendMessage(netOutgoingMessage, true);

@@ -77,10 +77,17 @@ public class Container
 		return inventory;
 	}
 
-	/// <summary>The tool in the player's hand; no tool exists yet, so none.</summary>
+	private readonly PlaceableTool placeableTool = new PlaceableTool();
+
+	/// <summary>The tool in the player's hand: a PlaceableTool while holding a placeable's item, else none.</summary>
 	public Tool getActiveTool()
 	{
-		return null;
+		PlaceableData data = GetHeldItem().getTangibleData() as PlaceableData;
+		if (data == null)
+			return null;
+		placeableTool.owner = player;
+		placeableTool.data = data;
+		return placeableTool;
 	}
 
 	/// <summary>True when the player meets that colony requirement.</summary>

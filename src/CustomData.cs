@@ -59,4 +59,45 @@ public class CustomData
 		string value;
 		return get<string>(key, out value) ? value : defaultValue;
 	}
+
+	/// <summary>The value of key in value (defaultValue when absent); true when it was there.</summary>
+	public bool getFloat(string key, out float value, float defaultValue)
+	{
+		if(get<float>(key, out value)) return true;
+		value = defaultValue;
+		return false;
+	}
+
+	public bool getInt(string key, out int value, int defaultValue)
+	{
+		float f;
+		bool found = getFloat(key, out f, defaultValue);
+		value = (int)f;
+		return found;
+	}
+
+	/// <summary>Writes the count, then each key with a type byte (0 text, 1 bool, 2 int, 3 number) and its value.</summary>
+	public void Flush(System.IO.BinaryWriter writer)
+	{
+		writer.Write(_data.Count);
+		foreach(KeyValuePair<string, object> pair in _data) {
+			writer.Write(pair.Key);
+			object v = pair.Value;
+			if(v is bool) { writer.Write((byte)1); writer.Write((bool)v); }
+			else if(v is int) { writer.Write((byte)2); writer.Write((int)v); }
+			else if(v is float || v is double || v is long) { writer.Write((byte)3); writer.Write(Convert.ToDouble(v)); }
+			else { writer.Write((byte)0); writer.Write(v == null ? "" : v.ToString()); }
+		}
+	}
+
+	/// <summary>Reads what Flush wrote, adding to the values kept.</summary>
+	public void Load(System.IO.BinaryReader reader)
+	{
+		int count = reader.ReadInt32();
+		for(int i = 0; i < count; i++) {
+			string key = reader.ReadString();
+			byte type = reader.ReadByte();
+			_data[key] = type == 1 ? (object)reader.ReadBoolean() : type == 2 ? (object)reader.ReadInt32() : type == 3 ? (object)reader.ReadDouble() : reader.ReadString();
+		}
+	}
 }

@@ -44,6 +44,17 @@ public class Database
 		return data as T;
 	}
 
+	/// <summary>The tangible whose uniqueID is that; null when there is none or it is of another class.</summary>
+	public T getTangible<T>(uint uniqueID) where T : TangibleData
+	{
+		foreach(TangibleData data in tangibles.Values) {
+			if(data.uniqueID == uniqueID) {
+				return data as T;
+			}
+		}
+		return null;
+	}
+
 	public List<T> getTangibles<T>() where T : TangibleData
 	{
 		var list = new List<T>();

@@ -19,6 +19,10 @@ public class EGame : MonoBehaviour
 	EdgeOverworld overworld;
 	EdgeDynamicWorld mainMenuWorld;
 	PlayerEntity localPlayer;
+	UniversalPlaceables universalPlaceables = new UniversalPlaceables();
+	/// <summary>Runs the dialogue scripts and chat checks (NPCJS's functions are its globals).</summary>
+	public Jurassic.ScriptEngine javaEngine = GlobalHook.CreateScriptEngine();
+	NPCFactory npcFactory = new NPCFactory();
 
 	void Awake()
 	{
@@ -41,6 +45,7 @@ public class EGame : MonoBehaviour
 		}
 		overworld = EdgeOverworld.Load(file);
 		currentWorld = overworld;
+		LoadNPCs();
 		localPlayer = new PlayerEntity(overworld, true);
 		localPlayer.pos = overworld.spawnPoint;
 		overworld.addEntity(localPlayer);
@@ -54,6 +59,9 @@ public class EGame : MonoBehaviour
 		ThreadEvents.Run();
 		if(currentWorld != null && !gc.system.paused) {
 			currentWorld.update();
+		}
+		if(overworld != null && overworld.npcManager != null && !gc.system.paused) {
+			overworld.npcManager.Update();
 		}
 		if(UIManager.v != null) {
 			UIManager.OnUpdate();
@@ -87,6 +95,100 @@ public class EGame : MonoBehaviour
 		localPlayer = null;
 		currentWorld = mainMenuWorld;
 		Debug.Log("Exit to main menu");
+	}
+
+	public UniversalPlaceables GetUniversalPlaceables()
+	{
+		return universalPlaceables;
+	}
+
+	/// <summary>
+	/// Puts the entity with its feet at pos (a placeable's middle: it lands on the ground there) in
+	/// that world, whose placeables' OnDungeonPlayerEnter come first for a player entering a
+	/// dungeon; the local player's view follows it. Its velocity is kept only with keepVelocity;
+	/// playSound plays the teleport sound there.
+	/// </summary>
+	public void WarpEntity(Vector2 pos, Entity entity, EdgeDynamicWorld world, bool keepVelocity, bool playSound)
+	{
+		if(entity == null || world == null) {
+			return;
+		}
+		if(entity.currentWorld != world) {
+			EdgeAlternateWorld dungeon = world as EdgeAlternateWorld;
+			if(dungeon != null && dungeon.dungeonID != 0 && entity is PlayerEntity) {
+				foreach(Placeable placeable in world.placeableLayer.placeables.ToArray()) {
+					if(placeable.script != null) {
+						placeable.script.OnDungeonPlayerEnter((PlayerEntity)entity);
+					}
+				}
+			}
+			world.addEntity(entity);
+			if(entity is PlayerEntity && world is EdgeOverworld && !((EdgeOverworld)world).players.Contains((PlayerEntity)entity)) {
+				((EdgeOverworld)world).players.Add((PlayerEntity)entity);
+			}
+			if(entity == localPlayer) {
+				currentWorld = world;
+			}
+		}
+		entity.pos = new Vector2(pos.x, pos.y - entity.size.y);
+		if(!keepVelocity) {
+			entity.vel = Vector2.zero;
+		}
+		if(playSound) {
+			gc.system.sound.Play(database.getTangible<SoundData>("sound_teleport"), pos);
+		}
+	}
+
+	public NPCFactory getNPCFactory()
+	{
+		return npcFactory;
+	}
+
+	/// <summary>The NPCs' save: a file in the working folder named by the overworld.</summary>
+	string NPCSavePath
+	{
+		get { return overworld.name + ".npcs"; }
+	}
+
+	/// <summary>Gives the overworld its NPCManager, loads its save if there is one, and spawns the NPCs.</summary>
+	void LoadNPCs()
+	{
+		overworld.npcManager = new NPCManager();
+		if(System.IO.File.Exists(NPCSavePath)) {
+			using(var reader = new System.IO.BinaryReader(System.IO.File.OpenRead(NPCSavePath))) {
+				overworld.npcManager.Load(reader);
+			}
+		}
+		overworld.npcManager.Ready();
+	}
+
+	/// <summary>On quitting, the NPCs are saved (NPCManager.Flush).</summary>
+	void OnApplicationQuit()
+	{
+		if(overworld != null && overworld.npcManager != null && !gc.net.IsClient) {
+			using(var writer = new System.IO.BinaryWriter(System.IO.File.Create(NPCSavePath))) {
+				overworld.npcManager.Flush(writer);
+			}
+		}
+	}
+
+	CreatureFactory creatureFactory = new CreatureFactory();
+	Factory<string, StatusEffect> statusEffectFactory = new Factory<string, StatusEffect>("StatusEffects");
+	DeployableFactory deployableFactory = new DeployableFactory();
+
+	public CreatureFactory getCreatureFactory()
+	{
+		return creatureFactory;
+	}
+
+	public Factory<string, StatusEffect> getStatusEffectFactory()
+	{
+		return statusEffectFactory;
+	}
+
+	public DeployableFactory getDeployableFactory()
+	{
+		return deployableFactory;
 	}
 
 	public PlayerEntity getLocalPlayer()

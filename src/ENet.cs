@@ -38,6 +38,29 @@ public class ENet
 		chunk = null;
 	}
 
+	private readonly System.Collections.Generic.Dictionary<ushort, INetworkSubject> subjects = new System.Collections.Generic.Dictionary<ushort, INetworkSubject>();
+	private ushort nextSubjectID = 1;
+
+	/// <summary>Gives the subject the next network id (its info.uniqueID) and keeps it under that id.</summary>
+	public void RegisterSubject(INetworkSubject subject)
+	{
+		subject.info.uniqueID = nextSubjectID++;
+		subjects[subject.info.uniqueID] = subject;
+	}
+
+	/// <summary>The subject registered under that id, or null.</summary>
+	public INetworkSubject GetNetworkSubject(ushort id)
+	{
+		INetworkSubject subject;
+		return subjects.TryGetValue(id, out subject) ? subject : null;
+	}
+
+	/// <summary>A message with no type byte (a payload another message wraps, as Placeable.SendMessage does).</summary>
+	public NetOutgoingMessage CreateMessage()
+	{
+		return new NetOutgoingMessage();
+	}
+
 	public NetOutgoingMessage CreateMessage(byte type)
 	{
 		NetOutgoingMessage msg = new NetOutgoingMessage();

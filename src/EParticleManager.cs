@@ -164,9 +164,8 @@ public class EParticleManager {
         while (node != null) {
             EParticleEmitter e = node.Value;
             e.Update(dt);
-            // Emitters count their life down to exactly zero, not below, so this removal test
-            // never fires for them.
-            if (e.emitterLife < 0 && e.emitterLife != -1) {
+            // Emitters count their life down to exactly zero and then disable themselves.
+            if (e.emitterLife == 0 && !e.Enabled) {
                 // Take Next before Remove, because a removed node has its Next cleared.
                 LinkedListNode<EParticleEmitter> tmp = node.Next; // Preserve our next reference or we won't find it!
                 globalEmitters.Remove(node);
@@ -260,8 +259,8 @@ public class EParticleManager {
                 particle.drawBatched = true;
             }
 
-            // Expiry is compared against gc.system.Time, while movement uses Timer.time deltas.
-            if (particle.creationTime + particle.lifeTime < (float)gc.system.Time) {
+            // lifeTime is what is left of the particle's life.
+            if (particle.lifeTime < 0) {
                 // Take Next before Remove, because Remove clears the node's links.
                 LinkedListNode<EParticle> next = p.Next;
                 // The particle keeps its old fields when queued; CreateParticle and Init overwrite

@@ -6,6 +6,10 @@ using LitJson;
 public class EdgeAlternateWorld : EdgeDynamicWorld
 {
 	public AlternateWorldData worldData = new AlternateWorldData();
+	/// <summary>The dungeon this world is a room of (0: none), from the world file's "dungeonID".</summary>
+	public int dungeonID;
+	/// <summary>Which room of its dungeon it is ("roomID").</summary>
+	public int roomID;
 
 	public EdgeAlternateWorld()
 	{
@@ -18,5 +22,7 @@ public class EdgeAlternateWorld : EdgeDynamicWorld
 		bool flag;
 		if (TangibleData.getBoolean(json, "allowPIOS", out flag))
 			worldData.allowPIOS = flag;
+		TangibleData.getInt(json, "dungeonID", out dungeonID);
+		TangibleData.getInt(json, "roomID", out roomID);
 	}
 }

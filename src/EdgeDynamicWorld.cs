@@ -23,6 +23,14 @@ public class EdgeDynamicWorld : EdgeWorld
 	public EdgeMap map;
 	/// <summary>Effects shown in the world itself, drawn after the entities.</summary>
 	public EffectList spriteEffects = new EffectList();
+	public nLighting nLighting = new nLighting();
+	public PredefinedEventManager predefinedEventManager = new PredefinedEventManager();
+	public LaserManager laserManager = new LaserManager();
+	public EParticleManager overParticleManager;
+	/// <summary>Spawns the world file's creatures around players ("spawnRules", see CreatureSpawner).</summary>
+	public CreatureSpawner creatureSpawner;
+	/// <summary>Damage taken so far by tiles not yet broken, by GetPointHash (foreground positive, background negated).</summary>
+	private readonly Dictionary<int, int> tileDamage = new Dictionary<int, int>();
 
 	private TerrainRenderer foregroundRenderer;
 	private TerrainRenderer backgroundRenderer;
@@ -32,6 +40,7 @@ public class EdgeDynamicWorld : EdgeWorld
 
 	public EdgeDynamicWorld()
 	{
+		overParticleManager = new EParticleManager(this, 5000);
 		placeableLayer = new PlaceableLayer(this);
 		map = new EdgeMap(this, Biome.None);
 	}
@@ -61,6 +70,103 @@ public class EdgeDynamicWorld : EdgeWorld
 			entities.Add(e);
 	}
 
+	/// <summary>Builds the entity registered as Factory("Entities", entityType) with settings, puts it at x, y and adds it; null if none.</summary>
+	public override Entity spawnEntity(byte entityType, float x, float y, object settings)
+	{
+		Entity e = Factory.Create<Entity>("Entities", entityType.ToString(), settings);
+		if (e == null)
+			return null;
+		e.pos = new Vector2(x, y);
+		e.currentWorld = this;
+		addEntity(e);
+		return e;
+	}
+
+	/// <summary>Calls back for each entity whose box meets the w x h box from x, y (its top-left) until the callback returns false.</summary>
+	public void getEntitiesInAreaStep(float x, float y, float w, float h, Func<Entity, bool> callback)
+	{
+		foreach (Entity e in entities.ToArray())
+			if (!e._killed && e.currentWorld == this && e.Left < x + w && x < e.Right && e.Top < y + h && y < e.Bottom && !callback(e))
+				return;
+	}
+
+	/// <summary>Fills found with the entities (but ignore) whose centre is within range of centre, in the world's order, then a null; returns how many.</summary>
+	public int getEntitiesInRange(Vector2 centre, float range, Entity ignore, ref Entity[] found)
+	{
+		return FillHits(entities.FindAll(e => e != ignore && !e._killed && (e.Center - centre).sqrMagnitude <= range * range), ref found);
+	}
+
+	/// <summary>Fills found with the entities (but ignore) whose box the segment from x, y along dx, dy crosses before a solid tile, nearest first, then a null; returns how many.</summary>
+	public int raycastEntities(float x, float y, float dx, float dy, Entity ignore, ref Entity[] found)
+	{
+		float reach, length = (float)Math.Sqrt(dx * dx + dy * dy);
+		Point tile;
+		if (!collisionMap.raycastCollision(x, y, dx, dy, out reach, out tile, CollisionType.None))
+			reach = 1f;
+		var hits = new List<KeyValuePair<float, Entity>>();
+		int steps = Math.Max(1, (int)Math.Ceiling(length * reach * 4));
+		foreach (Entity e in entities)
+			for (int i = 0; e != ignore && !e._killed && i <= steps; i++)
+			{
+				float t = reach * i / steps, px = x + dx * t, py = y + dy * t;
+				if (px >= e.Left && px <= e.Right && py >= e.Top && py <= e.Bottom)
+				{
+					hits.Add(new KeyValuePair<float, Entity>(t, e));
+					break;
+				}
+			}
+		hits.Sort((a, b) => a.Key.CompareTo(b.Key));
+		return FillHits(hits.ConvertAll(h => h.Value), ref found);
+	}
+
+	private static int FillHits(List<Entity> hits, ref Entity[] found)
+	{
+		int n = Math.Min(hits.Count, found.Length - 1);
+		for (int i = 0; i < n; i++)
+			found[i] = hits[i];
+		found[n] = null;
+		return n;
+	}
+
+	/// <summary>Takes the entity out of this world at once, during an update too.</summary>
+	public void forceRemoveEntity(Entity e)
+	{
+		removeEntity(e);
+		if (e.currentWorld == this)
+			e.currentWorld = null;
+	}
+
+	/// <summary>
+	/// Damages the tile at x, y of the foreground (or background): an editable tile breaks once its
+	/// damage reaches its TileData health (100 without data), leaving its loot item when loot is
+	/// set. Returns true when it broke.
+	/// </summary>
+	public bool DoDamageTile(bool foregroundLayer, TileDamageType type, bool loot, int damage, int x, int y, bool notify, bool debris = true)
+	{
+		TerrainType t = foregroundLayer ? GetForeground(x, y) : GetBackground(x, y);
+		if (!TileRules.IsEditable(t) || damage <= 0 || x < 0 || y < 0)
+			return false;
+		TileData data = null;
+		Database db = EGame.i != null ? EGame.i.getDatabase() : null;
+		if (db != null)
+			data = db.getTangibles<TileData>().Find(d => d.tileType == t);
+		int key = GetPointHash((ushort)x, (ushort)y) * (foregroundLayer ? 1 : -1), taken;
+		tileDamage.TryGetValue(key, out taken);
+		if (taken + damage < (data != null ? data.health : 100))
+		{
+			tileDamage[key] = taken + damage;
+			return false;
+		}
+		tileDamage.Remove(key);
+		if (foregroundLayer)
+			SetForeground(x, y, TerrainType.Empty);
+		else
+			SetBackground(x, y, TerrainType.Empty);
+		if (loot && data != null && data.loot != null)
+			WorldItem.CreateWorldItem(x + 0.5f, y + 0.5f, this, new Item { TangibleGUID = data.loot, Charges = 1 });
+		return true;
+	}
+
 	/// <summary>Takes the entity out of this world at once.</summary>
 	public virtual void removeEntity(Entity e)
 	{
@@ -80,6 +186,7 @@ public class EdgeDynamicWorld : EdgeWorld
 			if (e._killed || e.currentWorld != this)
 				continue;
 			e.update();
+			e.statusEffects.Update();
 			if (e._killed || e.currentWorld != this)
 				continue;
 			e.fixedUpdate();
@@ -93,6 +200,9 @@ public class EdgeDynamicWorld : EdgeWorld
 		foreach (Placeable p in placeableLayer.placeables.ToArray())
 			p.update();
 		spriteEffects.update();
+		overParticleManager.Update();
+		if (creatureSpawner != null)
+			creatureSpawner.Update();
 	}
 
 	/// <summary>
@@ -128,7 +238,24 @@ public class EdgeDynamicWorld : EdgeWorld
 		foreach (Entity e in entities.ToArray())
 			if (!e._killed)
 				e.draw();
+		foreach (Placeable p in placeableLayer.placeables)
+			p.lastDraw();
+		laserManager.draw();
+		overParticleManager.Draw(cellX * ViewCell - ViewRange, cellY * ViewCell - ViewRange, 2 * ViewRange, 2 * ViewRange);
 		spriteEffects.draw(0f, 0f);
+	}
+
+	/// <summary>Calls back once for each placeable covering a tile of the width x height box from (x, y).</summary>
+	public void GetPlaceablesInAreaStep(int x, int y, int width, int height, Action<Placeable> callback)
+	{
+		var seen = new HashSet<Placeable>();
+		for (int dy = 0; dy < height; dy++)
+			for (int dx = 0; dx < width; dx++)
+			{
+				Placeable p = placeableLayer.GetPlaceable(x + dx, y + dy);
+				if (p != null && seen.Add(p))
+					callback(p);
+			}
 	}
 
 	/// <summary>The foreground renderer (null until the first draw).</summary>
@@ -146,7 +273,7 @@ public class EdgeDynamicWorld : EdgeWorld
 	///   "spawn": [10, 20], "biome": "Grassland", "allowJetpacks": true, "allowDropItems": true,
 	///   "legend": { ".": "Empty", "#": "Dirt", "S": "Stone", "W": "Wall", "=": "Platform" },
 	///   "foreground": [ "....", "####" ], "background": [ ... ],
-	///   "placeables": [ { "guid": "chest_small", "x": 14, "y": 22 } ],
+	///   "placeables": [ { "guid": "chest_small", "x": 14, "y": 22 } ],   (see LoadPlaceable)
 	///   "items": [ { "guid": "ORE_COPPER", "charges": 3, "x": 12, "y": 22 } ] }
 	/// </code>
 	/// kind (dynamic, overworld or alternate) picks the class. Rows are y = 0 downward; each
@@ -239,34 +366,18 @@ public class EdgeDynamicWorld : EdgeWorld
 		else
 			spawnPoint = new Vector2(width / 2f, 0f);
 
+		if (Field(json, "spawnRules") != null)
+			creatureSpawner = new CreatureSpawner(this, json);
 		placeableLayer = new PlaceableLayer(this);
 		JsonData list = Field(json, "placeables");
-		if (list != null && list.IsArray)
-		{
-			for (int i = 0; i < list.Count; i++)
-			{
-				JsonData entry = list[i];
-				string guid;
-				int x, y;
-				TangibleData.getString(entry, "guid", out guid);
-				TangibleData.getInt(entry, "x", out x);
-				TangibleData.getInt(entry, "y", out y);
-				PlaceableData data = database != null ? database.getTangible<PlaceableData>(guid) : null;
-				if (data == null)
-				{
-					Debug.LogError("World " + worldID + ": no placeable data " + guid);
-					continue;
-				}
-				Placeable placeable = placeableLayer.AddPlaceable(data, x, y);
-				if (placeable == null)
-				{
-					Debug.LogError("World " + worldID + ": no room for " + guid + " at " + x + ", " + y);
-					continue;
-				}
-				if (TangibleData.getString(entry, "name", out text))
-					placeable.NameTag = text;
-			}
-		}
+		var loaded = new List<Placeable>();
+		for (int i = 0; list != null && list.IsArray && i < list.Count; i++)
+			loaded.Add(LoadPlaceable(list[i], database));
+		for (int i = 0; i < loaded.Count; i++)
+			LinkPlaceable(list[i], loaded[i], loaded);
+		foreach (Placeable p in loaded)
+			if (p != null && p.script != null)
+				p.script.OnWorldReady();
 
 		list = Field(json, "items");
 		if (list != null && list.IsArray)
@@ -291,6 +402,86 @@ public class EdgeDynamicWorld : EdgeWorld
 				item.Charges = charges;
 				WorldItem.CreateWorldItem(x + 0.5f, y + 0.5f, this, item);
 			}
+		}
+
+		// "creatures": [ { "guid": GUID, "x": 20, "y": 10 } ]: a creature standing on tile x, y (its feet at the tile's bottom).
+		list = Field(json, "creatures");
+		for (int i = 0; list != null && list.IsArray && i < list.Count; i++)
+		{
+			string guid;
+			int x, y;
+			TangibleData.getString(list[i], "guid", out guid);
+			TangibleData.getInt(list[i], "x", out x);
+			TangibleData.getInt(list[i], "y", out y);
+			CreatureData data = database != null ? database.getTangible<CreatureData>(guid) : null;
+			if (data == null)
+				Debug.LogError("World " + worldID + ": no creature data " + guid);
+			else
+				new CreatureFactory().Create(data, this, x + 0.5f, y + 1 - data.size.y, false);
+		}
+	}
+
+	/// <summary>
+	/// A placeable entry of a world file: "guid", its top-left tile "x", "y", and optionally "name"
+	/// (its name tag), "tag" (for scripts to find it), "customData" (an object, as saved: an
+	/// object with "guid" and "charges" in it is an item; its script's OnPostLoad reads it), "powered" (its power node's saved state) and "links" (see
+	/// LinkPlaceable). Null when it can't be placed.
+	/// </summary>
+	private Placeable LoadPlaceable(JsonData entry, Database database)
+	{
+		string guid, text;
+		int x, y;
+		TangibleData.getString(entry, "guid", out guid);
+		TangibleData.getInt(entry, "x", out x);
+		TangibleData.getInt(entry, "y", out y);
+		PlaceableData data = database != null ? database.getTangible<PlaceableData>(guid) : null;
+		if (data == null)
+		{
+			Debug.LogError("World " + worldID + ": no placeable data " + guid);
+			return null;
+		}
+		Placeable placeable = placeableLayer.AddPlaceable(data, x, y);
+		if (placeable == null)
+		{
+			Debug.LogError("World " + worldID + ": no room for " + guid + " at " + x + ", " + y);
+			return null;
+		}
+		if (TangibleData.getString(entry, "name", out text))
+			placeable.NameTag = text;
+		TangibleData.getString(entry, "tag", out placeable.tag);
+		JsonData custom = Field(entry, "customData");
+		if (custom != null && custom.IsObject)
+			foreach (string key in custom.Keys)
+				placeable.customData.set(key, custom[key].IsObject ? new Item { TangibleGUID = (string)custom[key]["guid"], Charges = (int)custom[key]["charges"] } : custom[key].IsString ? (object)(string)custom[key] : custom[key].IsBoolean ? (object)(bool)custom[key] : (object)double.Parse(custom[key].ToJson(), System.Globalization.CultureInfo.InvariantCulture));
+		bool on;
+		if (TangibleData.getBoolean(entry, "powered", out on))
+			placeable.SetPowered(on);
+		if (placeable.powerNode != null && placeable.powerNode.behaviour != null)
+			placeable.powerNode.behaviour.OnLoaded(placeable.powerNode);
+		if (placeable.script != null)
+			placeable.script.OnPostLoad();
+		return placeable;
+	}
+
+	/// <summary>
+	/// "links": [ { "output": NAME, "to": INDEX, "input": NAME } ] wires an output of the entry's
+	/// power node to an input of the node of the world file's INDEX'th placeable (from 0).
+	/// </summary>
+	private void LinkPlaceable(JsonData entry, Placeable placeable, List<Placeable> loaded)
+	{
+		JsonData links = Field(entry, "links");
+		for (int i = 0; placeable != null && links != null && links.IsArray && i < links.Count; i++)
+		{
+			string output, input;
+			int to;
+			TangibleData.getString(links[i], "output", out output);
+			TangibleData.getString(links[i], "input", out input);
+			TangibleData.getInt(links[i], "to", out to);
+			Placeable target = to >= 0 && to < loaded.Count ? loaded[to] : null;
+			if (placeable.powerNode == null || target == null || target.powerNode == null || output == null || input == null)
+				Debug.LogError("World " + worldID + ": bad link from " + placeable);
+			else
+				placeable.powerNode.Link(output, target.powerNode, input);
 		}
 	}
 

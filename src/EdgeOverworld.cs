@@ -14,6 +14,12 @@ public class EdgeOverworld : EdgeDynamicWorld
 	/// <summary>The quarter-hour of the day at game time 0.</summary>
 	public int startQuarterHour = 24;
 
+	/// <summary>Its NPCs (EGame makes it once the world is loaded).</summary>
+	public NPCManager npcManager;
+	public DungeonManager dungeonManager = new DungeonManager();
+	/// <summary>The schematics the whole colony has learnt (the world file's "globalSchematics" GUIDs).</summary>
+	public List<SchematicData> globalSchematics = new List<SchematicData>();
+
 	public EdgeOverworld()
 	{
 	}
@@ -29,6 +35,17 @@ public class EdgeOverworld : EdgeDynamicWorld
 		EdgeOverworld world = new EdgeOverworld();
 		world.LoadJson(ReadWorldFile(path), database);
 		return world;
+	}
+
+	public override void LoadJson(LitJson.JsonData json, Database database)
+	{
+		base.LoadJson(json, database);
+		for (int i = 0; json.ContainsKey("globalSchematics") && i < json["globalSchematics"].Count; i++)
+		{
+			SchematicData schematic = database != null ? database.getTangible<SchematicData>((string)json["globalSchematics"][i]) : null;
+			if (schematic != null)
+				globalSchematics.Add(schematic);
+		}
 	}
 
 	/// <summary>A player leaving the world leaves players too.</summary>

@@ -3,9 +3,8 @@
 /// [y, x] ushort arrays (y grows downward). Points outside the world read as Empty and ignore
 /// writes.
 /// </summary>
-public class EdgeWorld
+public class EdgeWorld : World
 {
-	public int worldID;
 	public string name = "";
 	public int width;
 	public int height;

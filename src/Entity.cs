@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -36,6 +37,27 @@ public class Entity : EoSEntity
 
 	public EdgeDynamicWorld currentWorld;
 
+	// Scripted entities (creatures, projectiles, pawns): their data, how they are drawn and hit.
+	public TangibleData data;
+	/// <summary>Where the sprite is drawn from pos.</summary>
+	public Vector2 offset;
+	/// <summary>The maxVel a slow saved, to be put back (zero: not slowed; SlowTower).</summary>
+	public Vector2 oldMaxVel;
+	public Animation currentAnim;
+	public Dictionary<string, Animation> anims = new Dictionary<string, Animation>();
+	public EffectList effects = new EffectList();
+	public bool ignoreDamage, useNaviator, continuousCollision, useBossHealthBar, visible = true;
+	/// <summary>A blocked axis's speed flips and scales by bounciness when faster than minBouceVelocity.</summary>
+	public float bounciness, minBouceVelocity;
+	/// <summary>How far around its box an entity meets others (nearEntities, contact).</summary>
+	public float nearEntityRange = 2f;
+	public List<Entity> nearEntities = new List<Entity>();
+	public CollisionType mask, checkAgaints, placeableCollides;
+	public Collides collides;
+	public Color color = Color.white;
+	/// <summary>The last physics step's terrain contact.</summary>
+	private TraceResult trace = new TraceResult();
+
 	/// <summary>The same world as currentWorld.</summary>
 	public EdgeDynamicWorld EOSWorld
 	{
@@ -68,6 +90,52 @@ public class Entity : EoSEntity
 		_killed = true;
 	}
 
+	/// <summary>The physics step hit a tile (trace.collision tells the axes, trace.tile the tile).</summary>
+	public virtual void collideTerrain(TraceResult trace)
+	{
+	}
+
+	/// <summary>After each physics step: collideTerrain when a tile was hit.</summary>
+	protected virtual void afterStep(TraceResult trace)
+	{
+		if (trace.collision.x || trace.collision.y)
+			collideTerrain(trace);
+	}
+
+	/// <summary>Damage unless ignoreDamage or dead.</summary>
+	public override void receiveDamage(DamageType type, int amount, Entity from, DamageInfo info = DamageInfo.None, bool notify = true)
+	{
+		if (!ignoreDamage && !_killed)
+			_receiveDamage(type, amount, from);
+	}
+
+	/// <summary>Takes amount off health; at 0 the entity is murdered by from.</summary>
+	public virtual void _receiveDamage(DamageType type, int amount, Entity from)
+	{
+		if (_killed || amount <= 0)
+			return;
+		health = Math.Max(0, health - amount);
+		if (health == 0)
+			murdered(from);
+	}
+
+	/// <summary>Health ran out: the entity dies.</summary>
+	public virtual void murdered(Entity murderer)
+	{
+		kill();
+	}
+
+	public override void receiveHeal(int amount, Entity from)
+	{
+		if (!_killed && amount > 0)
+			health = Math.Min(maxHealth, health + amount);
+	}
+
+	public override bool IsTargetable()
+	{
+		return !_killed && currentWorld != null;
+	}
+
 	/// <summary>
 	/// Moves the entity by dt seconds. ignorePhysics skips the step; ignoreTerrain moves freely.
 	/// </summary>
@@ -80,7 +148,10 @@ public class Entity : EoSEntity
 		{
 			float step = Math.Min(dt, MaxStep);
 			dt -= step;
+			trace.collision = new TraceResult.Axes();
 			Step(step);
+			trace.pos = pos;
+			afterStep(trace);
 		}
 	}
 
@@ -144,7 +215,7 @@ public class Entity : EoSEntity
 					if (SolidAt(c, r))
 					{
 						pos.x = c - half;
-						vel.x = 0f;
+						vel.x = Hit(c, r, vel.x, true);
 						return;
 					}
 				}
@@ -161,7 +232,7 @@ public class Entity : EoSEntity
 					if (SolidAt(c, r))
 					{
 						pos.x = c + 1 + half;
-						vel.x = 0f;
+						vel.x = Hit(c, r, vel.x, true);
 						return;
 					}
 				}
@@ -189,7 +260,7 @@ public class Entity : EoSEntity
 					if (FloorAt(c, r))
 					{
 						SetBottom(r);
-						vel.y = 0f;
+						vel.y = Hit(c, r, vel.y, false);
 						return true;
 					}
 				}
@@ -205,13 +276,24 @@ public class Entity : EoSEntity
 				if (SolidAt(c, r))
 				{
 					pos.y = r + 1;
-					vel.y = 0f;
+					vel.y = Hit(c, r, vel.y, false);
 					return false;
 				}
 			}
 		}
 		pos.y += dy;
 		return false;
+	}
+
+	/// <summary>Notes the tile hit on one axis; the speed left on it (0, or bounced).</summary>
+	private float Hit(int c, int r, float speed, bool xAxis)
+	{
+		if (xAxis)
+			trace.collision.x = true;
+		else
+			trace.collision.y = true;
+		trace.tile = new Point(c, r);
+		return bounciness > 0f && Math.Abs(speed) > minBouceVelocity ? -speed * bounciness : 0f;
 	}
 
 	/// <summary>

@@ -4,7 +4,8 @@ using System.Reflection;
 
 /// <summary>
 /// Builds the classes registered with [FactoryAttribute(category, name)], through a compiled
-/// constructor call (ActivatorFactory) chosen by the number of arguments.
+/// constructor call (ActivatorFactory) chosen by the number of arguments. Names match ignoring case
+/// (data names "ItemProcessor" for the script registered as "itemProcessor").
 /// </summary>
 public class Factory
 {
@@ -15,7 +16,7 @@ public class Factory
 	{
 		get {
 			if(types == null) {
-				types = new Dictionary<string, Type>();
+				types = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
 				foreach(Type type in typeof(Factory).Assembly.GetTypes()) {
 					foreach(FactoryAttribute attribute in type.GetCustomAttributes<FactoryAttribute>(false)) {
 						types[attribute.category + "/" + attribute.name] = type;

@@ -11,6 +11,7 @@ public class Image
 	public int height;
 	public bool loaded;
 	public Material material;
+	public string shader;
 
 	public Image()
 	{
@@ -22,6 +23,22 @@ public class Image
 		this.path = path;
 		if (material != null)
 			material.name = path;
+	}
+
+	/// <summary>An image drawn with that shader.</summary>
+	public Image(string path, string shader) : this(path)
+	{
+		this.shader = shader;
+	}
+
+	/// <summary>Draws the frame'th cell of the sheet (images draw nothing in this build).</summary>
+	public void drawTile(float x, float y, int frame, int cellWidth, int cellHeight, float pivotX, float pivotY, bool flipX, bool flipY, float angle, float scale)
+	{
+	}
+
+	/// <summary>Draws the whole image (images draw nothing in this build).</summary>
+	public void draw(float x, float y, float pivotX, float pivotY, float scale)
+	{
 	}
 
 	public Image(string path, int width, int height) : this(path)

@@ -7,4 +7,28 @@ public class Inventory : Sack
 	public Inventory() : base(SlotInfo.inventorySlots.Length)
 	{
 	}
+
+	/// <summary>The charges of that GUID in the places in use.</summary>
+	public int getTotal(string guid)
+	{
+		return CountOf(new Item { TangibleGUID = guid });
+	}
+
+	/// <summary>Takes that many charges of the GUID, from the first places on; false, with nothing taken, when there are fewer.</summary>
+	public bool RemoveCharge(string guid, int count)
+	{
+		if (getTotal(guid) < count)
+			return false;
+		for (int i = 0; i < System.Math.Min(activeCount, Count) && count > 0; i++)
+		{
+			if (items[i].isEmpty() || items[i].TangibleGUID != guid || items[i].serialID != 0)
+				continue;
+			int take = System.Math.Min(count, items[i].Charges);
+			items[i].Charges -= take;
+			count -= take;
+			if (items[i].Charges <= 0)
+				items[i].Empty(true);
+		}
+		return true;
+	}
 }

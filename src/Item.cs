@@ -14,6 +14,14 @@ public class Item
 	/// <summary>Tells apart single items of one kind that carry their own data; 0 for plain stacks.</summary>
 	public ulong serialID;
 	public CustomData customData = new CustomData();
+	/// <summary>Its own tint (a recombined cell's).</summary>
+	public UnityEngine.Color32 color = new UnityEngine.Color32(255, 255, 255, 255);
+
+	/// <summary>A new empty item (each use is its own object, as items are filled in place).</summary>
+	public static Item ItemEmpty
+	{
+		get { return new Item { charges = 0 }; }
+	}
 
 	private int charges = 1;
 	private List<ItemSlot> slots;
@@ -44,6 +52,12 @@ public class Item
 		}
 	}
 
+	/// <summary>A single item with data of its own (a serial), which never stacks.</summary>
+	public bool Unique
+	{
+		get { return serialID != 0; }
+	}
+
 	/// <summary>No GUID or no charges left.</summary>
 	public bool isEmpty()
 	{
@@ -59,6 +73,7 @@ public class Item
 		TangibleGUID = null;
 		name = null;
 		serialID = 0;
+		color = new UnityEngine.Color32(255, 255, 255, 255);
 		charges = 0;
 		customData = new CustomData();
 		if (returnToInventory)
@@ -93,6 +108,7 @@ public class Item
 		TangibleGUID = other.TangibleGUID;
 		name = other.name;
 		serialID = other.serialID;
+		color = other.color;
 		charges = other.charges;
 		customData = new CustomData();
 		if (other.customData != null)

@@ -48,6 +48,12 @@ public class ItemFeeder : PlaceableScript
         }
     }
 
+    /// <summary>The input saved with it: customData inputResource, inputGUID, chargesRequired.</summary>
+    public override void OnPostLoad()
+    {
+        SetInput(placeable.customData.getString("inputResource", string.Empty), placeable.customData.getString("inputGUID", string.Empty), (int)placeable.customData.getFloat("chargesRequired", 0));
+    }
+
     public void SetInput(string resource, string guid, int charges)
     {
         inputResource = resource;
@@ -73,7 +79,7 @@ public class ItemFeeder : PlaceableScript
         //check for against resource type
         string sourceresourceTypes = string.Empty;
         
-        if (inputResource != string.Empty)
+        if (inputResource != string.Empty && source.Item.getTangibleData().resourceTypes.Length > 0)
         {
             for (int i = 0; i < source.Item.getTangibleData().resourceTypes.Length; i++)
             {

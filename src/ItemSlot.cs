@@ -17,7 +17,7 @@ public class ItemSlot
 	public Sack sack;
 	/// <summary>Shown faded: a toolbar entry whose item has run out.</summary>
 	public bool halfAlpha;
-	/// <summary>An extra check of drops onto or from this slot (null: none).</summary>
+	/// <summary>An extra check of drops onto this slot (null: none).</summary>
 	public ValidTransfer validTransfer;
 
 	private Item item = new Item();
@@ -78,6 +78,24 @@ public class ItemSlot
 	{
 		List<ItemSlot> list;
 		return slotsByGameSlot.TryGetValue(gameSlot, out list) ? list : null;
+	}
+
+	/// <summary>Points every slot of that GameSlot at the item (a machine's own slots).</summary>
+	public static void SetSlotsItem(GameSlot gameSlot, Item item)
+	{
+		List<ItemSlot> list = GetSlots(gameSlot);
+		if (list != null)
+			foreach (ItemSlot slot in list)
+				slot.SetItem(item);
+	}
+
+	/// <summary>Sets the drop check of every slot of that GameSlot.</summary>
+	public static void SetSlotsValidateTransfer(GameSlot gameSlot, ValidTransfer validTransfer)
+	{
+		List<ItemSlot> list = GetSlots(gameSlot);
+		if (list != null)
+			foreach (ItemSlot slot in list)
+				slot.validTransfer = validTransfer;
 	}
 
 	/// <summary>Forgets every slot (the page reloads; Bind makes them again).</summary>
@@ -141,8 +159,7 @@ public class ItemSlot
 			source.RefreshIcon();
 			return;
 		}
-		if ((target.validTransfer != null && !target.validTransfer(source, target)) ||
-			(source.validTransfer != null && !source.validTransfer(source, target)))
+		if (target.validTransfer != null && !target.validTransfer(source, target))
 		{
 			source.RefreshIcon();
 			return;

@@ -158,8 +158,11 @@ public class MatrixProcessor : PlaceableScript
             itemResources += source.Item.getTangibleData().resourceTypes[i] + "/";
         }
 
-        // This Substring throws when the item has no resource types, because the joined string is
-        // then empty.
+        // An item with no resource types fits no recipe.
+        if(itemResources == string.Empty)
+        {
+            return false;
+        }
         itemResources = itemResources.Substring(0,itemResources.Length-1);
         for(int i = 0; i < matrixProcessorData.matrixRecipes.Length; i ++)
         {
@@ -587,7 +590,7 @@ public class MatrixProcessor : PlaceableScript
                 inputItem5.Empty(true);
             }
         }
-        outputItem.Set(new Item { TangibleGUID = currentOutputGUID, Charges = numMade }, false);
+        outputItem.Set(new Item { TangibleGUID = currentOutputGUID, Charges = numMade }, true);
         gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>("2888dd324ce2f3"), placeable.GetPosition());
         animTimer.reset();
     }
@@ -668,7 +671,7 @@ public class MatrixProcessor : PlaceableScript
         // chosen slot.
         inv.RemoveCharge(takenItem.TangibleGUID, takeAmount);
         // Set replaces whatever the slot held before, without giving it back.
-        inputItem1.Set(takenItem, false);
+        inputItem1.Set(takenItem, true);
 
         if(matrixProcessorData.matrixRecipes[0].inputResource2 != "BLANK")
         {
@@ -691,7 +694,7 @@ public class MatrixProcessor : PlaceableScript
             Item takenItem2 = inv[itemsMatchingCriteria[maxMatch].slot].Copy();
             takenItem2.Charges = takeAmount;
             inv.RemoveCharge(takenItem2.TangibleGUID, takeAmount);
-            inputItem2.Set(takenItem2, false);
+            inputItem2.Set(takenItem2, true);
         }
 
         if(matrixProcessorData.matrixRecipes[0].inputResource3 != "BLANK")
@@ -715,7 +718,7 @@ public class MatrixProcessor : PlaceableScript
             Item takenItem3 = inv[itemsMatchingCriteria[maxMatch].slot].Copy();
             takenItem3.Charges = takeAmount;
             inv.RemoveCharge(takenItem3.TangibleGUID, takeAmount);
-            inputItem3.Set(takenItem3, false);
+            inputItem3.Set(takenItem3, true);
         }
     }
 

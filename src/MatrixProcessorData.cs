@@ -43,7 +43,7 @@ public class MatrixProcessorData : PlaceableData
         TangibleData.getString(json, "loopSound", out loopSound);
 
         // combination array
-        if (json.Contains("matrixRecipes") && json["matrixRecipes"].IsArray)
+        if (json.ContainsKey("matrixRecipes") && json["matrixRecipes"].IsArray)
         {
             matrixRecipes = new MatrixRecipe[json["matrixRecipes"].Count];
             JsonData matrixRecipesJson = json["matrixRecipes"];
@@ -85,7 +85,7 @@ public class MatrixProcessorData : PlaceableData
         }
 		
 		// Allowed biomes
-		if (json.Contains("allowedBiomes") && json["allowedBiomes"].IsArray)
+		if (json.ContainsKey("allowedBiomes") && json["allowedBiomes"].IsArray)
 		{
 			allowedBiomes = new Biome[json["allowedBiomes"].Count];
 			for (int i = 0; i < allowedBiomes.Length; i++)

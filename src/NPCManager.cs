@@ -136,6 +136,13 @@ public class NPCManager : INetworkSubject
             NPC npc = EGame.i.getNPCFactory().Create(EGame.i.getDatabase().getTangible<NPCData>("merchant_fineous"), overworld, 0, 0);
             RegisterNPC(npc);
         }
+
+        // Each other NPC whose anchor stands in the overworld is spawned there.
+        foreach( NPCData data in EGame.i.getDatabase().getTangibles<NPCData>() )
+        {
+            if( !activeRegisteredNPCs.ContainsKey(data.guid) && data.anchorPlaceableGUID != string.Empty && overworld.placeableLayer.GetPlaceables(data.anchorPlaceableGUID).Count > 0 )
+            { RegisterNPC( EGame.i.getNPCFactory().Create(data, overworld, 0, 0) ); }
+        }
     }
 
     private void AnchorNPC(NPC npc)
@@ -145,7 +152,9 @@ public class NPCManager : INetworkSubject
         Placeable anchor = null;
 
         // With no placed anchor of the right kind, the NPC falls back to the master pod's
-        // placeable.
+        // placeable; in a world with no pod either, it stays where it was made.
+        if( anchors.Count == 0 && EGame.i.GetMasterPod() == null )
+        { return; }
         if( anchors.Count == 0 )
         { anchor = EGame.i.GetMasterPod().placeable; }
         else

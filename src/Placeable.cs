@@ -20,6 +20,16 @@ public class Placeable
 	public EffectList effects = new EffectList();
 	public CustomData customData = new CustomData();
 	public bool IsDisabled;
+	/// <summary>The name the world file gives it for scripts to find (PlaceableLayer.getPlaceableByTag).</summary>
+	public string tag;
+	/// <summary>The PIOS node its data's powerNodeGUID names (null: it needs no power).</summary>
+	public PIOSNode powerNode;
+	/// <summary>The animations its data names, and the one shown.</summary>
+	public System.Collections.Generic.Dictionary<string, Animation> animations = new System.Collections.Generic.Dictionary<string, Animation>();
+	public Animation currentAnimation;
+	private bool powered = true;
+	private bool awake;
+	private double sleptAt;
 
 	public Placeable(EdgeDynamicWorld world, PlaceableData data, int x, int y)
 	{
@@ -33,6 +43,15 @@ public class Placeable
 		for (int dy = 0; dy < h; dy++)
 			for (int dx = 0; dx < w; dx++)
 				area[dy * w + dx] = new Point(x + dx, y + dy);
+		foreach (string name in data.animations)
+			animations[name] = new Animation(new AnimationSheet(data.guid + "/" + name, w * 32, h * 32, "center"), 0.11f, null, true);
+		foreach (Animation first in animations.Values)
+		{
+			currentAnimation = first;
+			break;
+		}
+		if (!string.IsNullOrEmpty(data.powerNodeGUID))
+			powerNode = new PIOSNode(this, data.powerNodeGUID);
 		if (!string.IsNullOrEmpty(data.placeableScript))
 		{
 			script = Factory.Create<PlaceableScript>("Placeables", data.placeableScript);
@@ -91,10 +110,54 @@ public class Placeable
 		Activate(activator);
 	}
 
-	/// <summary>Placeables need no power in this build.</summary>
+	/// <summary>Its power node's state; one without a node is powered unless SetPowered(false) cut it.</summary>
 	public bool IsPowered()
 	{
-		return true;
+		return powerNode != null ? powerNode.Powered : powered;
+	}
+
+	/// <summary>Placeables are the players' (faction 1).</summary>
+	public int GetFactionID()
+	{
+		return 1;
+	}
+
+	/// <summary>Blocks the way: one with the "solid" property while unpowered (a shut gate).</summary>
+	public bool Solid
+	{
+		get { return data.HasProperty("solid") && !IsPowered(); }
+	}
+
+	/// <summary>Damage adds up in customData "damage"; at the data's customData "health" (none: it can't be hurt) the placeable is removed.</summary>
+	public void receiveDamage(DamageType type, int amount, Entity from, bool notify)
+	{
+		float health = data.GetCustomFloat("health");
+		if (health <= 0f || amount <= 0)
+			return;
+		float damage = customData.getFloat("damage", 0f) + amount;
+		customData.set("damage", damage);
+		if (damage >= health)
+			world.placeableLayer.DelayedRemovedPlaceable(this);
+	}
+
+	public void SetPowered(bool on)
+	{
+		if (powerNode != null)
+			powerNode.SetPowered(on);
+		else
+			powered = on;
+	}
+
+	public void OnPredefinedEventActivate(PredefinedEvent evt)
+	{
+		if (script != null)
+			script.OnPredefinedEventActivate(evt);
+	}
+
+	public void OnPredefinedEventDeactivate(PredefinedEvent evt)
+	{
+		if (script != null)
+			script.OnPredefinedEventDeactivate(evt);
 	}
 
 	/// <summary>A message from the placeable's UI page.</summary>
@@ -112,17 +175,54 @@ public class Placeable
 	{
 	}
 
-	/// <summary>Each frame: advances the effects, then the script's OnUpdate.</summary>
+	/// <summary>
+	/// Each frame: advances the effects and animation, wakes the script when a player comes within
+	/// EdgeDynamicWorld.ViewRange (Sleep when none is), then OnUpdate, and OnVisibleUpdate while
+	/// the local player's view holds it.
+	/// </summary>
 	public void update()
 	{
 		effects.update();
-		if (script != null)
-			script.OnUpdate();
+		if (currentAnimation != null)
+			currentAnimation.update();
+		if (script == null)
+			return;
+		bool near = false;
+		foreach (Entity e in world.entities)
+			if (e is PlayerEntity && !e._killed && Mathf.Abs(e.pos.x - Middle.x) <= EdgeDynamicWorld.ViewRange && Mathf.Abs(e.pos.y - Middle.y) <= EdgeDynamicWorld.ViewRange)
+				near = true;
+		if (near != awake)
+		{
+			awake = near;
+			double now = gc.system != null ? gc.system.Time : 0.0;
+			if (near)
+				script.Wake((float)(now - sleptAt));
+			else
+			{
+				sleptAt = now;
+				script.Sleep();
+			}
+		}
+		script.OnUpdate();
+		PlayerEntity local = EGame.i != null ? EGame.i.getLocalPlayer() : null;
+		if (local != null && local.currentWorld == world && Mathf.Abs(local.pos.x - Middle.x) <= EdgeDynamicWorld.ViewRange && Mathf.Abs(local.pos.y - Middle.y) <= EdgeDynamicWorld.ViewRange)
+			script.OnVisibleUpdate();
 	}
 
 	public void draw()
 	{
+		if (currentAnimation != null)
+			currentAnimation.draw(area[0].x, area[0].y, Color.white);
 		effects.draw(area[0].x, area[0].y);
+		if (script != null)
+			script.OnDraw();
+	}
+
+	/// <summary>Drawn after the world's entities.</summary>
+	public void lastDraw()
+	{
+		if (script != null)
+			script.OnLastDraw();
 	}
 
 	public override string ToString()

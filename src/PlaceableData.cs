@@ -16,6 +16,10 @@ public class PlaceableData : TangibleData
 	public bool recoverable = true;
 	public bool needUpdate;
 	public string[] properties = new string[0];
+	/// <summary>The tangible of its PIOS power node (empty: it needs no power).</summary>
+	public string powerNodeGUID = string.Empty;
+	/// <summary>The names of its animations (Placeable.animations).</summary>
+	public string[] animations = new string[0];
 
 	public PlaceableData(JsonData data) : base(data)
 	{
@@ -32,6 +36,14 @@ public class PlaceableData : TangibleData
 		if(getString(data, "properties", out list)) {
 			properties = list.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 		}
+		if(getString(data, "animations", out list)) animations = list.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+		if(getString(data, "powerNodeGUID", out list)) powerNodeGUID = list;
+	}
+
+	/// <summary>Whether the player may place it at tile (x, y) of that world (beyond the tiles being free).</summary>
+	public virtual bool CanPlace(PlayerEntity placer, EdgeDynamicWorld world, int x, int y)
+	{
+		return true;
 	}
 
 	public bool HasProperty(string property)

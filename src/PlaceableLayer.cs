@@ -33,6 +33,12 @@ public class PlaceableLayer
 		return byTile.TryGetValue(EdgeWorld.GetPointHash((ushort)x, (ushort)y), out placeable) ? placeable : null;
 	}
 
+	/// <summary>The placeables of that data guid, in the order they were added.</summary>
+	public List<Placeable> GetPlaceables(string guid)
+	{
+		return placeables.FindAll(p => p.data.guid == guid);
+	}
+
 	/// <summary>True when every tile of a width x height box from (x, y) is in the world and free.</summary>
 	public bool IsFree(int x, int y, int width, int height)
 	{
@@ -55,7 +61,35 @@ public class PlaceableLayer
 		placeables.Add(placeable);
 		foreach (Point p in placeable.area)
 			byTile[EdgeWorld.GetPointHash((ushort)p.x, (ushort)p.y)] = placeable;
+		if (placeable.script != null && placeable.script.IsUniversalPlaceable() && EGame.i != null)
+			EGame.i.GetUniversalPlaceables().Add(placeable);
 		return placeable;
+	}
+
+	/// <summary>
+	/// A player places the item's placeable with its top-left tile at (x, y): the tiles must be free
+	/// and its data must allow the spot (CanPlace). The script is told (OnPlaced). Null when refused.
+	/// </summary>
+	public Placeable PlacePlaceable(PlaceableData data, int x, int y, PlayerEntity placer)
+	{
+		if (data == null || !IsFree(x, y, data.width < 1 ? 1 : data.width, data.height < 1 ? 1 : data.height) || !data.CanPlace(placer, world, x, y))
+			return null;
+		Placeable placeable = AddPlaceable(data, x, y);
+		if (placeable != null && placeable.script != null)
+			placeable.script.OnPlaced(placer);
+		return placeable;
+	}
+
+	/// <summary>The placeable the world file tagged so, or null.</summary>
+	public Placeable getPlaceableByTag(string tag)
+	{
+		return placeables.Find(p => p.tag == tag);
+	}
+
+	/// <summary>Removes it at the start of the next frame (a script may ask for its own removal while the layer is walked).</summary>
+	public void DelayedRemovedPlaceable(Placeable placeable)
+	{
+		ThreadEvents.Main(() => RemovePlaceable(placeable));
 	}
 
 	/// <summary>Takes the placeable out of the layer and tells its script.</summary>
@@ -72,6 +106,8 @@ public class PlaceableLayer
 		}
 		if (placeable.script != null)
 			placeable.script.OnRemoved();
+		if (EGame.i != null)
+			EGame.i.GetUniversalPlaceables().Remove(placeable);
 		return true;
 	}
 }

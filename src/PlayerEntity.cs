@@ -22,7 +22,6 @@ public class PlayerEntity : Entity
 	public PlayerLink playerLink;
 	public Chat Chat;
 	public PlaceableManpulator PlaceableManpulator;
-	public StatusEffectContainer statusEffects;
 
 	/// <summary>The trash slot's item (emptied by the UI's EmptyTrash).</summary>
 	public Item trashItem = new Item();
@@ -39,6 +38,14 @@ public class PlayerEntity : Entity
 	/// <summary>The vehicle the player drives (null: none).</summary>
 	public Vehicle mounted;
 	public bool LeftTriggerDown, RightTriggerDown;
+	public System.Random random = new System.Random();
+	/// <summary>Downed: health ran out; the player comes back at the spawn point RespawnTime seconds later.</summary>
+	public PlayerDeath Death = new PlayerDeath();
+	public const float RespawnTime = 3f;
+	/// <summary>What holds the player (a creature that swallowed it); null: nothing.</summary>
+	public Entity parentController;
+	/// <summary>Shows markers that are hidden in play (NPC spawners).</summary>
+	public bool debugViewMode;
 
 	public GrapplingStates grappleState = GrapplingStates.None;
 	public bool ignoreMovementControls;
@@ -52,6 +59,7 @@ public class PlayerEntity : Entity
 		this.local = local;
 		currentWorld = world;
 		entityTypeID = EntityTypeID;
+		factionID = 1;
 		name = "Player";
 		size = new Vector2(0.8f, 1.8f);
 
@@ -88,6 +96,12 @@ public class PlayerEntity : Entity
 	{
 		if (!local)
 			return;
+		if (Death.Downed)
+		{
+			if (Death.timer.expired())
+				Respawn();
+			return;
+		}
 		Selector.Update();
 		UpdateOccupyingPlaceables();
 		didJump = false;
@@ -96,7 +110,28 @@ public class PlayerEntity : Entity
 		Container.Update();
 	}
 
+	/// <summary>True when the player stands in or within 5 units of a station (placeable) of that GUID.</summary>
+	public bool checkStationValid(string guid)
+	{
+		if (currentWorld == null)
+			return false;
+		foreach (Placeable p in currentWorld.placeableLayer.placeables)
+			if (p.data.guid == guid && (occupyingPlaceables.Contains(p) || (p.Middle - pos).sqrMagnitude < 25f))
+				return true;
+		return false;
+	}
+
+	/// <summary>Refreshes the placeables stood in; those just left are told (OnPlayerExit).</summary>
 	private void UpdateOccupyingPlaceables()
+	{
+		List<Placeable> before = new List<Placeable>(occupyingPlaceables);
+		FindOccupyingPlaceables();
+		foreach (Placeable p in before)
+			if (!occupyingPlaceables.Contains(p) && p.script != null)
+				p.script.OnPlayerExit(this);
+	}
+
+	private void FindOccupyingPlaceables()
 	{
 		lock (occupyingPlaceables)
 		{
@@ -154,6 +189,84 @@ public class PlayerEntity : Entity
 					StatsUIAPI.SendKitCount((int)newValue);
 				break;
 		}
+	}
+
+	/// <summary>Damage takes the shield first, then health; at 0 health the player is downed.</summary>
+	public override void _receiveDamage(DamageType type, int amount, Entity from)
+	{
+		if (Death.Downed || amount <= 0)
+			return;
+		int onShield = System.Math.Min(shield, amount);
+		if (onShield > 0)
+		{
+			shield -= onShield;
+			if (local)
+				StatsUIAPI.SendShieldChange(shield, maxShield);
+		}
+		if (amount > onShield)
+			base._receiveDamage(type, amount - onShield, from);
+		if (local)
+			StatsUIAPI.SendHealthChange(health, maxHealth);
+	}
+
+	public override void receiveHeal(int amount, Entity from)
+	{
+		if (Death.Downed)
+			return;
+		base.receiveHeal(amount, from);
+		if (local)
+			StatsUIAPI.SendHealthChange(health, maxHealth);
+	}
+
+	public override void drainEnergy(int amount, Entity from)
+	{
+		if (Death.Downed || amount <= 0)
+			return;
+		energy = System.Math.Max(0, energy - amount);
+		if (local)
+			StatsUIAPI.SendEnergyChange(energy, maxEnergy);
+	}
+
+	public override void murdered(Entity murderer)
+	{
+		Death.Downed = true;
+		Death.timer.set(RespawnTime);
+		vel = Vector2.zero;
+		Debug.Log(name + " was downed" + (murderer != null ? " by " + murderer.name : ""));
+		if (local)
+			BannerTextUIAPI.AddWarningBannerText("Downed");
+	}
+
+	public override bool IsTargetable()
+	{
+		return !Death.Downed && base.IsTargetable();
+	}
+
+	/// <summary>Back at the spawn point with full health, energy and shield.</summary>
+	private void Respawn()
+	{
+		Death.Downed = Death.Incapped = false;
+		RemoveParentController();
+		ignorePhysics = ignoreTerrain = false;
+		health = maxHealth;
+		energy = maxEnergy;
+		shield = maxShield;
+		pos = currentWorld.spawnPoint;
+		vel = Vector2.zero;
+		StatsUIAPI.SendHealthChange(health, maxHealth);
+		StatsUIAPI.SendEnergyChange(energy, maxEnergy);
+		StatsUIAPI.SendShieldChange(shield, maxShield);
+		Debug.Log(name + " respawned at " + pos);
+	}
+
+	public void SetParentController(Entity controller)
+	{
+		parentController = controller;
+	}
+
+	public void RemoveParentController()
+	{
+		parentController = null;
 	}
 
 	/// <summary>Where the player aims: the mouse's world position.</summary>

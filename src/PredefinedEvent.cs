@@ -47,4 +47,9 @@ public class PredefinedEvent
 	{
 		return complete;
 	}
+
+	/// <summary>A game event in its box (PredefinedEventManager); its stages handle them, and it has none yet.</summary>
+	public virtual void OnGameEvent(PredefinedEventGameEvents gameEvent, object parameter)
+	{
+	}
 }

@@ -1,3 +1,5 @@
+using f = CleverLocalize.Lookup;
+
 /// <summary>
 /// Every 2 seconds this tower scans a 10-unit radius and slows creatures of entity type 5. It plays
 /// an effect on the tower and on each creature it slows.
@@ -51,10 +53,14 @@ public class SlowTower : TowerScript {
 		}
 	}
 	/// <summary>
-	/// This restore pass runs on every update, before any rescan. Speeds saved in oldMaxVel are put
-	/// back, and oldMaxVel is cleared to zero, which marks the creature as no longer slowed.
+	/// Every 2 seconds, before the rescan, the speeds saved in oldMaxVel are put back and oldMaxVel
+	/// is cleared to zero, which marks the creature as no longer slowed; so a slow lasts until the
+	/// next scan.
 	/// </summary>
 	public override void OnUpdate(TowerHardpoint hardpoint) {
+		if(!applyEffectTimer.expired()) {
+			return;
+		}
 		for(int i = 0; i < this.nearCreatures.Length; ++i) {
 			if(this.nearCreatures[i] == null) {
 				break;
@@ -67,8 +73,7 @@ public class SlowTower : TowerScript {
 				this.nearCreatures[i].oldMaxVel = UnityEngine.Vector2.zero;
 			}
 		}
-		// The buffer is refilled only when the timer expires. Between scans, the restore pass
-		// above walks the entries from the previous scan.
+		// The restore pass above walked the entries of the previous scan.
 		if(applyEffectTimer.expired()) {
 			hardpoint.placeable.world.getEntitiesInRange(hardpoint.placeable.GetPosition(), SlowTower.TargetingRange, (Entity) null, ref this.nearCreatures);
 			bool anyCreatures = false;
@@ -96,12 +101,12 @@ public class SlowTower : TowerScript {
 					// Entities of type 5 are expected to be Creature. Any other class would make
 					// creature null here.
 					Creature creature = this.nearCreatures[i] as Creature;
-					if(creature.oldMaxVel != UnityEngine.Vector2.zero) {
+					if(creature.oldMaxVel == UnityEngine.Vector2.zero) {
 						creature.oldMaxVel = creature.maxVel;
-						// An upgrade value of exactly 1 cuts max velocity to a quarter; any other
-						// value halves it. For example, a max velocity of (8, 20) becomes (2, 5)
-						// or (4, 10).
-						if(hardpoint.UpgradeValue == 1) {
+						// An upgraded tower (1 or 2) cuts max velocity to a quarter; a plain one
+						// halves it. For example, a max velocity of (8, 20) becomes (2, 5) or
+						// (4, 10).
+						if(hardpoint.UpgradeValue >= 1) {
 							creature.maxVel *= 0.25f;
 						}
 						else {

@@ -24,6 +24,7 @@ public class SmallKamakaziBoom : FState<BaseCreature> {
 				// runs out.
 				if(UnityEngine.Vector2.Distance(entity.scriptedEntity.GetPosition(), entity.MostHated.GetPosition()) < 4f) {
 					entity.KillMe();
+					return;
 				}
 			}
 			if(entity.lifeTimer.expired()) {

@@ -1,3 +1,4 @@
+using f = CleverLocalize.Lookup;
 using Craft.Buildings;
 
 [Factory("PIOSBehaviour", "SmallRelay")]

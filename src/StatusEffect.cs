@@ -116,8 +116,7 @@ public class StatusEffect
 		return null;
 	}
 	/// <summary>
-	/// The read order must mirror Flush. Note that the subclass hook runs after customData when
-	/// loading but before it when saving.
+	/// The read order must mirror Flush: lifetime, stacks, customData, then the subclass hook.
 	/// </summary>
 	public void Load(BinaryReader reader)
 	{
@@ -131,8 +130,8 @@ public class StatusEffect
 		writer.Write(this.lifeTimeRemaining);
 		// Stacks are saved as one byte, so counts above 255 wrap.
 		writer.Write((byte)this.stacks);
-		this.OnPreSave(writer);
 		this.customData.Flush(writer);
+		this.OnPreSave(writer);
 	}
 	public void Ready(EoSEntity owner)
 	{
@@ -166,6 +165,12 @@ public class StatusEffect
 			}
 		}
 	}
+	/// <summary>As the UI shows it: name, stacks and seconds left.</summary>
+	public override string ToString()
+	{
+		return this.data.name + " x" + this.stacks + " " + System.Math.Max(0f, this.lifeTimeRemaining).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "s";
+	}
+
 	protected virtual void OnReapplied(Entity applier)
 	{
 	}

@@ -10,18 +10,25 @@ public class TangibleData
 {
 	public JsonData rootJson;
 	public string guid;
+	/// <summary>A number for the guid (its FNV-1a hash), the same on every machine, for network messages.</summary>
+	public uint uniqueID = 2166136261;
 	public string type;
 	public string name;
 	public string desc;
 	public string icon;
 	public bool noDrop;
 	public int maxStack = 1;
+	/// <summary>The kinds of resource it is, from general to particular ("resourceTypes": ["Ore", "Copper"]).</summary>
+	public string[] resourceTypes = new string[0];
 	public CustomData customData = new CustomData();
 
 	public TangibleData(JsonData data)
 	{
 		rootJson = data;
 		getString(data, "guid", out guid);
+		foreach(char c in guid ?? "") {
+			uniqueID = (uniqueID ^ c) * 16777619;
+		}
 		getString(data, "type", out type);
 		if(!getString(data, "name", out name)) {
 			name = guid;
@@ -29,6 +36,12 @@ public class TangibleData
 		getString(data, "desc", out desc);
 		getString(data, "icon", out icon);
 		getBoolean(data, "noDrop", out noDrop);
+		if(Has(data, "resourceTypes") && data["resourceTypes"].IsArray) {
+			resourceTypes = new string[data["resourceTypes"].Count];
+			for(int i = 0; i < resourceTypes.Length; i++) {
+				resourceTypes[i] = (string)data["resourceTypes"][i];
+			}
+		}
 		if(!getInt(data, "maxStack", out maxStack)) {
 			maxStack = 1;
 		}
@@ -100,6 +113,13 @@ public class TangibleData
 		value = default(T);
 		string text;
 		return getString(data, key, out text) && Enum.TryParse<T>(text, true, out value);
+	}
+
+	/// <summary>The index'th entry of a JSON array, by name.</summary>
+	public static bool getEnum<T>(JsonData array, int index, out T value) where T : struct
+	{
+		value = default(T);
+		return array != null && array.IsArray && index < array.Count && array[index].IsString && Enum.TryParse<T>((string)array[index], true, out value);
 	}
 
 	public string GetCustomString(string key)

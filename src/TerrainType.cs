@@ -15,4 +15,19 @@ public enum TerrainType : ushort
 	Wall = 8,
 	Platform = 9,
 	ArkPlatform = 10,
+	// Built walls behind a base (background).
+	StructureDirt = 11,
+	StructureClay = 12,
+	StructureMud = 13,
+	StructureRock = 14,
+	StructureIce = 15,
+	StructureAluminum = 16,
+	StructureTitanium = 17,
+	StructureUranium = 18,
+	StructurePromethium = 19,
+	StructureRadium = 20,
+	StructureDarkMatter = 21,
+	StructureBiomass = 22,
+	// An impervious training tile: nothing damages it.
+	UnoArtificalRustTraining = 23,
 }

@@ -19,4 +19,10 @@ public static class TileRules
 	{
 		return IsVisible(t) && !IsPlatform(t);
 	}
+
+	/// <summary>Can be damaged and removed (a visible tile that is not impervious).</summary>
+	public static bool IsEditable(TerrainType t)
+	{
+		return IsVisible(t) && t != TerrainType.UnoArtificalRustTraining;
+	}
 }

@@ -423,6 +423,7 @@ public class nProjectile : Entity
       // changes a shared configuration.
       nProjectileConfiguration.CopyTo(ref configuration, ref this.configuration);
       this.pos = position;
+      this.size = this.configuration.size;
       this.vel = vel;
       this.customV2 = Vector2.zero;
       this.customEntity = (Entity) null;

@@ -150,6 +150,16 @@ namespace Lidgren.Network
             return Encoding.UTF8.GetString(ReadBytes(count));
         }
 
+        /// <summary>Appends the value's bits (as NetOutgoingMessage writes them) to the message.</summary>
+        public void Write(ushort value)
+        {
+            var o = new NetOutgoingMessage();
+            o.Write(this);
+            o.Write(value);
+            data = o.Data;
+            LengthBits = o.LengthBits;
+        }
+
         public void ReadPadBits() { Position = Math.Min(LengthBits, (Position + 7) & ~7); }
     }
 }

@@ -27,9 +27,15 @@ public static class GameRun
 
     public static List<string> Lines(string args, params string[] input)
     {
+        return LinesIn(Directory.CreateTempSubdirectory("game").FullName, args, input);
+    }
+
+    /// <summary>As Lines, in that working folder (where the game keeps its saves).</summary>
+    public static List<string> LinesIn(string workDir, string args, params string[] input)
+    {
         string dir = Path.GetDirectoryName(typeof(GameRun).Assembly.Location);
         var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Game.dll") + "\" " + args) {
-            RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Directory.CreateTempSubdirectory("game").FullName,
+            RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = workDir,
         };
         using (Process p = Process.Start(start))
         {

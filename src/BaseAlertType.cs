@@ -1,0 +1,6 @@
+/// <summary>What a base alert (CommandCenter.OnAlert) is about.</summary>
+public enum BaseAlertType
+{
+	Attack,
+	PowerLost
+}

@@ -1,0 +1,5 @@
+/// <summary>Extra facts about a hit (none so far).</summary>
+public enum DamageInfo
+{
+	None
+}

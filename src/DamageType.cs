@@ -1,0 +1,5 @@
+/// <summary>The kinds of damage.</summary>
+public enum DamageType
+{
+	Physical, Kinetic, Projectile, Energy, Explosive, Fire
+}

@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// The creatures, each in its own small world (data/worlds/creatures-*.json: ground from row 20,
+/// the player landing at x 20 unless said otherwise, 100 health and 25 shield), met by waiting.
+/// </summary>
+public class CreatureTests
+{
+    static List<string> Run(string world, params string[] input)
+    {
+        var start = new[] { "wait 0.05", "ui CSReady", "wait 0.05", "ui Initialize" };
+        return GameRun.Lines("-world data/worlds/" + world + ".json", start.Concat(input).ToArray())
+            .Where(l => !l.StartsWith("ui: UpdateIcons") && !l.StartsWith("ui: SetView")).ToList();
+    }
+
+    /// <summary>The lowest value the UI was shown for updateHealth, updateShield or updateEnergy.</summary>
+    static int Lowest(List<string> lines, string stat)
+    {
+        return lines.Where(l => l.StartsWith("ui: " + stat + " ")).Select(l => int.Parse(l.Split(' ')[2])).DefaultIfEmpty(999).Min();
+    }
+
+    static void AssertHurt(List<string> lines)
+    {
+        Assert.DoesNotContain(lines, l => l.StartsWith("error:"));
+        Assert.True(Lowest(lines, "updateShield") < 25 || Lowest(lines, "updateHealth") < 100, string.Join("\n", lines));
+    }
+
+    [Fact]
+    public void LaserSharkPursuesStalksAndLasersThePlayer()
+    {
+        var lines = Run("creatures-lasershark", "wait 15");
+
+        Assert.Contains("log: beginning pursuit", lines);
+        Assert.Contains("log: dashRIP", lines);
+        AssertHurt(lines);
+    }
+
+    [Fact]
+    public void LeaperHopsOverAndChompsOnLanding()
+    {
+        // It starts at x 30; jumps of 8 to 13 units bring it within 5 units of the player.
+        AssertHurt(Run("creatures-leaper", "wait 15"));
+    }
+
+    [Fact]
+    public void MassiveJellyPutsTheBlackRuneOnThePlayerAndShoots()
+    {
+        var lines = Run("creatures-jelly", "wait 10");
+
+        // The rune drains 4 energy a second; its second pulse 5 s later stacks it.
+        Assert.Contains("ui: statuseffect.update \"Black Rune x1 6.0s\"", lines);
+        Assert.Contains("ui: statuseffect.update \"Black Rune x2 6.0s\"", lines);
+        Assert.True(Lowest(lines, "updateEnergy") <= 80);
+        AssertHurt(lines);
+    }
+
+    [Fact]
+    public void MasterBrainShowsItsBossBarAndFiresPsiShots()
+    {
+        var lines = Run("creatures-brain", "wait 10");
+
+        Assert.Contains("ui: bossbar.update {\"name\":\"The Master Brain\",\"currentHealth\":500,\"maxHealth\":500}", lines);
+        AssertHurt(lines);
+    }
+
+    [Fact]
+    public void ClinchwormDownsThePlayerWhoThenRespawns()
+    {
+        var lines = Run("creatures-worm", "wait 20");
+
+        Assert.Contains(lines, l => l.StartsWith("ui: bossbar.update {\"name\":\"Clinchworm\""));
+        int downed = lines.IndexOf("log: Player was downed by Clinchworm");
+        Assert.True(downed >= 0);
+        Assert.Contains("ui: banner.warning \"Downed\"", lines);
+        int back = lines.IndexOf("log: Player respawned at (40.0, 18.0)");
+        Assert.True(back > downed);
+        Assert.Contains("ui: updateHealth 100 100", lines.Skip(back));
+    }
+
+    [Fact]
+    public void SnailCrawlsToThePlayerAndBites()
+    {
+        AssertHurt(Run("creatures-snail", "wait 8"));
+    }
+
+    [Fact]
+    public void KamakaziDroneRunsToThePlayerAndBlowsUp()
+    {
+        var lines = Run("creatures-drone", "wait 8");
+
+        // 30 blast damage: the whole shield and 5 health.
+        Assert.Single(lines, "log: Kamakazi Drone is gone");
+        Assert.Contains("ui: updateHealth 95 100", lines);
+        Assert.Equal(95, Lowest(lines, "updateHealth"));
+    }
+
+    [Fact]
+    public void TorpedoPenguinSpotsThePlayerAheadAndShootsAcid()
+    {
+        AssertHurt(Run("creatures-penguin", "wait 20"));
+    }
+
+    [Fact]
+    public void OmegaPlatformRisesAndGoesAfterTwoSecondsWhileTheOrbFliesAtThePlayer()
+    {
+        var lines = Run("creatures-omega", "wait 1.5");
+        Assert.DoesNotContain("log: Omega Bunker Platform is gone", lines);
+
+        lines = Run("creatures-omega", "wait 4");
+        Assert.Contains("log: Omega Bunker Platform is gone", lines);
+        Assert.Contains("log: Omega Orb is gone", lines);
+        AssertHurt(lines);
+    }
+
+    [Fact]
+    public void TerraformPylonStandsWhereItIsPut()
+    {
+        var lines = Run("creatures-pylon", "wait 3", "mouse 30.5 17", "wait 0.1", "key E", "wait 0.1");
+
+        Assert.Contains("ui: banner.center \"Too far from Terraform Pylon.\" \"gui/icon_item_missing\"", lines);
+        Assert.DoesNotContain(lines, l => l.StartsWith("log: Terraform Pylon"));
+    }
+
+    [Fact]
+    public void CreaturesSpawnAroundThePlayerUpToTheWorldsLimits()
+    {
+        // data/worlds/creatures.json: every 5 s, up to 2 hunters and 1 docile creature.
+        var lines = Run("creatures", "wait 31");
+
+        int spawned = lines.Count(l => l.StartsWith("log: Spawned "));
+        int gone = lines.Count(l => l.EndsWith(" is gone") || l.EndsWith(" died"));
+        Assert.True(spawned >= 3, string.Join("\n", lines));
+        Assert.True(spawned - gone <= 3, string.Join("\n", lines));
+        Assert.Contains(lines, l => l.StartsWith("log: Spawned Torpedo Penguin"));
+    }
+}
