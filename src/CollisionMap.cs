@@ -42,6 +42,31 @@ public class CollisionMap
 		return t;
 	}
 
+	/// <summary>
+	/// Walks the tiles the ray from x, y along dx, dy crosses, from its start; true at the first one
+	/// test stops, with distance the length along the ray to it. Otherwise distance is the ray's length.
+	/// </summary>
+	public bool raycastTest(float x, float y, float dx, float dy, bool foreground, CollisionTest test, out float distance, out Point tile)
+	{
+		float length = (float)Math.Sqrt(dx * dx + dy * dy);
+		int steps = Math.Max(1, (int)Math.Ceiling(length * 8)), lastX = int.MinValue, lastY = int.MinValue;
+		for (int i = 0; i <= steps; i++)
+		{
+			int tx = (int)Math.Floor(x + dx * i / steps), ty = (int)Math.Floor(y + dy * i / steps);
+			if ((tx != lastX || ty != lastY) && test(foreground, tx, ty))
+			{
+				distance = length * i / steps;
+				tile = new Point(tx, ty);
+				return true;
+			}
+			lastX = tx;
+			lastY = ty;
+		}
+		distance = length;
+		tile = new Point();
+		return false;
+	}
+
 	/// <summary>True when a solid tile lies on the ray from x, y along dx, dy; fraction is how far along it, tile which one.</summary>
 	public bool raycastCollision(float x, float y, float dx, float dy, out float fraction, out Point tile, CollisionType against)
 	{

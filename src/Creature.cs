@@ -5,15 +5,15 @@ using UnityEngine;
 /// A creature: an entity built from its CreatureData and driven by its script (a BaseCreature, or
 /// another ScriptedEntityBehaviour registered under Factory "Creatures"). The script is set up in
 /// the creature's first frame in a world; after that each frame runs the script, then the
-/// creature's animation and effects, and its navigator when it uses one. A creature far from every
-/// player is cleaned up when allowAutoCleanup is set. Handlers of onEntityEvent hear of its murder
+/// creature's animation and effects, and its navigator when it uses one. A creature long far from
+/// every player is cleaned up when allowAutoCleanup is set. Handlers of onEntityEvent hear of its murder
 /// and its leaving the world.
 /// </summary>
 [FactoryAttribute("Entities", "5")]
 public class Creature : Entity
 {
-	/// <summary>How far a player may be before an auto-cleaned creature goes.</summary>
-	public const float CleanupRange = 100f;
+	/// <summary>An auto-cleaned creature goes once no player has been within CleanupRange for CleanupTime seconds.</summary>
+	public const float CleanupRange = 100f, CleanupTime = 30f;
 
 	public BaseCreature script;
 	public ScriptedEntityBehaviour behaviour;
@@ -21,7 +21,7 @@ public class Creature : Entity
 	public CustomData customData = new CustomData();
 	public Func<Entity, EntityEvent, object, bool> onEntityEvent;
 	private bool started, lastStanding;
-	private Timer knockTimer = new Timer(0);
+	private Timer knockTimer = new Timer(0), lonelyTimer = new Timer(CleanupTime);
 
 	/// <summary>settings: a ScriptedEntitySettings with the CreatureData and, optionally, the script.</summary>
 	public Creature(object settings)
@@ -75,7 +75,9 @@ public class Creature : Entity
 		effects.update();
 		if (useNaviator && knockTimer.expired())
 			nav.Update(this);
-		if (allowAutoCleanup && !NearPlayer())
+		if (NearPlayer())
+			lonelyTimer.reset();
+		else if (allowAutoCleanup && lonelyTimer.expired())
 			kill();
 	}
 

@@ -423,9 +423,10 @@ public class EdgeDynamicWorld : EdgeWorld
 
 	/// <summary>
 	/// A placeable entry of a world file: "guid", its top-left tile "x", "y", and optionally "name"
-	/// (its name tag), "tag" (for scripts to find it), "customData" (an object, as saved: an
-	/// object with "guid" and "charges" in it is an item; its script's OnPostLoad reads it), "powered" (its power node's saved state) and "links" (see
-	/// LinkPlaceable). Null when it can't be placed.
+	/// (its name tag), "tag" (for scripts to find it), "customData" (an object, as saved, which
+	/// its script's OnPostLoad reads; an object with "guid" and "charges" in it is an item),
+	/// "powered" (its power node's saved state) and "links" (see LinkPlaceable). Null when it
+	/// can't be placed.
 	/// </summary>
 	private Placeable LoadPlaceable(JsonData entry, Database database)
 	{
@@ -452,7 +453,11 @@ public class EdgeDynamicWorld : EdgeWorld
 		JsonData custom = Field(entry, "customData");
 		if (custom != null && custom.IsObject)
 			foreach (string key in custom.Keys)
-				placeable.customData.set(key, custom[key].IsObject ? new Item { TangibleGUID = (string)custom[key]["guid"], Charges = (int)custom[key]["charges"] } : custom[key].IsString ? (object)(string)custom[key] : custom[key].IsBoolean ? (object)(bool)custom[key] : (object)double.Parse(custom[key].ToJson(), System.Globalization.CultureInfo.InvariantCulture));
+			{
+				JsonData v = custom[key];
+				placeable.customData.set(key, v.IsObject ? new Item { TangibleGUID = (string)v["guid"], Charges = (int)v["charges"] }
+					: v.IsString ? (string)v : v.IsBoolean ? (bool)v : (object)double.Parse(v.ToJson(), System.Globalization.CultureInfo.InvariantCulture));
+			}
 		bool on;
 		if (TangibleData.getBoolean(entry, "powered", out on))
 			placeable.SetPowered(on);

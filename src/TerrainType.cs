@@ -30,4 +30,18 @@ public enum TerrainType : ushort
 	StructureBiomass = 22,
 	// An impervious training tile: nothing damages it.
 	UnoArtificalRustTraining = 23,
+	// Natural ores.
+	Aluminum, Titanium, Uranium, Radium, Promethium, DarkMatter, Biomass, Chromium, Cardice,
+	// Plants and crystals growing on the ground: cut with a saw (FormationManager), not dug.
+	Formation,
+	// Built and found structures.
+	ArtificalAutomation, ArtificalEgyptian, ArtificalFantic, ArtificalHeadHunter,
+	StructureHeadHunterBamboo, StructureHeadHunterDetail, StructureHeadHunterGlyph, StructureHeadHunterTech,
+	StructureHeadHunterTile, StructureHeadHunterWindow, StructurePenguinHeat, StructurePenguinIceBlock,
+	StructurePenguinOrWhite, StructurePenguinPipeline, StructurePenguinTech, StructurePenguinWindow,
+	StructureCandyCane, StructureAutomotopiaCleanWhite, StructureAutomotopiaCooler, StructureAutomotopiaCordWall,
+	StructureAutomotopiaPowerBeam, StructureAutomotopiaWindowBeam, StructureAutomotopiaWindowGrate,
+	PrimalCrimvine, PrimalPod, PrimalVine, Lab, LabWindow, LivingWindow,
+	NestCrab, NestJelly, NestRaptor, NestZombie, TerraformPipe, TerraformWindow, TerraformZag,
+	HallowStone, HallowStoneWindow, HallowWood, HallowWoodPiller, HallowWoodWindow,
 }

@@ -14,10 +14,16 @@ public static class TileRules
 		return t == TerrainType.Platform || t == TerrainType.ArkPlatform;
 	}
 
-	/// <summary>Blocks from every side. Platforms are not solid (see IsPlatform).</summary>
+	/// <summary>Blocks from every side. Platforms and formations (walked through) are not solid.</summary>
 	public static bool IsSolid(TerrainType t)
 	{
-		return IsVisible(t) && !IsPlatform(t);
+		return IsVisible(t) && !IsPlatform(t) && t != TerrainType.Formation;
+	}
+
+	/// <summary>Ground as the world made it: soil, stone and ores (not built structures).</summary>
+	public static bool IsNatural(TerrainType t)
+	{
+		return (t >= TerrainType.Dirt && t <= TerrainType.Ice) || (t >= TerrainType.Aluminum && t <= TerrainType.Cardice);
 	}
 
 	/// <summary>Can be damaged and removed (a visible tile that is not impervious).</summary>

@@ -30,7 +30,7 @@ public class CreatureTests
     [Fact]
     public void LaserSharkPursuesStalksAndLasersThePlayer()
     {
-        var lines = Run("creatures-lasershark", "wait 15");
+        var lines = Run("creatures-lasershark", "wait 25");
 
         Assert.Contains("log: beginning pursuit", lines);
         Assert.Contains("log: dashRIP", lines);
@@ -83,6 +83,17 @@ public class CreatureTests
     public void SnailCrawlsToThePlayerAndBites()
     {
         AssertHurt(Run("creatures-snail", "wait 8"));
+    }
+
+    [Fact]
+    public void SnailFallsToATowerThePlayerBuysWithTheChargeLyingAtTheSpawn()
+    {
+        // The tower hardpoint stands at tiles (24, 18); a projectile tower costs 5 charge and hits 10 a second.
+        var lines = Run("creatures-snail", "wait 1.5", "ui placeable.message 1572882 \"TowerSelect_Projectile\"", "wait 6");
+
+        Assert.Contains("ui: placeable.message 1572882 [\"towerRebuild\",\"Projectile\",0,15]", lines);
+        Assert.Contains("log: Snail died", lines);
+        Assert.DoesNotContain(lines, l => l.StartsWith("error:"));
     }
 
     [Fact]

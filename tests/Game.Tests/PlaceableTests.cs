@@ -199,4 +199,58 @@ public class PlaceableTests
         Assert.Equal("ui: ItemSlot.Update \"Inventory_Slot_7\" \"\" 0", lines.Last(l => l.Contains("Inventory_Slot_7")));
         Assert.Contains(lines, l => l.StartsWith("ui: placeable.message 3735575 [\"updatetext\",[{\"id\":0,\"name\":\"Teleporter | 73, 23\""));
     }
+
+    /// <summary>Through the home pad to the far pad (x 151), which wakes the NPC spawner at x 120, then left to the tower hardpoint at x 124.</summary>
+    static string[] AtTowers(params string[] more) => Then(Then(UseAt(58f), Message(57, 23, "teleport:0"), "wait 0.5",
+        "hold A", "wait 3.25", "release A", "mouse 125 23", "key E", "wait 0.1"), more);
+
+    [Theory]
+    [InlineData("Projectile")]
+    [InlineData("Beam")]
+    [InlineData("AOE")]
+    public void TowersBoughtWithChargeKillTheSpawnedCreature(string type)
+    {
+        var lines = Run(AtTowers(Message(124, 22, "TowerSelect_" + type), "wait 7"));
+
+        Assert.Single(lines, "log: Spawned Target Dummy at 120, 22");
+        Assert.Contains("ui: placeable.message 8126486 [\"towerSelect\",\"None\",0,0]", lines);
+        Assert.Contains("ui: ItemSlot.Update \"Inventory_Slot_4\" \"charge\" 35", lines);
+        Assert.Contains("ui: placeable.message 8126486 [\"towerRebuild\",\"" + type + "\",0,15]", lines);
+        Assert.Contains("log: Target Dummy died", lines);
+    }
+
+    [Fact]
+    public void TowersUpgradeTwiceAndAreDestroyed()
+    {
+        var lines = Run(AtTowers(Message(124, 22, "TowerSelect_Slow"), Message(124, 22, "TowerUpgrade"), Message(124, 22, "TowerUpgrade"),
+            Message(124, 22, "TowerUpgrade"), Message(124, 22, "Destroy"), "wait 0.1"));
+
+        Assert.Equal(new[] { "40", "35", "20", "5" }, lines.Where(l => l.StartsWith("ui: ItemSlot.Update \"Inventory_Slot_4\"")).Select(l => l.Split(' ').Last()));
+        Assert.Equal(new[] { "[\"towerRebuild\",\"Slow\",0,15]", "[\"towerRebuild\",\"Slow\",1,15]", "[\"towerRebuild\",\"Slow\",2,15]", "[\"towerRebuild\",\"None\",0,0]" },
+            lines.Where(l => l.StartsWith("ui: placeable.message 8126486 [\"towerRebuild\"")).Select(l => l.Split(' ').Last()));
+        Assert.DoesNotContain("log: Target Dummy died", lines);
+    }
+
+    [Fact]
+    public void TowersKeepTheirTypeAndLevelInCustomDataAndTheSmallOnePaysInElement115()
+    {
+        var saved = Run(AtTowers("hold D", "wait 0.5", "release D", "mouse 129 23", "key E", "wait 0.1"));
+        var small = Run(Then(UseAt(67f), Message(66, 22, "TowerSelect_AOE"), "wait 0.1"));
+
+        Assert.Contains("ui: placeable.message 8388630 [\"towerSelect\",\"Slow\",1,15]", saved);
+        Assert.Contains("ui: placeable.message 4325398 [\"towerSelect\",\"None\",0,0]", small);
+        Assert.Contains(small, l => l.Contains("Need More lightweapons"));
+        Assert.DoesNotContain(small, l => l.StartsWith("ui: placeable.message 4325398 [\"towerRebuild\""));
+    }
+
+    [Fact]
+    public void NPCSpawnerSpawnsItsCreatureOnlyWhenAPlayerComesNearAndNotOnceItsSchematicIsKnown()
+    {
+        var away = Run("wait 1");
+        var near = Run(Then(UseAt(58f), Message(57, 23, "teleport:0"), "wait 1"));
+
+        Assert.DoesNotContain(away, l => l.StartsWith("log: Spawned"));
+        // The spawner at x 116 names a schematic the colony knows: it takes itself away instead.
+        Assert.Equal(new[] { "log: Spawned Target Dummy at 120, 22" }, near.Where(l => l.StartsWith("log: Spawned")));
+    }
 }
