@@ -1,6 +1,7 @@
 /// <summary>
 /// The player's action kits: the action keys 1 to 4 use the kits in the gear's kit slots, as many
-/// as PlayerAttribute.Kits allows, each at most once a Cooldown.
+/// as PlayerAttribute.Kits allows, each at most once a Cooldown; a kit whose data names an
+/// "action" (Factory "Actions") does it, and cools down only when it could.
 /// </summary>
 public class ActionSet
 {
@@ -31,6 +32,14 @@ public class ActionSet
 		double now = gc.system != null ? gc.system.Time : 0.0;
 		if (now - lastTrigger[i] < Cooldown)
 			return false;
+		KitData data = kit.getTangibleData() as KitData;
+		Action action = data != null ? Factory.Create<Action>("Actions", data.action) : null;
+		if (action != null)
+		{
+			action.owner = player;
+			if (!action.OnActivate())
+				return false;
+		}
 		lastTrigger[i] = now;
 		lastTriggered = i;
 		if (UIManager.v != null && player.IsLocal)

@@ -44,6 +44,23 @@ public class Animation
 		get { return frames[frameIndex]; }
 	}
 
+	/// <summary>The frame shown (CurrentFrame).</summary>
+	public int frame
+	{
+		get { return CurrentFrame; }
+	}
+
+	/// <summary>Pausing it holds the animation on its frame (until it is reset).</summary>
+	public Timer timer = new Timer(0);
+
+	/// <summary>Shows the index'th of its frames (wrapped round), from its start.</summary>
+	public void gotoFrame(int index)
+	{
+		frameIndex = ((index % frames.Length) + frames.Length) % frames.Length;
+		clock = 0f;
+		done = false;
+	}
+
 	/// <summary>Back to the first frame.</summary>
 	public void rewind()
 	{
@@ -55,7 +72,7 @@ public class Animation
 	/// <summary>Advances by one game tick.</summary>
 	public void update()
 	{
-		if (done || frameTime <= 0f)
+		if (done || frameTime <= 0f || timer.paused)
 			return;
 		clock += gc.system != null ? gc.system.tick : Time.deltaTime;
 		while (clock >= frameTime && !done)

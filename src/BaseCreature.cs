@@ -280,9 +280,11 @@ public class BaseCreature : ScriptedEntityBehaviour
 			creature.customData._data.Remove(key);
 	}
 
-	/// <summary>Creature messages go from the host to its clients; single player has none to send to.</summary>
+	/// <summary>Creature messages go from the host to the clients that see it; single player has none to send to.</summary>
 	public void SendMessage(NetOutgoingMessage msg, bool reliable)
 	{
+		if (gc.net != null && gc.net.IsServer)
+			gc.net.SendEntityMessage(scriptedEntity, msg, reliable);
 	}
 
 	/// <summary>The creature left its world: the subclass's BaseCreature_onKill, its pawns go, the boss bar clears.</summary>

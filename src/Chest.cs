@@ -26,9 +26,10 @@ public class Chest : PlaceableScript
 		sack.SetVisibleSlots(((ChestData)placeable.data).slots);
 	}
 
+	/// <summary>A server hears every use: OnActivate tells a player the chest another holds is locked.</summary>
 	public override bool CanActivate()
 	{
-		return !locked;
+		return !locked || gc.net.IsServer;
 	}
 
 	public override void OnActivate(PlayerEntity activator)

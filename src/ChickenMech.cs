@@ -308,6 +308,7 @@ public class ChickenMech : ScriptedEntityBehaviour
 		}
 
 		if (vehicle.fire && fireTimer.expired() && vehicle.mountedPlayer == EGame.i.getLocalPlayer()) {
+			fireTimer.reset();
 			Entity[] entities = new Entity[10];
 			vehicle.mountedPlayer.EOSWorld.raycastEntities(from.x, from.y, worldVector.x, worldVector.y, vehicle, ref entities);
 			foreach (Entity entity in entities)

@@ -17,6 +17,7 @@ public class Container
 	public AmmoCache ammoCache;
 	public ActionSet actionSet;
 	public Rewards rewards;
+	public SchematicList schematicList;
 
 	/// <summary>The chest whose window is open, and its sack (both null when none is).</summary>
 	public Chest openChest;
@@ -35,12 +36,44 @@ public class Container
 		ammoCache = new AmmoCache();
 		actionSet = new ActionSet(player);
 		rewards = new Rewards(player);
+		schematicList = new SchematicList(player);
 	}
 
-	/// <summary>Each frame: the toolbar's own entries follow the inventory.</summary>
+	/// <summary>The holopet following the player: the one HolopetFactory spawned for the gear's pet slot.</summary>
+	public Holopet pet;
+	private static readonly HolopetFactory holopetFactory = new HolopetFactory();
+	private Tool activeTool;
+
+	/// <summary>
+	/// Each frame: the toolbar's own entries follow the inventory, the tool in hand runs (OnUpdate)
+	/// unless the player rides a vehicle, and the pet follows the pet slot: a HolopetData item there
+	/// spawns its pet, another item or none sends it away.
+	/// </summary>
 	public void Update()
 	{
 		toolbar.Sync();
+		Tool tool = getActiveTool();
+		if (tool != null && player.mounted == null)
+			tool.OnUpdate();
+		HolopetData petData = gear[(int)GearSlot.Pet].getTangibleData() as HolopetData;
+		if (pet != null && (pet.holopetData != petData || pet._killed || pet.currentWorld != player.currentWorld))
+		{
+			pet.kill();
+			pet = null;
+		}
+		if (pet == null && petData != null && player.currentWorld != null)
+			pet = holopetFactory.Create(petData, player, player.currentWorld, player.pos.x, player.pos.y);
+	}
+
+	/// <summary>Leaving the world: the tool in hand lets go of what it made (OnExit) and the pet goes.</summary>
+	public void Exit()
+	{
+		if (activeTool != null)
+			activeTool.OnExit();
+		activeTool = null;
+		if (pet != null)
+			pet.kill();
+		pet = null;
 	}
 
 	public void SetActiveChest(Chest chest)
@@ -79,10 +112,30 @@ public class Container
 
 	private readonly PlaceableTool placeableTool = new PlaceableTool();
 
-	/// <summary>The tool in the player's hand: a PlaceableTool while holding a placeable's item, else none.</summary>
+	/// <summary>
+	/// The tool in the player's hand: while holding a tool's item, the Tool its ToolData's behaviour
+	/// names (Factory "Tools"), taken in hand (OnEquip) when the item is, put away (OnUnequip) when
+	/// it no longer is; a PlaceableTool while holding a placeable's item; else none.
+	/// </summary>
 	public Tool getActiveTool()
 	{
-		PlaceableData data = GetHeldItem().getTangibleData() as PlaceableData;
+		TangibleData held = GetHeldItem().getTangibleData();
+		if (activeTool != null && activeTool.data != held)
+		{
+			Tool old = activeTool;
+			activeTool = null;
+			old.OnUnequip();
+		}
+		ToolData toolData = held as ToolData;
+		if (activeTool == null && toolData != null && (activeTool = Factory.Create<Tool>("Tools", toolData.behaviour)) != null)
+		{
+			activeTool.owner = player;
+			activeTool.data = toolData;
+			activeTool.OnEquip();
+		}
+		if (activeTool != null)
+			return activeTool;
+		PlaceableData data = held as PlaceableData;
 		if (data == null)
 			return null;
 		placeableTool.owner = player;

@@ -135,6 +135,8 @@ public class Creature : Entity
 			onEntityEvent(this, EntityEvent.murdered, murderer);
 		if (script != null)
 			script.murdered(murderer);
+		if (currentWorld != null)
+			currentWorld.predefinedEventManager.SendGameEvent((int)pos.x, (int)pos.y, PredefinedEventGameEvents.CreatureDeath, this);
 		kill();
 	}
 

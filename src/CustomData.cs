@@ -61,11 +61,24 @@ public class CustomData
 	}
 
 	/// <summary>The value of key in value (defaultValue when absent); true when it was there.</summary>
+	public bool getString(string key, out string value, string defaultValue)
+	{
+		if(get<string>(key, out value)) return true;
+		value = defaultValue;
+		return false;
+	}
+
+	/// <summary>The value of key in value (defaultValue when absent); true when it was there.</summary>
 	public bool getFloat(string key, out float value, float defaultValue)
 	{
 		if(get<float>(key, out value)) return true;
 		value = defaultValue;
 		return false;
+	}
+
+	public bool getInt(string key, out int value)
+	{
+		return getInt(key, out value, 0);
 	}
 
 	public bool getInt(string key, out int value, int defaultValue)
@@ -76,7 +89,7 @@ public class CustomData
 		return found;
 	}
 
-	/// <summary>Writes the count, then each key with a type byte (0 text, 1 bool, 2 int, 3 number) and its value.</summary>
+	/// <summary>Writes the count, then each key with a type byte (0 text, 1 bool, 2 int, 3 number, 4 tile points) and its value.</summary>
 	public void Flush(System.IO.BinaryWriter writer)
 	{
 		writer.Write(_data.Count);
@@ -86,6 +99,11 @@ public class CustomData
 			if(v is bool) { writer.Write((byte)1); writer.Write((bool)v); }
 			else if(v is int) { writer.Write((byte)2); writer.Write((int)v); }
 			else if(v is float || v is double || v is long) { writer.Write((byte)3); writer.Write(Convert.ToDouble(v)); }
+			else if(v is Point[]) {
+				writer.Write((byte)4);
+				writer.Write(((Point[])v).Length);
+				foreach(Point p in (Point[])v) { writer.Write(p.x); writer.Write(p.y); }
+			}
 			else { writer.Write((byte)0); writer.Write(v == null ? "" : v.ToString()); }
 		}
 	}
@@ -97,6 +115,12 @@ public class CustomData
 		for(int i = 0; i < count; i++) {
 			string key = reader.ReadString();
 			byte type = reader.ReadByte();
+			if(type == 4) {
+				Point[] points = new Point[reader.ReadInt32()];
+				for(int p = 0; p < points.Length; p++) points[p] = new Point(reader.ReadInt32(), reader.ReadInt32());
+				_data[key] = points;
+				continue;
+			}
 			_data[key] = type == 1 ? (object)reader.ReadBoolean() : type == 2 ? (object)reader.ReadInt32() : type == 3 ? (object)reader.ReadDouble() : reader.ReadString();
 		}
 	}

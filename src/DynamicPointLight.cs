@@ -1,25 +1,13 @@
 using UnityEngine;
 
 /// <summary>A light at a point of a world, made by its nLighting; Remove puts it out.</summary>
-public class DynamicPointLight
+public class DynamicPointLight : DynamicLight
 {
-	public nLighting lighting;
-	public Vector2 Position;
-	public float radius;
-	public float brightness;
-	public Color color = Color.white;
-
 	public DynamicPointLight(nLighting lighting, Vector2 position, float radius, float brightness)
 	{
 		this.lighting = lighting;
 		Position = position;
 		this.radius = radius;
 		this.brightness = brightness;
-	}
-
-	public void Remove()
-	{
-		if (lighting != null)
-			lighting.RemoveLightSource(this);
 	}
 }

@@ -38,14 +38,32 @@ public class EGame : MonoBehaviour
 	{
 		string file = Database.DataPath("worlds", "default.json");
 		string[] args = Environment.GetCommandLineArgs();
+		int port = -1;
 		for(int a = 0; a < args.Length - 1; a++) {
 			if(args[a] == "-world") {
 				file = args[a + 1];
 			}
+			if(args[a] == "-host" && !int.TryParse(args[a + 1], out port)) {
+				port = -1;
+			}
+		}
+		// A host serves before the NPCs are made, as it registers them (-host 0: a free port).
+		if(port >= 0) {
+			port = gc.net.Host(port);
 		}
 		overworld = EdgeOverworld.Load(file);
 		currentWorld = overworld;
 		LoadNPCs();
+		if(System.IO.File.Exists(EventSavePath)) {
+			using(var reader = new System.IO.BinaryReader(System.IO.File.OpenRead(EventSavePath))) {
+				overworld.predefinedEventManager.Load(reader);
+			}
+		}
+		if(gc.net.IsServer) {
+			// A dedicated host has no local player; each client's player joins its overworld.
+			Debug.Log("Hosting " + System.IO.Path.GetFileName(file) + " on 127.0.0.1:" + port);
+			return;
+		}
 		localPlayer = new PlayerEntity(overworld, true);
 		localPlayer.pos = overworld.spawnPoint;
 		overworld.addEntity(localPlayer);
@@ -63,9 +81,13 @@ public class EGame : MonoBehaviour
 		if(overworld != null && overworld.npcManager != null && !gc.system.paused) {
 			overworld.npcManager.Update();
 		}
+		if(overworld != null && !gc.system.paused) {
+			overworld.dungeonManager.Update();
+		}
 		if(UIManager.v != null) {
 			UIManager.OnUpdate();
 		}
+		gc.net.Update();
 	}
 
 	void OnRenderObject()
@@ -90,6 +112,7 @@ public class EGame : MonoBehaviour
 	public void ExitToMainMenu(bool save)
 	{
 		if(currentWorld != null && localPlayer != null) {
+			localPlayer.Container.Exit();
 			currentWorld.entities.Remove(localPlayer);
 		}
 		localPlayer = null;
@@ -139,6 +162,31 @@ public class EGame : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A client's local player enters a world the network gives (the menu world, id 1, while it
+	/// connects; then the host's world), standing at pos; it is the game's world from then on.
+	/// </summary>
+	public void EnterWorld(EdgeDynamicWorld world, Vector2 pos)
+	{
+		currentWorld = world;
+		if(world is EdgeOverworld) {
+			overworld = (EdgeOverworld)world;
+			overworld.npcManager = new NPCManager();
+			universalPlaceables = new UniversalPlaceables();
+		} else {
+			mainMenuWorld = world;
+		}
+		if(localPlayer != null) {
+			localPlayer.Container.SetActiveChest(null);
+			world.addEntity(localPlayer);
+			if(world is EdgeOverworld) {
+				overworld.players.Add(localPlayer);
+			}
+			localPlayer.pos = pos;
+			localPlayer.vel = Vector2.zero;
+		}
+	}
+
 	public NPCFactory getNPCFactory()
 	{
 		return npcFactory;
@@ -148,6 +196,12 @@ public class EGame : MonoBehaviour
 	string NPCSavePath
 	{
 		get { return overworld.name + ".npcs"; }
+	}
+
+	/// <summary>The save of the overworld's predefined events, beside the NPCs'.</summary>
+	string EventSavePath
+	{
+		get { return overworld.name + ".events"; }
 	}
 
 	/// <summary>Gives the overworld its NPCManager, loads its save if there is one, and spawns the NPCs.</summary>
@@ -162,14 +216,18 @@ public class EGame : MonoBehaviour
 		overworld.npcManager.Ready();
 	}
 
-	/// <summary>On quitting, the NPCs are saved (NPCManager.Flush).</summary>
+	/// <summary>On quitting, the NPCs and the predefined events are saved (NPCManager.Flush, PredefinedEventManager.Save).</summary>
 	void OnApplicationQuit()
 	{
 		if(overworld != null && overworld.npcManager != null && !gc.net.IsClient) {
 			using(var writer = new System.IO.BinaryWriter(System.IO.File.Create(NPCSavePath))) {
 				overworld.npcManager.Flush(writer);
 			}
+			using(var writer = new System.IO.BinaryWriter(System.IO.File.Create(EventSavePath))) {
+				overworld.predefinedEventManager.Save(writer);
+			}
 		}
+		gc.net.stop();
 	}
 
 	CreatureFactory creatureFactory = new CreatureFactory();
@@ -224,6 +282,15 @@ public class EGame : MonoBehaviour
 	public EdgeOverworld getOverworld()
 	{
 		return overworld;
+	}
+
+	/// <summary>The overworld or a dungeon room's world of that id, or null.</summary>
+	public EdgeDynamicWorld getWorldByID(int worldID)
+	{
+		if(overworld == null) {
+			return null;
+		}
+		return overworld.worldID == worldID ? overworld : overworld.dungeonManager.GetWorld(worldID);
 	}
 
 	/// <summary>The cryopod whose placeable has that unique id, in the overworld.</summary>

@@ -25,10 +25,15 @@ public class EdgeDynamicWorld : EdgeWorld
 	public EffectList spriteEffects = new EffectList();
 	public nLighting nLighting = new nLighting();
 	public PredefinedEventManager predefinedEventManager = new PredefinedEventManager();
+	/// <summary>The rifts open here (the world file's "rifts": [ { "guid", "x", "y" } ], see Rift).</summary>
+	public List<Rift> rifts = new List<Rift>();
 	public LaserManager laserManager = new LaserManager();
 	public EParticleManager overParticleManager;
 	/// <summary>Spawns the world file's creatures around players ("spawnRules", see CreatureSpawner).</summary>
 	public CreatureSpawner creatureSpawner;
+	/// <summary>Whether picks may dig tiles and saws cut formations here (world file "allowTileRemove", "allowPlantRemove").</summary>
+	public bool allowTileRemove = true, allowPlantRemove = true;
+	public FormationManager formationManager = new FormationManager();
 	/// <summary>Damage taken so far by tiles not yet broken, by GetPointHash (foreground positive, background negated).</summary>
 	private readonly Dictionary<int, int> tileDamage = new Dictionary<int, int>();
 
@@ -167,6 +172,88 @@ public class EdgeDynamicWorld : EdgeWorld
 		return true;
 	}
 
+	/// <summary>A pick's beam stops at a solid tile of its layer (any tile but a formation, behind).</summary>
+	public bool IsLaserPickBlocked(bool foregroundLayer, int x, int y)
+	{
+		return foregroundLayer ? TileRules.IsSolid(GetForeground(x, y)) : TileRules.IsVisible(GetBackground(x, y)) && GetBackground(x, y) != TerrainType.Formation;
+	}
+
+	/// <summary>Shots stop at solid foreground tiles.</summary>
+	public bool IsLaserWeaponBlocked(bool foregroundLayer, int x, int y)
+	{
+		return TileRules.IsSolid(GetForeground(x, y));
+	}
+
+	/// <summary>A pick can dig the tile: editable and not a formation (a saw cuts those).</summary>
+	public bool CanDig(bool foregroundLayer, int x, int y)
+	{
+		TerrainType t = foregroundLayer ? GetForeground(x, y) : GetBackground(x, y);
+		return TileRules.IsEditable(t) && t != TerrainType.Formation;
+	}
+
+	public bool CanDamageTile(bool foregroundLayer, TileDamageType type, int x, int y)
+	{
+		return CanDig(foregroundLayer, x, y);
+	}
+
+	/// <summary>The tile lies in the box of a predefined event not yet complete (that hasn't unlocked it) or in a locking rift's area: nothing may dig it.</summary>
+	public bool IsPredefinedEventLocked(int x, int y)
+	{
+		return predefinedEventManager.IsTileLocked(x, y) || rifts.Exists(r => r.LocksTile(x, y));
+	}
+
+	public Placeable GetPlaceable(int x, int y)
+	{
+		return placeableLayer.GetPlaceable(x, y);
+	}
+
+	/// <summary>How many placeables with that name tag cover tiles of the box.</summary>
+	public int GetPlaceablesInAreaWithNameCount(int x, int y, int width, int height, string nameTag)
+	{
+		int count = 0;
+		GetPlaceablesInAreaStep(x, y, width, height, p => count += p.NameTag == nameTag ? 1 : 0);
+		return count;
+	}
+
+	/// <summary>Calls back with each tile within radius of tile x, y.</summary>
+	public void foreachTileCircle(int x, int y, int radius, Action<int, int> callback)
+	{
+		for (int dy = -radius; dy <= radius; dy++)
+			for (int dx = -radius; dx <= radius; dx++)
+				if (dx * dx + dy * dy <= radius * radius)
+					callback(x + dx, y + dy);
+	}
+
+	/// <summary>
+	/// Whether a box of that size fits at pos (its horizontal centre and top) clear of solid tiles;
+	/// with search, pos moves up a tile at a time (up to 10) until it fits.
+	/// </summary>
+	public bool GetValidSpawn(ref Vector2 pos, Vector2 size, bool search = true)
+	{
+		for (int up = 0; up <= (search ? 10 : 0); up++)
+			if (CheckForEmpty((int)Math.Floor(pos.x - size.x / 2f), (int)Math.Floor(pos.y) - up, (int)Math.Ceiling(size.x), (int)Math.Ceiling(size.y)))
+			{
+				pos.y -= up;
+				return true;
+			}
+		return false;
+	}
+
+	public bool HasPlaceableBlock(int x, int y)
+	{
+		return placeableLayer.GetPlaceable(x, y) != null;
+	}
+
+	/// <summary>No solid foreground tile in the w x h tiles from x, y (its top-left), all inside the world.</summary>
+	public bool CheckForEmpty(int x, int y, int w, int h)
+	{
+		for (int ty = y; ty < y + h; ty++)
+			for (int tx = x; tx < x + w; tx++)
+				if (!InBounds(tx, ty) || TileRules.IsSolid(GetForeground(tx, ty)))
+					return false;
+		return true;
+	}
+
 	/// <summary>Takes the entity out of this world at once.</summary>
 	public virtual void removeEntity(Entity e)
 	{
@@ -199,6 +286,9 @@ public class EdgeDynamicWorld : EdgeWorld
 				removeEntity(e);
 		foreach (Placeable p in placeableLayer.placeables.ToArray())
 			p.update();
+		predefinedEventManager.Update(this);
+		foreach (Rift r in rifts.ToArray())
+			r.Update();
 		spriteEffects.update();
 		overParticleManager.Update();
 		if (creatureSpawner != null)
@@ -241,6 +331,7 @@ public class EdgeDynamicWorld : EdgeWorld
 		foreach (Placeable p in placeableLayer.placeables)
 			p.lastDraw();
 		laserManager.draw();
+		predefinedEventManager.draw(this);
 		overParticleManager.Draw(cellX * ViewCell - ViewRange, cellY * ViewCell - ViewRange, 2 * ViewRange, 2 * ViewRange);
 		spriteEffects.draw(0f, 0f);
 	}
@@ -359,6 +450,10 @@ public class EdgeDynamicWorld : EdgeWorld
 			allowJetpacks = flag;
 		if (TangibleData.getBoolean(json, "allowDropItems", out flag))
 			allowDropItems = flag;
+		if (TangibleData.getBoolean(json, "allowTileRemove", out flag))
+			allowTileRemove = flag;
+		if (TangibleData.getBoolean(json, "allowPlantRemove", out flag))
+			allowPlantRemove = flag;
 
 		Vector2 spawn;
 		if (TangibleData.getVector2(json, "spawn", out spawn))
@@ -379,6 +474,7 @@ public class EdgeDynamicWorld : EdgeWorld
 			if (p != null && p.script != null)
 				p.script.OnWorldReady();
 
+		predefinedEventManager.Load(this, Field(json, "events"), database);
 		list = Field(json, "items");
 		if (list != null && list.IsArray)
 		{
@@ -418,6 +514,34 @@ public class EdgeDynamicWorld : EdgeWorld
 				Debug.LogError("World " + worldID + ": no creature data " + guid);
 			else
 				new CreatureFactory().Create(data, this, x + 0.5f, y + 1 - data.size.y, false);
+		}
+		list = Field(json, "rifts");
+		for (int i = 0; list != null && list.IsArray && i < list.Count; i++)
+		{
+			string guid;
+			int x, y;
+			TangibleData.getString(list[i], "guid", out guid);
+			TangibleData.getInt(list[i], "x", out x);
+			TangibleData.getInt(list[i], "y", out y);
+			RiftData data = database != null ? database.getTangible<RiftData>(guid) : null;
+			if (data == null || Rift.Open(this, data, x, y) == null)
+				Debug.LogError("World " + worldID + ": no rift " + guid);
+		}
+
+		// "vehicles": [ { "guid": GUID, "x": 20, "y": 10 } ]: a vehicle standing on tile x, y, as the creatures.
+		list = Field(json, "vehicles");
+		for (int i = 0; list != null && list.IsArray && i < list.Count; i++)
+		{
+			string guid;
+			int x, y;
+			TangibleData.getString(list[i], "guid", out guid);
+			TangibleData.getInt(list[i], "x", out x);
+			TangibleData.getInt(list[i], "y", out y);
+			VehicleData data = database != null ? database.getTangible<VehicleData>(guid) : null;
+			if (data == null)
+				Debug.LogError("World " + worldID + ": no vehicle data " + guid);
+			else
+				spawnEntity(EntityType.Vehicle, x + 0.5f, y + 1 - data.size.y, new ScriptedEntitySettings { data = data });
 		}
 	}
 

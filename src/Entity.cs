@@ -14,6 +14,12 @@ public class Entity : EoSEntity
 	/// <summary>Downward acceleration, in tiles per second squared.</summary>
 	public static float Gravity = 60f;
 
+	/// <summary>The older names of the entity type ids (EntityType): a player, a creature ("screep").</summary>
+	public static class eEntityID
+	{
+		public const byte PLAYER = EntityType.Player, SCREEP = EntityType.Creature;
+	}
+
 	/// <summary>Distance kept from a tile edge when testing which tiles a box touches.</summary>
 	private const float Skin = 0.001f;
 
@@ -31,6 +37,11 @@ public class Entity : EoSEntity
 	public bool ignorePlatforms;
 	public bool flip;
 	public int health = 100;
+	/// <summary>The energy a player or a vehicle runs on (what drainEnergy takes), and its cap.</summary>
+	public int energy, maxEnergy;
+	/// <summary>How fast sideways speed fades, a second, when a vehicle isn't driven.</summary>
+	public float friction;
+	public System.Random random = new System.Random();
 	public int maxHealth = 100;
 	/// <summary>Set by kill: the world drops the entity at the end of its update.</summary>
 	public bool _killed;

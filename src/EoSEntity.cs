@@ -5,7 +5,7 @@ using UnityEngine;
 /// top (y grows downward), size its width and height, so it covers pos.x ± size.x/2 and pos.y to
 /// pos.y + size.y.
 /// </summary>
-public class EoSEntity : IAggroTarget
+public class EoSEntity : IAggroTarget, IEventMarker
 {
 	public Vector2 pos;
 	public Vector2 size = new Vector2(1f, 1f);

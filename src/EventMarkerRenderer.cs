@@ -26,9 +26,8 @@ public class EventMarkerRenderer {
 	public void AddCheckMarkEvent(OnCheckMark onCheckMarked)
     {
 		this.onCheckMarked += onCheckMarked;
-		// Caches the invocation list so add() can call each filter in turn. The cache is refreshed
-		// from the argument's own list.
-		delegates = onCheckMarked.GetInvocationList();
+		// Caches the invocation list so add() can call each filter in turn.
+		delegates = this.onCheckMarked.GetInvocationList();
 	}
 
 	/// <summary>

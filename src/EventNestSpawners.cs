@@ -58,6 +58,7 @@ public class EventNestSpawners : PredefinedEventStageScript {
 			remainingSpawnRate -= Time.deltaTime;
 			if(remainingSpawnRate < 0)
             {
+				remainingSpawnRate = spawnRate;
 
 				int enemyCount = 0;
 

@@ -1,9 +1,16 @@
 using UnityEngine;
 using LitJson;
 
+/// <summary>
+/// A holopet item ("type": "tangible_gear_pet", which the gear's pet slot takes): its "behaviour"
+/// (the Factory "Holopets" script of the pet it spawns), "sprite", "animations", "colliderSize",
+/// the "attributes" shown in its tooltip and its script's settings in "customData".
+/// </summary>
 [Factory("Tangibles", "holopet")]
+[Factory("Tangibles", "tangible_gear_pet")]
 public class HolopetData : TangibleData
 {
+	public string behaviour;
 	public string sprite;
 	public AnimationInfo[] animations;
 	public Vector2 animFrames;
@@ -14,6 +21,7 @@ public class HolopetData : TangibleData
 	public HolopetData(JsonData json) : base(json)
 	{
 		
+		TangibleData.getString( rootJson, "behaviour" ,out behaviour);
 		TangibleData.getString( rootJson, "actionGUID" ,out actionGUID);
 		TangibleData.getAnimations( rootJson, "animations", out animations);
 		TangibleData.getString( rootJson, "sprite" ,out sprite);

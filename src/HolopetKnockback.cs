@@ -7,13 +7,15 @@ public class HolopetKnockback : ScriptedEntityBehaviour
 	private Creature currentTarget;
 	
 	/// <summary>
-	/// Starts unexpired, so the pet stays passive until it is first activated.
+	/// Runs 10 seconds from each activation; init expires it, so the pet stays passive until it is
+	/// first activated.
 	/// </summary>
 	private Timer activeTimer = new Timer(10.0);
 	
 	public override void init()
 	{
 		pet = (Holopet)scriptedEntity;
+		activeTimer.forceDone();
 		
 		pet.maxVel.x = 10.0f;
 		pet.maxVel.y = 10.0f;
@@ -32,7 +34,7 @@ public class HolopetKnockback : ScriptedEntityBehaviour
 		
 		if (currentTarget == null)
 		{
-			for (int i = 0; i < pet.owner.nearEntities.Length; i++)
+			for (int i = 0; i < pet.owner.nearEntities.Count; i++)
 			{
 				if (pet.owner.nearEntities[i] == null)
 				{

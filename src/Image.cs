@@ -41,6 +41,17 @@ public class Image
 	{
 	}
 
+	/// <summary>Draws the whole image turned by angle degrees, flipped as asked (images draw nothing in this build).</summary>
+	public void draw(float x, float y, float pivotX, float pivotY, float angle, bool flipX, bool flipY)
+	{
+	}
+
+	/// <summary>Loads the image at path (art is not loaded in this build: it is only marked loaded).</summary>
+	public void load(string shader)
+	{
+		loaded = true;
+	}
+
 	public Image(string path, int width, int height) : this(path)
 	{
 		this.width = width;

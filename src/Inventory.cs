@@ -14,6 +14,20 @@ public class Inventory : Sack
 		return CountOf(new Item { TangibleGUID = guid });
 	}
 
+	/// <summary>Inserts it, merging with stacks of the same item (see Sack.Insert).</summary>
+	public bool Insert(Item item, bool notify)
+	{
+		return Insert(item, notify, true);
+	}
+
+	/// <summary>Takes up to count charges of the item's GUID, as many as there are; returns how many.</summary>
+	public int RemoveCraftingItems(Item item, int count)
+	{
+		int taken = System.Math.Min(getTotal(item.TangibleGUID), count);
+		RemoveCharge(item.TangibleGUID, taken);
+		return taken;
+	}
+
 	/// <summary>Takes that many charges of the GUID, from the first places on; false, with nothing taken, when there are fewer.</summary>
 	public bool RemoveCharge(string guid, int count)
 	{

@@ -15,23 +15,23 @@ public class LaserSawData : ToolData
     public string overlayFx = string.Empty;
 
     /// <summary>
-    /// Each field's fallback assignment runs whenever the loader call returns true.
+    /// A field missing from the data gets its fallback.
     /// </summary>
     public LaserSawData(JsonData json) : base(json)
     {
-        if (TangibleData.getInt(json, "damageApplied", out damageApplied))
+        if (!TangibleData.getInt(json, "damageApplied", out damageApplied))
         {
             damageApplied = 5;
         }
-        if (TangibleData.getFloat(json, "length", out length))
+        if (!TangibleData.getFloat(json, "length", out length))
         {
             length = 10;
         }
-        if (TangibleData.getInt(json, "dropMod", out dropMod))
+        if (!TangibleData.getInt(json, "dropMod", out dropMod))
         {
             dropMod = 0;
         }
-        if (TangibleData.getString(json, "overlayFx", out overlayFx))
+        if (!TangibleData.getString(json, "overlayFx", out overlayFx))
         {
             overlayFx = "Fx/1";
         }

@@ -12,11 +12,14 @@ public class NPC : Entity, INetworkSubject
 	/// <summary>The prefix of the flags dialogue scripts set (SetFlag("x") keeps the key "speech_x").</summary>
 	public static string FlagNPCPrefix = "speech_";
 
-	public NPCData data;
+	public new NPCData data
+	{
+		get { return base.data as NPCData; }
+	}
+
 	public ScriptedEntityBehaviour script;
 	public CustomData customData = new CustomData();
 	public Speech Chat;
-	public bool visible = true;
 
 	private readonly NetworkSubjectInfo _info = new NetworkSubjectInfo();
 	private Placeable anchor;
@@ -26,7 +29,7 @@ public class NPC : Entity, INetworkSubject
 	public NPC(object settings)
 	{
 		ScriptedEntitySettings s = (ScriptedEntitySettings)settings;
-		data = (NPCData)s.data;
+		base.data = s.data;
 		script = s.script;
 		entityTypeID = EntityType.npc;
 		name = data.name;
@@ -49,13 +52,24 @@ public class NPC : Entity, INetworkSubject
 	public int SubjectChannelID
 	{ get { return 1; } }
 
-	/// <summary>NPCs have no messages of their own yet.</summary>
+	/// <summary>Its description (Initialize): its data guid (first: a client makes the NPC by it), place and state index. NPCs have no messages of their own yet.</summary>
 	public void CreatePacket(SubjectEvent eventType, NetworkEvent evt)
 	{
+		if(eventType == SubjectEvent.Initialize) {
+			evt.message.Write(data.guid);
+			evt.message.Write(pos.x);
+			evt.message.Write(pos.y);
+			evt.message.Write((byte)stateIndex);
+		}
 	}
 
 	public void ReceivePacket(SubjectEvent eventType, NetworkEvent evt)
 	{
+		if(eventType == SubjectEvent.Initialize) {
+			evt.message.ReadString();
+			pos = new Vector2(evt.message.ReadFloat(), evt.message.ReadFloat());
+			SetStateIndex(evt.message.ReadByte());
+		}
 	}
 
 	public void OnDisconnected()

@@ -1,4 +1,4 @@
-/// <summary>The first byte of a game message: what it is about.</summary>
+/// <summary>What the placeable scripts pass to CreateMessage (Lidgren's initial capacity: ENet writes the message's type byte).</summary>
 public static class NetRef
 {
 	public const byte msgplaceable = 1;

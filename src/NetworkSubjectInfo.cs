@@ -8,10 +8,13 @@ public class NetworkSubjectInfo
 	public NetworkScope networkScope;
 
 	/// <summary>
-	/// Sends the subject's message to the players in its scope (reliably or not). There is no
-	/// transport in this build, so nothing is sent.
+	/// Sends the subject's message (reliably or not): a client's to the host, the host's to the
+	/// players of its world who know it. Single player sends nothing.
 	/// </summary>
 	public void SendSubjectMessage(INetworkSubject subject, bool reliable, NetOutgoingMessage msg)
 	{
+		if(gc.net != null) {
+			gc.net.SendSubjectMessage(subject, reliable, msg);
+		}
 	}
 }

@@ -1,4 +1,4 @@
-/// <summary>The type bytes that start network messages.</summary>
+/// <summary>What the subjects pass to CreateMessage (Lidgren's initial capacity: ENet writes the message's type byte).</summary>
 public static class PacketTypes
 {
 	/// <summary>A network subject's own message.</summary>

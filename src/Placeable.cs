@@ -7,7 +7,7 @@ using UnityEngine;
 /// the next one to its right). Its behaviour is its script, made through
 /// Factory("Placeables", data.placeableScript).
 /// </summary>
-public class Placeable
+public class Placeable : IEventMarker
 {
 	private static int nextUniqueID = 1;
 
@@ -102,6 +102,7 @@ public class Placeable
 	{
 		if (CanActivate())
 			script.OnActivate(activator);
+		world.predefinedEventManager.SendGameEvent(area[0].x, area[0].y, PredefinedEventGameEvents.ActivatedPlaceable, this);
 	}
 
 	/// <summary>A player standing in it pressed its trigger key: the same as activating it.</summary>
@@ -128,7 +129,7 @@ public class Placeable
 		get { return data.HasProperty("solid") && !IsPowered(); }
 	}
 
-	/// <summary>Damage adds up in customData "damage"; at the data's customData "health" (none: it can't be hurt) the placeable is removed.</summary>
+	/// <summary>Damage adds up in customData "damage"; at the data's customData "health" (none: it can't be hurt) the placeable is removed, or disabled when its data has the "disableOnDamage" property (its script's OnDamageDisabled); its events hear of it (DamageDestroyedPlaceable).</summary>
 	public void receiveDamage(DamageType type, int amount, Entity from, bool notify)
 	{
 		float health = data.GetCustomFloat("health");
@@ -136,7 +137,16 @@ public class Placeable
 			return;
 		float damage = customData.getFloat("damage", 0f) + amount;
 		customData.set("damage", damage);
-		if (damage >= health)
+		if (damage < health || damage - amount >= health)
+			return;
+		world.predefinedEventManager.SendGameEvent(area[0].x, area[0].y, PredefinedEventGameEvents.DamageDestroyedPlaceable, this);
+		if (data.HasProperty("disableOnDamage"))
+		{
+			IsDisabled = true;
+			if (script != null)
+				script.OnDamageDisabled();
+		}
+		else
 			world.placeableLayer.DelayedRemovedPlaceable(this);
 	}
 
@@ -168,11 +178,14 @@ public class Placeable
 	}
 
 	/// <summary>
-	/// Sends the script's message to the other side of the connection: the server, or the clients
-	/// near it. Single player has no other side, so nothing is sent.
+	/// Sends the script's message to the other side of the connection: a client's to the server
+	/// (which, with relay, passes it on to the other players of the world), the server's to the
+	/// players of the world. Single player has no other side, so nothing is sent.
 	/// </summary>
-	public void SendMessage(NetOutgoingMessage msg, bool toServer)
+	public void SendMessage(NetOutgoingMessage msg, bool relay)
 	{
+		if (gc.net != null && gc.net.IsConnected)
+			gc.net.SendPlaceableMessage(this, msg, relay);
 	}
 
 	/// <summary>

@@ -110,4 +110,24 @@ public class PlaceableLayer
 			EGame.i.GetUniversalPlaceables().Remove(placeable);
 		return true;
 	}
+
+	/// <summary>Removes it; recover drops its item where it stood.</summary>
+	public bool RemovePlaceable(Placeable placeable, bool notify, bool recover)
+	{
+		if (!RemovePlaceable(placeable))
+			return false;
+		if (recover)
+			WorldItem.CreateWorldItem(placeable.Middle.x, placeable.Middle.y, world, new Item { TangibleGUID = placeable.data.guid, Charges = 1 });
+		return true;
+	}
+
+	/// <summary>The scripts of type T of its placeables, in the order they were added.</summary>
+	public List<T> GetPlaceables<T>() where T : PlaceableScript
+	{
+		List<T> found = new List<T>();
+		foreach (Placeable p in placeables)
+			if (p.script is T)
+				found.Add((T)p.script);
+		return found;
+	}
 }

@@ -116,6 +116,11 @@ public abstract class PlaceableScript
 	{
 	}
 
+	/// <summary>Damage took its health and it stays, disabled (data property "disableOnDamage").</summary>
+	public virtual void OnDamageDisabled()
+	{
+	}
+
 	/// <summary>Its world lets go of it for good.</summary>
 	public virtual void OnDeallocated()
 	{

@@ -94,7 +94,8 @@ public class PlayerAttributes
 		a.values[(int)PlayerAttribute.JetpackSpeed] = 8f;
 		a.values[(int)PlayerAttribute.InventorySize] = 32f;
 		a.values[(int)PlayerAttribute.Kits] = 1f;
-		a.values[(int)PlayerAttribute.DigRateModifier] = 1f;
+		// A percentage of the pick's dig speed (ToolPick).
+		a.values[(int)PlayerAttribute.DigRateModifier] = 100f;
 		a.values[(int)PlayerAttribute.DigRange] = 5f;
 		a.values[(int)PlayerAttribute.BuildRange] = 5f;
 		a.values[(int)PlayerAttribute.CriticalDamage] = 1.5f;

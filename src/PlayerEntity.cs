@@ -27,7 +27,7 @@ public class PlayerEntity : Entity
 	public Item trashItem = new Item();
 	public bool showHelmet = true;
 
-	public int energy, maxEnergy, shield, maxShield;
+	public int shield, maxShield;
 	/// <summary>The unique id of the cryopod the player respawns at (null: the master pod).</summary>
 	public string boundPod;
 	/// <summary>The placeables the player's box overlaps, refreshed each frame (lock it to read).</summary>
@@ -38,7 +38,6 @@ public class PlayerEntity : Entity
 	/// <summary>The vehicle the player drives (null: none).</summary>
 	public Vehicle mounted;
 	public bool LeftTriggerDown, RightTriggerDown;
-	public System.Random random = new System.Random();
 	/// <summary>Downed: health ran out; the player comes back at the spawn point RespawnTime seconds later.</summary>
 	public PlayerDeath Death = new PlayerDeath();
 	public const float RespawnTime = 3f;
@@ -104,6 +103,7 @@ public class PlayerEntity : Entity
 		}
 		Selector.Update();
 		UpdateOccupyingPlaceables();
+		UpdateNearEntities();
 		didJump = false;
 		control.Update(this, ref didJump);
 		Stats.Update(gc.system != null ? gc.system.tick : Time.deltaTime);
@@ -119,6 +119,16 @@ public class PlayerEntity : Entity
 			if (p.data.guid == guid && (occupyingPlaceables.Contains(p) || (p.Middle - pos).sqrMagnitude < 25f))
 				return true;
 		return false;
+	}
+
+	/// <summary>Refreshes nearEntities: the others whose box is within nearEntityRange of the player's.</summary>
+	private void UpdateNearEntities()
+	{
+		float r = nearEntityRange;
+		nearEntities.Clear();
+		foreach (Entity e in currentWorld.entities)
+			if (e != this && !e._killed && e.Left < Right + r && Left - r < e.Right && e.Top < Bottom + r && Top - r < e.Bottom)
+				nearEntities.Add(e);
 	}
 
 	/// <summary>Refreshes the placeables stood in; those just left are told (OnPlayerExit).</summary>
@@ -273,6 +283,38 @@ public class PlayerEntity : Entity
 	public Vector2 GetTargetPosition()
 	{
 		return gc.system.WorldMousePosition;
+	}
+
+	/// <summary>Where the tool in hand turns: the player's shoulder.</summary>
+	public Vector2 GetWeaponPivot()
+	{
+		return new Vector2(pos.x, pos.y + size.y / 3f);
+	}
+
+	/// <summary>The unit vector from the weapon pivot toward the aim (the way the player faces when they meet).</summary>
+	public Vector2 GetMuzzleForward()
+	{
+		Vector2 aim = GetTargetPosition() - GetWeaponPivot();
+		return aim.sqrMagnitude > 0f ? aim.normalized : new Vector2(flip ? -1f : 1f, 0f);
+	}
+
+	/// <summary>The tip of the tool in hand: its ToolRenderer's muzzle x along the aim from the pivot (1 with none).</summary>
+	public Vector2 GetMuzzlePosition()
+	{
+		Tool tool = Container.getActiveTool();
+		float length = tool != null && tool.toolRenderer.muzzle.x > 0f ? tool.toolRenderer.muzzle.x : 1f;
+		return GetWeaponPivot() + GetMuzzleForward() * length;
+	}
+
+	/// <summary>The draw pass: the tool in hand finds its target (OnDraw) and is drawn, turned toward the aim.</summary>
+	public override void draw()
+	{
+		Tool tool = Death.Downed || mounted != null ? null : Container.getActiveTool();
+		if (tool == null)
+			return;
+		tool.OnDraw();
+		Vector2 pivot = GetWeaponPivot(), forward = GetMuzzleForward();
+		tool.toolRenderer.draw(pivot.x, pivot.y, Mathf.Atan2(forward.y, forward.x) * Mathf.Rad2Deg, forward.x < 0f);
 	}
 
 	/// <summary>The player left the ground by a jump or by dropping through a platform.</summary>

@@ -1,9 +1,15 @@
+using Lidgren.Network;
+using UnityEngine;
+
 /// <summary>
 /// What a client tells the server about its player. Single player sends nothing: each call does
-/// nothing unless gc.net.IsClient, and the messages themselves come with the network issue.
+/// nothing unless gc.net.IsClient. Each is a PlayerAction message (the action, then its values);
+/// the host does it with the client's player there (Receive).
 /// </summary>
 public class PlayerNetwork
 {
+	private enum Action : byte { Button, ActivateEntity, ActivatePlaceable, TriggerPlaceable, Kit, Drop, QuestEvent, Research, AbortQuest, CloseChest }
+
 	private readonly PlayerEntity player;
 
 	public PlayerNetwork(PlayerEntity player)
@@ -16,58 +22,178 @@ public class PlayerNetwork
 		get { return gc.net != null && gc.net.IsClient; }
 	}
 
+	private static NetOutgoingMessage Start(Action action)
+	{
+		NetOutgoingMessage msg = ENet.i.Message(NetworkPacketType.PlayerAction);
+		msg.Write((byte)action);
+		return msg;
+	}
+
 	/// <summary>A trigger went down or up (right: the right trigger; up: released).</summary>
 	public void SendButtonState(bool right, bool up)
 	{
 		if (!Sending)
 			return;
+		NetOutgoingMessage msg = Start(Action.Button);
+		msg.Write(right);
+		msg.Write(up);
+		ENet.i.SendToServer(msg, true);
 	}
 
+	/// <summary>An NPC goes by its subject id, another entity by the id the host gave it.</summary>
 	public void ActivateEntity(EoSEntity entity)
 	{
 		if (!Sending)
 			return;
+		INetworkSubject subject = entity as INetworkSubject;
+		NetOutgoingMessage msg = Start(Action.ActivateEntity);
+		msg.Write(subject != null);
+		msg.WritePadBits();
+		msg.Write(subject != null ? subject.info.uniqueID : entity is Entity ? ENet.i.EntityID((Entity)entity) : (ushort)0);
+		ENet.i.SendToServer(msg, true);
 	}
 
 	public void ActivatePlaceable(ushort x, ushort y)
 	{
 		if (!Sending)
 			return;
+		SendTile(Start(Action.ActivatePlaceable), x, y);
 	}
 
 	public void TriggerPlaceable(ushort x, ushort y)
 	{
 		if (!Sending)
 			return;
+		SendTile(Start(Action.TriggerPlaceable), x, y);
+	}
+
+	/// <summary>The player closed the chest at that tile of that world.</summary>
+	public void CloseChest(ushort x, ushort y, int worldID)
+	{
+		if (!Sending)
+			return;
+		NetOutgoingMessage msg = Start(Action.CloseChest);
+		msg.Write(worldID);
+		SendTile(msg, x, y);
+	}
+
+	private static void SendTile(NetOutgoingMessage msg, ushort x, ushort y)
+	{
+		msg.Write(x);
+		msg.Write(y);
+		ENet.i.SendToServer(msg, true);
 	}
 
 	public void ActivateKit(int index)
 	{
 		if (!Sending)
 			return;
+		NetOutgoingMessage msg = Start(Action.Kit);
+		msg.Write(index);
+		ENet.i.SendToServer(msg, true);
 	}
 
+	/// <summary>The item (its guid and charges) is dropped at that world position.</summary>
 	public void DropItem(float x, float y, Item item)
 	{
 		if (!Sending)
 			return;
+		NetOutgoingMessage msg = Start(Action.Drop);
+		msg.Write(x);
+		msg.Write(y);
+		msg.Write(item.TangibleGUID);
+		msg.Write(item.Charges);
+		ENet.i.SendToServer(msg, true);
 	}
 
 	public void SendQuestUIEvent(QuestGameEvent evt)
 	{
 		if (!Sending)
 			return;
+		NetOutgoingMessage msg = Start(Action.QuestEvent);
+		msg.Write((int)evt);
+		ENet.i.SendToServer(msg, true);
 	}
 
 	public void AddResearchXP(KnowledgeCategory category, uint amount)
 	{
 		if (!Sending)
 			return;
+		NetOutgoingMessage msg = Start(Action.Research);
+		msg.Write((int)category);
+		msg.Write(amount);
+		ENet.i.SendToServer(msg, true);
 	}
 
 	public void AbortQuest(string questGUID)
 	{
 		if (!Sending)
 			return;
+		NetOutgoingMessage msg = Start(Action.AbortQuest);
+		msg.Write(questGUID);
+		ENet.i.SendToServer(msg, true);
+	}
+
+	/// <summary>Host: does what the client's player did, with that player.</summary>
+	public static void Receive(PlayerEntity player, NetIncomingMessage msg)
+	{
+		EdgeDynamicWorld world = player.currentWorld;
+		Action action = (Action)msg.ReadByte();
+		switch (action)
+		{
+			case Action.Button:
+				bool right = msg.ReadBoolean(), down = !msg.ReadBoolean();
+				if (right)
+					player.RightTriggerDown = down;
+				else
+					player.LeftTriggerDown = down;
+				break;
+			case Action.ActivateEntity:
+				bool subject = msg.ReadBoolean();
+				msg.ReadPadBits();
+				ushort id = msg.ReadUInt16();
+				EoSEntity entity = subject ? ENet.i.GetNetworkSubject(id) as EoSEntity : ENet.i.GetEntity(id);
+				if (entity != null)
+					entity.Activate(player);
+				break;
+			case Action.ActivatePlaceable:
+			case Action.TriggerPlaceable:
+				Placeable placeable = world != null ? world.placeableLayer.GetPlaceable(msg.ReadUInt16(), msg.ReadUInt16()) : null;
+				if (placeable != null && action == Action.TriggerPlaceable)
+					placeable.Trigger(player);
+				else if (placeable != null)
+					placeable.Activate(player);
+				break;
+			case Action.CloseChest:
+				int worldID = msg.ReadInt32();
+				Placeable at = world != null && world.worldID == worldID ? world.placeableLayer.GetPlaceable(msg.ReadUInt16(), msg.ReadUInt16()) : null;
+				Chest chest = at != null ? at.script as Chest : null;
+				if (chest != null && chest.Opener == player)
+				{
+					chest.Opener = null;
+					player.Container.SetActiveChest(null);
+				}
+				break;
+			case Action.Kit:
+				player.Container.actionSet.Trigger(msg.ReadInt32());
+				break;
+			case Action.Drop:
+				float x = msg.ReadFloat(), y = msg.ReadFloat();
+				string guid = msg.ReadString();
+				WorldItem.CreateWorldItem(x, y, world, new Item { TangibleGUID = guid, Charges = msg.ReadInt32() });
+				break;
+			case Action.QuestEvent:
+				player.Stats.quests.SendGameEvent((QuestGameEvent)msg.ReadInt32());
+				break;
+			case Action.Research:
+				KnowledgeCategory category = (KnowledgeCategory)msg.ReadInt32();
+				player.Stats.research.AddXP(category, msg.ReadUInt32(), true, null);
+				break;
+			case Action.AbortQuest:
+				Quest quest = player.Stats.quests.GetActiveQuest(msg.ReadString());
+				if (quest != null)
+					quest.RequestAbortQuest();
+				break;
+		}
 	}
 }

@@ -1,8 +1,8 @@
 /// <summary>
 /// An event placed in a world over a box of tiles (an area to clear, placeables to activate...).
 /// It starts when a player enters its box: the placeables there are activated and its data's
-/// stages run in turn (the stage's script, Factory "PredefinedEvents"), its tiles locked, until the
-/// last stage advances and it is complete. It runs while a player is within
+/// stages run in turn (the stage's script, Factory "PredefinedEvents"), until the last stage
+/// advances and it is complete; till then its tiles are locked. It runs while a player is within
 /// EdgeDynamicWorld.ViewRange of its box and sleeps otherwise.
 /// </summary>
 public class PredefinedEvent
@@ -12,7 +12,6 @@ public class PredefinedEvent
 	public Point position;
 	public Point size;
 	public string goal = "";
-	public string conditional = "";
 	public bool complete;
 	/// <summary>The stage running (-1: not started).</summary>
 	public int stage = -1;
@@ -85,10 +84,10 @@ public class PredefinedEvent
 		return complete;
 	}
 
-	/// <summary>Its tiles can't be dug while it runs, unless a stage unlocks them (SetForceUnlockTile).</summary>
+	/// <summary>Its tiles can't be dug until it is complete, unless a stage unlocks them (SetForceUnlockTile).</summary>
 	public bool IsTileLocked(int x, int y)
 	{
-		return IsRunning() && !forceUnlock && Contains(x, y);
+		return !complete && !forceUnlock && Contains(x, y);
 	}
 
 	public void SetForceUnlockTile(bool unlock)

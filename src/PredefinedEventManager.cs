@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using LitJson;
 using UnityEngine;
 
@@ -30,6 +31,31 @@ public class PredefinedEventManager
 		}
 	}
 
+	/// <summary>Writes each event's saved state (PredefinedEvent.Save), in the world file's order.</summary>
+	public void Save(BinaryWriter writer)
+	{
+		writer.Write(events.Count);
+		foreach (PredefinedEvent evt in events)
+		{
+			writer.Write(evt.data.guid);
+			evt.Save().Flush(writer);
+		}
+	}
+
+	/// <summary>Reads what Save wrote: each state goes back to the event at the same place with the same data.</summary>
+	public void Load(BinaryReader reader)
+	{
+		int count = reader.ReadInt32();
+		for (int i = 0; i < count; i++)
+		{
+			string guid = reader.ReadString();
+			CustomData saved = new CustomData();
+			saved.Load(reader);
+			if (i < events.Count && events[i].data.guid == guid)
+				events[i].Load(saved);
+		}
+	}
+
 	public void SendGameEvent(int x, int y, PredefinedEventGameEvents gameEvent, object parameter)
 	{
 		foreach (PredefinedEvent evt in events.ToArray())
@@ -40,7 +66,7 @@ public class PredefinedEventManager
 		}
 	}
 
-	/// <summary>True while a running event holds the tile (and hasn't unlocked it).</summary>
+	/// <summary>True while an event not yet complete holds the tile (and hasn't unlocked it).</summary>
 	public bool IsTileLocked(int x, int y)
 	{
 		return events.Exists(e => e.IsTileLocked(x, y));

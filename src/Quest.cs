@@ -1,12 +1,19 @@
 /// <summary>
 /// A quest a player has taken: its data, the seed of its texts, its state and each goal's progress.
-/// When every goal is reached it completes and its rewards wait in the owner's rewards.
+/// When every goal is reached it completes and its rewards wait in the owner's rewards. One whose
+/// data names a "behaviour" is run by that QuestScript, which sets its goal lines and state.
 /// </summary>
-public class Quest
+public class Quest : INetworkSubject
 {
 	public QuestData data;
 	public int seed;
 	public PlayerEntity owner;
+	public QuestScript script;
+	/// <summary>Set to have the owner's quest log drop it (as given up) at its next update.</summary>
+	public bool markToRemove;
+	private readonly string[] goalTexts = new string[8];
+	private readonly bool[] goalDone = new bool[8];
+	private readonly NetworkSubjectInfo subjectInfo = new NetworkSubjectInfo();
 
 	private readonly QuestLog log;
 	private readonly int[] progress;
@@ -19,6 +26,38 @@ public class Quest
 		this.owner = owner;
 		this.log = log;
 		progress = new int[data.goals != null ? data.goals.Length : 0];
+		script = Factory.Create<QuestScript>("Quests", data.behaviour);
+	}
+
+	public NetworkSubjectInfo info { get { return subjectInfo; } }
+	public byte SubjectTypeID { get { return 0; } }
+	public int SubjectChannelID { get { return 0; } }
+	public void CreatePacket(SubjectEvent eventType, NetworkEvent evt) { }
+	public void ReceivePacket(SubjectEvent eventType, NetworkEvent evt) { }
+	public void OnDisconnected() { }
+
+	/// <summary>A scripted quest's goal line i (0 to 7): its text and whether it is met; the task log is told of a change.</summary>
+	public void SetGoalInfo(int i, string text, bool complete)
+	{
+		if (i < 0 || i >= goalTexts.Length || goalTexts[i] == text && goalDone[i] == complete)
+			return;
+		goalTexts[i] = text;
+		goalDone[i] = complete;
+		log.Fire(QuestEventType.Update, this);
+	}
+
+	/// <summary>Complete gives the rewards and ends it; another state is shown in the task log.</summary>
+	public void SetState(QuestState newState)
+	{
+		if (newState == state)
+			return;
+		if (newState == QuestState.Complete)
+		{
+			Complete();
+			return;
+		}
+		state = newState;
+		log.Fire(QuestEventType.Update, this);
 	}
 
 	public QuestState State
@@ -34,6 +73,8 @@ public class Quest
 	/// <summary>Goal i's text with its progress ("Open the map (0/1)"), or null when there is no such goal.</summary>
 	public string GetGoalText(int i)
 	{
+		if (script != null)
+			return i >= 0 && i < goalTexts.Length ? goalTexts[i] : null;
 		if (!HasGoal(i))
 			return null;
 		QuestData.Goal goal = data.goals[i];
@@ -43,6 +84,8 @@ public class Quest
 
 	public bool GetGoalComplete(int i)
 	{
+		if (script != null)
+			return i >= 0 && i < goalDone.Length && goalDone[i];
 		return HasGoal(i) && progress[i] >= data.goals[i].count;
 	}
 

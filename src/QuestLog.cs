@@ -32,7 +32,33 @@ public class QuestLog
 		Quest quest = new Quest(data, seed, player, this);
 		activeQuests.Add(quest);
 		Fire(QuestEventType.Added, quest);
+		if (quest.script != null)
+			quest.script.OnAdded(quest);
 		return quest;
+	}
+
+	/// <summary>Starts the quest of that data GUID (see AddQuest above).</summary>
+	public Quest AddQuest(string guid, int seed)
+	{
+		return AddQuest(EGame.i.getDatabase().getTangible<QuestData>(guid), seed);
+	}
+
+	/// <summary>Each frame of its player: the scripts' OnUpdate; a quest marked to remove leaves (as given up).</summary>
+	public void Update()
+	{
+		foreach (Quest quest in activeQuests.ToArray())
+		{
+			if (quest.script != null && !quest.markToRemove)
+				quest.script.OnUpdate(quest);
+			if (quest.markToRemove)
+				End(quest, QuestEventType.Abort);
+		}
+	}
+
+	/// <summary>Whether the marker is a target of one of the quests (QuestScript.OnCheckMarked).</summary>
+	public bool IsMarked(IEventMarker marker)
+	{
+		return activeQuests.Exists(q => q.script != null && q.script.OnCheckMarked(q, marker));
 	}
 
 	/// <summary>The player did something quests may count.</summary>

@@ -43,12 +43,13 @@ public class Stats
 	}
 
 	/// <summary>
-	/// Each frame, before the physics step: while the jetpack is on, it accelerates the player upward
-	/// by JetpackThrust (against gravity) up to JetpackSpeed. It goes off when the base gear slot is
-	/// emptied or the world forbids jetpacks.
+	/// Each frame, before the physics step: the quests' update (QuestLog.Update); while the jetpack
+	/// is on, it accelerates the player upward by JetpackThrust (against gravity) up to JetpackSpeed.
+	/// It goes off when the base gear slot is emptied or the world forbids jetpacks.
 	/// </summary>
 	public void Update(float dt)
 	{
+		quests.Update();
 		if (!packActive)
 			return;
 		if (player.Container.gear[(int)GearSlot.Base_Outfit].isEmpty() || (player.EOSWorld != null && !player.EOSWorld.allowJetpacks))

@@ -21,6 +21,8 @@ public class TangibleData
 	/// <summary>The kinds of resource it is, from general to particular ("resourceTypes": ["Ore", "Copper"]).</summary>
 	public string[] resourceTypes = new string[0];
 	public CustomData customData = new CustomData();
+	/// <summary>The SingletonSet "ItemDefines" name of its kind of item (HolopetDefine), or null.</summary>
+	public string itemDefine;
 
 	public TangibleData(JsonData data)
 	{
@@ -120,6 +122,32 @@ public class TangibleData
 	{
 		value = default(T);
 		return array != null && array.IsArray && index < array.Count && array[index].IsString && Enum.TryParse<T>((string)array[index], true, out value);
+	}
+
+	/// <summary>The animations of an object { "NAME": { "frames": 8, "frameTime": 0.1, "once": true } } (see AnimationInfo); none when missing.</summary>
+	public static bool getAnimations(JsonData data, string key, out AnimationInfo[] value)
+	{
+		value = new AnimationInfo[0];
+		if(!Has(data, key) || !data[key].IsObject) return false;
+		var list = new System.Collections.Generic.List<AnimationInfo>();
+		foreach(string name in data[key].Keys) {
+			AnimationInfo a = new AnimationInfo { name = name };
+			bool once;
+			getInt(data[key][name], "frames", out a.frames);
+			a.frames = Math.Max(a.frames, 1);
+			if(!getFloat(data[key][name], "frameTime", out a.frameTime)) a.frameTime = 0.1f;
+			a.loop = !getBoolean(data[key][name], "once", out once) || !once;
+			list.Add(a);
+		}
+		value = list.ToArray();
+		return true;
+	}
+
+	/// <summary>The attributes an object of names and values gives (PlayerAttributes.FromJson); all zero when missing.</summary>
+	public static bool getPlayerAttributes(JsonData data, string key, out PlayerAttributes value)
+	{
+		value = PlayerAttributes.FromJson(data, key);
+		return Has(data, key);
 	}
 
 	public string GetCustomString(string key)

@@ -269,7 +269,10 @@ public class TestDungeon : DungeonScript {
 
             // Add gate open message //
             room.customData.add("LeverDone", true);
-            return CheckGateUnlocks(room, true);
+            // The lever counts for the gate room its path leads back to.
+            DungeonRoom gate = room;
+            while(gate != null && !gate.customData.contains("gateRequired")) gate = gate.parent;
+            return gate != null && CheckGateUnlocks(gate, true);
         }
 
         return false;

@@ -55,4 +55,10 @@ public class Timer
 	{
 		pausedAt = time;
 	}
+
+	/// <summary>Paused and not reset since.</summary>
+	public bool paused
+	{
+		get { return pausedAt >= 0; }
+	}
 }

@@ -18,6 +18,7 @@ public class WorldItem : Entity
 		size = new Vector2(0.5f, 0.5f);
 		maxVel = new Vector2(10f, 20f);
 		name = "item";
+		entityTypeID = EntityType.Item;
 	}
 
 	/// <summary>

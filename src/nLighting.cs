@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>The dynamic lights of a world (lighting draws nothing in this build).</summary>
 public class nLighting
 {
-	public List<DynamicPointLight> lights = new List<DynamicPointLight>();
+	public List<DynamicLight> lights = new List<DynamicLight>();
 
 	public DynamicPointLight CreatePointLight(Vector2 position, float radius, float brightness)
 	{
@@ -13,7 +13,15 @@ public class nLighting
 		return light;
 	}
 
-	public void RemoveLightSource(DynamicPointLight light)
+	/// <summary>A light along the beam from start to end.</summary>
+	public DynamicBeamLight CreateBeamLight(Vector2 start, Vector2 end, float radius, float brightness)
+	{
+		DynamicBeamLight light = new DynamicBeamLight { lighting = this, Position = start, end = end, radius = radius, brightness = brightness };
+		lights.Add(light);
+		return light;
+	}
+
+	public void RemoveLightSource(DynamicLight light)
 	{
 		lights.Remove(light);
 	}

@@ -7,8 +7,6 @@ using System.Text;
 
 namespace Lidgren.Network
 {
-    public class NetConnection { }
-
     public enum NetIncomingMessageType
     {
         Error, StatusChanged, UnconnectedData, ConnectionApproval, Data, Receipt,
@@ -151,11 +149,16 @@ namespace Lidgren.Network
         }
 
         /// <summary>Appends the value's bits (as NetOutgoingMessage writes them) to the message.</summary>
-        public void Write(ushort value)
+        public void Write(ushort value) { Append(o => o.Write(value)); }
+        public void Write(byte value) { Append(o => o.Write(value)); }
+        public void Write(float value) { Append(o => o.Write(value)); }
+        public void Write(string value) { Append(o => o.Write(value)); }
+
+        void Append(Action<NetOutgoingMessage> write)
         {
             var o = new NetOutgoingMessage();
             o.Write(this);
-            o.Write(value);
+            write(o);
             data = o.Data;
             LengthBits = o.LengthBits;
         }

@@ -17,7 +17,19 @@ namespace UnityEngine
 
         internal virtual void OnDestroyRequested() { }
 
+        /// <summary>A copy of a game object (an empty one with its name); nothing for null, as nothing is loaded in this build.</summary>
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return original == null ? null : new GameObject(original.name + "(Clone)");
+        }
+
         public override string ToString() { return name; }
+    }
+
+    /// <summary>The game's packed assets: none in this build, so Load finds nothing.</summary>
+    public static class Resources
+    {
+        public static T Load<T>(string path) where T : Object { return null; }
     }
 
     public class GameObject : Object

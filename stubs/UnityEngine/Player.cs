@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 
 namespace UnityPlayer
@@ -36,6 +37,7 @@ namespace UnityPlayer
                 if (args[i] == "-scene") scene = args[i + 1];
             if (!scenes.ContainsKey(scene)) { Print("error: no scene " + scene); return 1; }
 
+            SynchronizationContext.SetSynchronizationContext(frameContext);
             var go = new GameObject(scene);
             loading = true;
             foreach (string typeName in scenes[scene])
@@ -92,8 +94,38 @@ namespace UnityPlayer
 
         static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
 
+        /// <summary>
+        /// Work posted to the main thread (as network messages are) runs at the start of the next
+        /// frame. While a network peer runs, frames keep the wall clock (1/60 s each), so that two
+        /// runs talk at the pace of their waits.
+        /// </summary>
+        class FrameContext : SynchronizationContext
+        {
+            readonly List<KeyValuePair<SendOrPostCallback, object>> posted = new List<KeyValuePair<SendOrPostCallback, object>>();
+            public override void Post(SendOrPostCallback d, object state) { lock (posted) posted.Add(new KeyValuePair<SendOrPostCallback, object>(d, state)); }
+            public void Run()
+            {
+                KeyValuePair<SendOrPostCallback, object>[] due;
+                lock (posted) { due = posted.ToArray(); posted.Clear(); }
+                foreach (var p in due)
+                    try { p.Key(p.Value); }
+                    catch (Exception e) { Print("error: " + e.GetType().Name + ": " + e.Message); Console.Error.WriteLine(e); }
+            }
+        }
+
+        static readonly FrameContext frameContext = new FrameContext();
+        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        static double nextFrameAt;
+
         static void Frame()
         {
+            if (Lidgren.Network.NetPeer.Running > 0)
+            {
+                double now = clock.Elapsed.TotalSeconds;
+                if (nextFrameAt > now) Thread.Sleep(TimeSpan.FromSeconds(nextFrameAt - now));
+                nextFrameAt = Math.Max(nextFrameAt, now) + 1.0 / 60;
+            }
+            frameContext.Run();
             Time.time += Time.deltaTime;
             Input.BeginFrame();
             foreach (Component c in Alive()) StartOnce(c);

@@ -47,7 +47,7 @@ public class CreatureTests
     [Fact]
     public void MassiveJellyPutsTheBlackRuneOnThePlayerAndShoots()
     {
-        var lines = Run("creatures-jelly", "wait 10");
+        var lines = Run("creatures-jelly", "wait 11");
 
         // The rune drains 4 energy a second; its second pulse 5 s later stacks it.
         Assert.Contains("ui: statuseffect.update \"Black Rune x1 6.0s\"", lines);

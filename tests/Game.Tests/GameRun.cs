@@ -25,6 +25,64 @@ public static class GameRun
 
     public const string Pos = "ui ReceiveChatLine \"/pos\"";
 
+    /// <summary>
+    /// A host run (-host 0 -noui and hostArgs: it serves on a free port of 127.0.0.1) and a client
+    /// run fed the lines given, where {PORT} stands for the host's port. The host runs frames (a
+    /// wait 0.1 line each tenth of a second) until the client ends, then quits. Returns what each
+    /// printed; a run that outlasts its bound is killed and the test fails.
+    /// </summary>
+    public static (List<string> host, List<string> client) Hosted(string hostArgs, string clientArgs, params string[] clientInput)
+    {
+        var hostLines = new List<string>();
+        var hosting = new System.Threading.ManualResetEventSlim();
+        using (Process host = Start("-host 0 -noui " + hostArgs))
+        {
+            try
+            {
+                host.OutputDataReceived += (s, e) => {
+                    if (e.Data == null) return;
+                    lock (hostLines) hostLines.Add(e.Data);
+                    if (e.Data.StartsWith("log: Hosting ")) hosting.Set();
+                };
+                host.BeginOutputReadLine();
+                if (!hosting.Wait(30000)) throw new System.TimeoutException("The host did not start: " + string.Join("\n", hostLines));
+                string port;
+                lock (hostLines) port = hostLines.First(l => l.StartsWith("log: Hosting ")).Split(':').Last();
+                using (Process client = Start(clientArgs))
+                {
+                    client.StandardInput.Write(string.Join("\n", clientInput).Replace("{PORT}", port) + "\nquit\n");
+                    client.StandardInput.Close();
+                    var output = client.StandardOutput.ReadToEndAsync();
+                    var clock = Stopwatch.StartNew();
+                    while (!client.WaitForExit(100))
+                    {
+                        host.StandardInput.WriteLine("wait 0.1");
+                        if (clock.Elapsed.TotalSeconds > 90) { client.Kill(); throw new System.TimeoutException("The client did not end"); }
+                    }
+                    host.StandardInput.WriteLine("wait 0.5"); // it hears the client leave
+                    host.StandardInput.WriteLine("quit");
+                    host.StandardInput.Close();
+                    if (!host.WaitForExit(30000)) throw new System.TimeoutException("The host did not quit");
+                    host.WaitForExit();
+                    lock (hostLines)
+                        return (hostLines.ToList(), output.Result.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0).ToList());
+                }
+            }
+            finally
+            {
+                if (!host.HasExited) host.Kill();
+            }
+        }
+    }
+
+    static Process Start(string args)
+    {
+        string dir = Path.GetDirectoryName(typeof(GameRun).Assembly.Location);
+        return Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Game.dll") + "\" " + args) {
+            RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Directory.CreateTempSubdirectory("game").FullName,
+        });
+    }
+
     public static List<string> Lines(string args, params string[] input)
     {
         return LinesIn(Directory.CreateTempSubdirectory("game").FullName, args, input);

@@ -1,0 +1,6 @@
+/// <summary>Which end of a connection a peer is.</summary>
+public enum ConnectionType
+{
+	Client,
+	Server
+}

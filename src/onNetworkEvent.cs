@@ -1,0 +1,2 @@
+/// <summary>Hears a peer's network events (on the main thread).</summary>
+public delegate void onNetworkEvent(NetworkEvent evt);
