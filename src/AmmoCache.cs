@@ -30,32 +30,4 @@ public class AmmoCache
 		return Valid(type) ? max[(int)type] : 0;
 	}
 
-	/// <summary>Adds up to the maximum; returns how much was taken.</summary>
-	public int AddAmmo(AmmoType type, int amount)
-	{
-		if (!Valid(type) || amount <= 0)
-			return 0;
-		int added = System.Math.Min(amount, max[(int)type] - current[(int)type]);
-		if (added <= 0)
-			return 0;
-		current[(int)type] += added;
-		Changed(type);
-		return added;
-	}
-
-	/// <summary>Takes that much when there is enough; false (and nothing taken) otherwise.</summary>
-	public bool UseAmmo(AmmoType type, int amount)
-	{
-		if (!Valid(type) || amount < 0 || current[(int)type] < amount)
-			return false;
-		current[(int)type] -= amount;
-		Changed(type);
-		return true;
-	}
-
-	private void Changed(AmmoType type)
-	{
-		if (onAmmoChange != null)
-			onAmmoChange(type, current[(int)type], max[(int)type]);
-	}
 }

@@ -28,7 +28,8 @@ public static class BannerTextUIAPI
 		Fire("banner.popup", text);
 	}
 
-	static void Fire(string name, params object[] args)
+	/// <summary>Fires a UI event on the main thread (the UI APIs' shared way to tell the page).</summary>
+	public static void Fire(string name, params object[] args)
 	{
 		if (UIManager.v == null)
 			return;

@@ -41,13 +41,6 @@ public class BetterList<T>
 		size = 0;
 	}
 
-	/// <summary>Drops the array too.</summary>
-	public void Release()
-	{
-		size = 0;
-		buffer = null;
-	}
-
 	/// <summary>
 	/// Makes the array exactly count long (cutting or padding with default values) and counts all
 	/// of it as used.

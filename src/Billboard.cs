@@ -37,17 +37,6 @@ public class Billboard
 		return listings.ToArray();
 	}
 
-	/// <summary>Offers a quest (the page hears of it).</summary>
-	public void AddListing(QuestData quest, int seed, double timeRemaining)
-	{
-		if (quest == null)
-			return;
-		QuestListingInfo info = new QuestListingInfo { quest = quest, seed = seed, timeRemaining = timeRemaining };
-		listings.Add(info);
-		if (player.IsLocal)
-			TaskUIAPI.OnBillboardEvent(BillboardEvent.Added, info);
-	}
-
 	/// <summary>The player took the listing of that quest and seed: it leaves the board and becomes an active quest.</summary>
 	public void ClickAccept(string guid, int seed)
 	{

@@ -25,14 +25,6 @@ public class BiomeMapping
 			columns[x] = biome;
 	}
 
-	/// <summary>Sets the biome of the columns x to x + count - 1.</summary>
-	public void SetBiome(int x, int count, Biome biome)
-	{
-		for (int i = x; i < x + count; i++)
-			if (i >= 0 && i < columns.Length)
-				columns[i] = biome;
-	}
-
 	/// <summary>Points left or right of the world take the nearest column's biome.</summary>
 	public Biome GetBiome(int x, int y)
 	{

@@ -149,12 +149,6 @@ public class Container
 		return stat != null && metaStats.Contains(stat);
 	}
 
-	public void AddMetaStat(string stat)
-	{
-		if (stat != null)
-			metaStats.Add(stat);
-	}
-
 	/// <summary>The selected toolbar item (see Toolbar.GetSelectedItem); never null.</summary>
 	public Item GetHeldItem()
 	{

@@ -252,6 +252,25 @@ public class ENet
 		}
 	}
 
+	/// <summary>Host: the state of a predefined event of a world, to that client or (null) to the players of the world.</summary>
+	public void SendEventState(PredefinedEvent evt, ClientInfo to)
+	{
+		NetOutgoingMessage msg = Message(NetworkPacketType.EventState);
+		msg.Write(evt.world.worldID);
+		msg.Write((ushort)evt.world.predefinedEventManager.events.IndexOf(evt));
+		msg.Write(evt.stage);
+		msg.Write(evt.complete);
+		msg.WritePadBits();
+		if(evt.IsRunning()) {
+			evt.script.OnSendStatePacket(evt, msg);
+		}
+		if(to != null) {
+			SendTo(to, msg, true);
+		} else {
+			SendToWorld(evt.world.worldID, msg, true);
+		}
+	}
+
 	/// <summary>Host: an entity's own message, to the clients that see it.</summary>
 	public void SendEntityMessage(Entity entity, NetOutgoingMessage payload, bool reliable)
 	{
@@ -349,6 +368,15 @@ public class ENet
 			case NetworkPacketType.Chat:
 				chatNet.Receive(player, msg);
 				break;
+			case NetworkPacketType.EventState:
+				EdgeDynamicWorld current = EGame.i.getCurrentWorld();
+				int eventWorld = msg.ReadInt32(), index = msg.ReadUInt16(), stage = msg.ReadInt32();
+				bool complete = msg.ReadBoolean();
+				msg.ReadPadBits();
+				if(current != null && current.worldID == eventWorld && index < current.predefinedEventManager.events.Count) {
+					current.predefinedEventManager.events[index].ReceiveState(stage, complete, msg);
+				}
+				break;
 		}
 	}
 
@@ -379,6 +407,7 @@ public class ENet
 			{ "id", (int)join.worldID }, { "name", world.name },
 			{ "width", world.width }, { "height", world.height }, { "spawn", new double[] { world.spawnPoint.x, world.spawnPoint.y } },
 			{ "allowJetpacks", world.allowJetpacks }, { "allowDropItems", world.allowDropItems },
+			{ "events", world.predefinedEventManager.events.ConvertAll(e => new Dictionary<string, object> { { "guid", e.data.guid }, { "x", e.position.x }, { "y", e.position.y } }) },
 		};
 		NetOutgoingMessage msg = Message(NetworkPacketType.Welcome);
 		msg.Write(join.info.sessionID);

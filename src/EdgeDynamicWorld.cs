@@ -349,12 +349,6 @@ public class EdgeDynamicWorld : EdgeWorld
 			}
 	}
 
-	/// <summary>The foreground renderer (null until the first draw).</summary>
-	public TerrainRenderer ForegroundRenderer
-	{
-		get { return foregroundRenderer; }
-	}
-
 	// ---------------------------------------------------------------- loading
 
 	/// <summary>
@@ -501,35 +495,22 @@ public class EdgeDynamicWorld : EdgeWorld
 		}
 
 		// "creatures": [ { "guid": GUID, "x": 20, "y": 10 } ]: a creature standing on tile x, y (its feet at the tile's bottom).
-		list = Field(json, "creatures");
-		for (int i = 0; list != null && list.IsArray && i < list.Count; i++)
-		{
-			string guid;
-			int x, y;
-			TangibleData.getString(list[i], "guid", out guid);
-			TangibleData.getInt(list[i], "x", out x);
-			TangibleData.getInt(list[i], "y", out y);
-			CreatureData data = database != null ? database.getTangible<CreatureData>(guid) : null;
-			if (data == null)
-				Debug.LogError("World " + worldID + ": no creature data " + guid);
-			else
-				new CreatureFactory().Create(data, this, x + 0.5f, y + 1 - data.size.y, false);
-		}
-		list = Field(json, "rifts");
-		for (int i = 0; list != null && list.IsArray && i < list.Count; i++)
-		{
-			string guid;
-			int x, y;
-			TangibleData.getString(list[i], "guid", out guid);
-			TangibleData.getInt(list[i], "x", out x);
-			TangibleData.getInt(list[i], "y", out y);
-			RiftData data = database != null ? database.getTangible<RiftData>(guid) : null;
-			if (data == null || Rift.Open(this, data, x, y) == null)
-				Debug.LogError("World " + worldID + ": no rift " + guid);
-		}
+		LoadEntries<CreatureData>(Field(json, "creatures"), database, (data, x, y) => new CreatureFactory().Create(data, this, x + 0.5f, y + 1 - data.size.y, false));
+		LoadEntries<RiftData>(Field(json, "rifts"), database, (data, x, y) => {
+			if (Rift.Open(this, data, x, y) == null)
+				Debug.LogError("World " + worldID + ": no rift " + data.guid);
+		});
 
 		// "vehicles": [ { "guid": GUID, "x": 20, "y": 10 } ]: a vehicle standing on tile x, y, as the creatures.
-		list = Field(json, "vehicles");
+		LoadEntries<VehicleData>(Field(json, "vehicles"), database, (data, x, y) => spawnEntity(EntityType.Vehicle, x + 0.5f, y + 1 - data.size.y, new ScriptedEntitySettings { data = data }));
+	}
+
+	/// <summary>
+	/// Each entry { "guid": GUID, "x": 20, "y": 10 } of a world file's list whose guid names data
+	/// of type T is handed to create with its tile; an unknown guid is logged.
+	/// </summary>
+	public void LoadEntries<T>(JsonData list, Database database, System.Action<T, int, int> create) where T : TangibleData
+	{
 		for (int i = 0; list != null && list.IsArray && i < list.Count; i++)
 		{
 			string guid;
@@ -537,11 +518,11 @@ public class EdgeDynamicWorld : EdgeWorld
 			TangibleData.getString(list[i], "guid", out guid);
 			TangibleData.getInt(list[i], "x", out x);
 			TangibleData.getInt(list[i], "y", out y);
-			VehicleData data = database != null ? database.getTangible<VehicleData>(guid) : null;
+			T data = database != null ? database.getTangible<T>(guid) : null;
 			if (data == null)
-				Debug.LogError("World " + worldID + ": no vehicle data " + guid);
+				Debug.LogError("World " + worldID + ": no " + typeof(T).Name + " " + guid);
 			else
-				spawnEntity(EntityType.Vehicle, x + 0.5f, y + 1 - data.size.y, new ScriptedEntitySettings { data = data });
+				create(data, x, y);
 		}
 	}
 

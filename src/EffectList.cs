@@ -35,11 +35,6 @@ public class EffectList
 		}
 	}
 
-	public List<AnimationEffect> GetLayer(int depth)
-	{
-		return layers[depth];
-	}
-
 	public void update()
 	{
 		foreach (List<AnimationEffect> layer in layers)

@@ -15,29 +15,19 @@ public static class LoadingUI
 		set
 		{
 			infoText = value;
-			Fire("loading.info", value);
+			BannerTextUIAPI.Fire("loading.info", value);
 		}
 	}
 
 	public static void Open()
 	{
 		Loading = true;
-		Fire("loading.open");
+		BannerTextUIAPI.Fire("loading.open");
 	}
 
 	public static void Close()
 	{
 		Loading = false;
-		Fire("loading.close");
-	}
-
-	static void Fire(string name, params object[] args)
-	{
-		if (UIManager.v == null)
-			return;
-		ThreadEvents.Main(() => {
-			if (UIManager.v != null)
-				UIManager.v.TriggerEvent(name, args);
-		});
+		BannerTextUIAPI.Fire("loading.close");
 	}
 }

@@ -8,7 +8,8 @@ using UnityEngine;
 /// around the client's player that the client lacks; ten times a second, the subjects of the
 /// player's world it has not described yet (SubjectInit), and the entities within view of the
 /// player (other players, items, creatures): those new to the client, where they are, and those
-/// gone. Receive is the client's side: it keeps the entities under the host's ids.
+/// gone; the first time, the state of the world's started predefined events. Receive is the
+/// client's side: it keeps the entities under the host's ids.
 /// </summary>
 public class NetworkObserver
 {
@@ -48,6 +49,7 @@ public class NetworkObserver
 		}
 		if(player.currentWorld != world) {
 			world = player.currentWorld;
+			frame = 0;
 			chunksSent.Clear();
 			subjectsSent.Clear();
 			seen.Clear();
@@ -69,6 +71,13 @@ public class NetworkObserver
 			}
 		}
 		SendEntities(player);
+		if(frame == Every) {
+			foreach(PredefinedEvent evt in world.predefinedEventManager.events) {
+				if(evt.stage >= 0) {
+					ENet.i.SendEventState(evt, client);
+				}
+			}
+		}
 	}
 
 	/// <summary>The first chunk within a chunk's width of pos not sent yet.</summary>

@@ -27,5 +27,7 @@ public enum NetworkPacketType : byte
 	/// <summary>host: what the server tells one player (PlayerLink).</summary>
 	PlayerLink,
 	/// <summary>client: a line; host: the speaker's name and the line.</summary>
-	Chat
+	Chat,
+	/// <summary>host: a predefined event's state: world, index, stage, complete, then its stage's state.</summary>
+	EventState
 }

@@ -87,11 +87,6 @@ public class Placeable : IEventMarker
 		return new Vector2(area[0].x, area[0].y);
 	}
 
-	public bool Covers(int x, int y)
-	{
-		return x >= area[0].x && y >= area[0].y && x < area[0].x + Width && y < area[0].y + Height;
-	}
-
 	public bool CanActivate()
 	{
 		return script != null && !IsDisabled && script.CanActivate();

@@ -152,7 +152,10 @@ public class PredefinedEvent
 		stage = index;
 		forceUnlock = false;
 		if (!CreateScript())
+		{
+			SendStateUpdate();
 			return;
+		}
 		script.OnActivateStage(this);
 		SendStateUpdate();
 	}
@@ -184,11 +187,29 @@ public class PredefinedEvent
 	}
 
 	/// <summary>
-	/// The host tells its clients of the stage's state (OnSendStatePacket). Single player has no
-	/// clients and this build no transport: nothing is sent.
+	/// The host tells the players of its world of the stage's state (ENet.SendEventState, with
+	/// OnSendStatePacket). Single player has no clients: nothing is sent.
 	/// </summary>
 	public void SendStateUpdate()
 	{
+		if (gc.net != null && gc.net.IsServer)
+			gc.net.SendEventState(this, null);
+	}
+
+	/// <summary>A client: the host's state; the stages up to the host's start here first, then the stage reads its state (OnReceiveStatePacket).</summary>
+	public void ReceiveState(int hostStage, bool hostComplete, Lidgren.Network.NetIncomingMessage msg)
+	{
+		if (stage < 0 && hostStage >= 0 && !complete)
+		{
+			awake = true;
+			ForEachPlaceable(p => p.OnPredefinedEventActivate(this));
+			StartStage(0);
+		}
+		while (IsRunning() && stage < hostStage)
+			AdvanceStage();
+		complete |= hostComplete;
+		if (IsRunning() && stage == hostStage)
+			script.OnReceiveStatePacket(this, msg);
 	}
 
 	/// <summary>Its saved state: "stage", "complete" and what the stage running saves (OnSave).</summary>

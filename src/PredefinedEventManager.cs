@@ -16,19 +16,7 @@ public class PredefinedEventManager
 
 	public void Load(EdgeDynamicWorld world, JsonData list, Database database)
 	{
-		for (int i = 0; list != null && list.IsArray && i < list.Count; i++)
-		{
-			string guid;
-			int x, y;
-			TangibleData.getString(list[i], "guid", out guid);
-			TangibleData.getInt(list[i], "x", out x);
-			TangibleData.getInt(list[i], "y", out y);
-			PredefinedEventData data = database != null ? database.getTangible<PredefinedEventData>(guid) : null;
-			if (data == null)
-				Debug.LogError("World " + world.worldID + ": no predefined event " + guid);
-			else
-				events.Add(new PredefinedEvent(world, data, new Point(x, y), new Point(data.width, data.height)));
-		}
+		world.LoadEntries<PredefinedEventData>(list, database, (data, x, y) => events.Add(new PredefinedEvent(world, data, new Point(x, y), new Point(data.width, data.height))));
 	}
 
 	/// <summary>Writes each event's saved state (PredefinedEvent.Save), in the world file's order.</summary>

@@ -26,11 +26,6 @@ public class Stats
 		quests = new QuestLog(player);
 	}
 
-	public bool PackActive
-	{
-		get { return packActive; }
-	}
-
 	/// <summary>Turns the jetpack on (PlayerControl: Jump pressed in the air with gear in the base slot).</summary>
 	public void ActivatePack()
 	{

@@ -21,12 +21,7 @@ public static class StatusEffectUIAPI
 
 	static void Fire(string name, object effect)
 	{
-		if (UIManager.v == null || effect == null)
-			return;
-		string text = effect.ToString();
-		ThreadEvents.Main(() => {
-			if (UIManager.v != null)
-				UIManager.v.TriggerEvent(name, text);
-		});
+		if (effect != null)
+			BannerTextUIAPI.Fire(name, effect.ToString());
 	}
 }
