@@ -54,7 +54,10 @@ public class BaseCreature : ScriptedEntityBehaviour
 	public override void init()
 	{
 		spawnPosition = scriptedEntity.pos;
-		aggroRange = CreatureData.aggroRange;
+		// The script is set up in the creature's first frame, after its spawner may have widened
+		// the range (HoldoutDungeon's wave creatures: 1000); that range is kept.
+		if (aggroRange <= 0f)
+			aggroRange = CreatureData.aggroRange;
 		if (!string.IsNullOrEmpty(CreatureData.sprite))
 			SetAnimation(CreatureData.sprite);
 		BaseCreature_OnInit();

@@ -6,8 +6,9 @@ using UnityEngine;
 /// (default Kinetic), the beam's "range" (default 12) and "fireRate" (seconds a shot, default
 /// 0.25), and the components fitted ("components": [{ "name": "Toxic", "rank": 10 }], SingletonSet
 /// "ToolComponents"), which change it when it is taken in hand (DamageByType) and hear of its hits.
-/// While the left trigger is held it fires: the first creature of another faction on the aim takes
-/// each type's DamageByType, or the tile the beam stops at is hit.
+/// While the left trigger is held it fires: the first creature (or creature's pawn) of another
+/// faction on the aim takes each type's DamageByType, or the tile the beam stops at is hit (and a
+/// placeable of another faction there, IsLaserWeaponBlocked).
 /// </summary>
 [FactoryAttribute("Tools", "ComponentBasedTool")]
 public class ComponentBasedTool : Tool
@@ -78,7 +79,7 @@ public class ComponentBasedTool : Tool
 		{
 			if (target == null)
 				break;
-			if (target.entityTypeID != EntityType.Creature || target.factionID == owner.factionID)
+			if (target.entityTypeID != EntityType.Creature && target.entityTypeID != EntityType.Pawn || target.factionID == owner.factionID)
 				continue;
 			laser.SetEndHit(true);
 			for (int t = 0; t < DamageByType.Length; t++)
@@ -89,9 +90,12 @@ public class ComponentBasedTool : Tool
 			return;
 		}
 		laser.SetEndHit(wall);
+		Placeable placeable = wall ? owner.EOSWorld.placeableLayer.GetPlaceable(tile) : null;
+		for (int t = 0; placeable != null && placeable.GetFactionID() != owner.factionID && t < DamageByType.Length; t++)
+			placeable.receiveDamage((DamageType)t, DamageByType[t], owner, true);
 		if (wall)
 			foreach (ToolComponentData fitted in components)
-				fitted.component.OnCollideTerrain(fitted, null, new TraceResult { tile = tile, pos = end });
+				fitted.component.OnCollideTerrain(fitted, null, new TraceResult { tile = tile, pos = end, placeableHit = placeable != null });
 	}
 
 	public override void OnUnequip()

@@ -1,7 +1,7 @@
 /// <summary>
 /// A door of a dungeon room (customData "door": its number; 0 leads back toward the entry), or in
 /// the overworld a dungeon's entrance (customData "dungeon": its data GUID). Activated, it takes
-/// the player through (DungeonManager); a locked one doesn't.
+/// the player through (DungeonManager); a locked or unpowered one (a boss's WormDoor or gateway) doesn't.
 /// </summary>
 [Factory("Placeables", "DungeonDoor")]
 public class DungeonDoor : PlaceableScript
@@ -15,7 +15,7 @@ public class DungeonDoor : PlaceableScript
 
 	public override void OnActivate(PlayerEntity activator)
 	{
-		if (Locked)
+		if (Locked || !placeable.IsPowered())
 		{
 			if (activator.IsLocal)
 				BannerTextUIAPI.AddWarningBannerText("Locked");

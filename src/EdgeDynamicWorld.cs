@@ -178,10 +178,11 @@ public class EdgeDynamicWorld : EdgeWorld
 		return foregroundLayer ? TileRules.IsSolid(GetForeground(x, y)) : TileRules.IsVisible(GetBackground(x, y)) && GetBackground(x, y) != TerrainType.Formation;
 	}
 
-	/// <summary>Shots stop at solid foreground tiles.</summary>
+	/// <summary>Shots stop at solid foreground tiles and at placeables that can be hurt (their data's "health").</summary>
 	public bool IsLaserWeaponBlocked(bool foregroundLayer, int x, int y)
 	{
-		return TileRules.IsSolid(GetForeground(x, y));
+		Placeable placeable = placeableLayer.GetPlaceable(x, y);
+		return TileRules.IsSolid(GetForeground(x, y)) || placeable != null && placeable.data.GetCustomFloat("health") > 0f;
 	}
 
 	/// <summary>A pick can dig the tile: editable and not a formation (a saw cuts those).</summary>

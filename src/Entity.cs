@@ -195,7 +195,13 @@ public class Entity : EoSEntity
 			return true;
 		if (y < 0)
 			return false;
-		return TileRules.IsSolid(currentWorld.GetForeground(x, y));
+		return TileRules.IsSolid(currentWorld.GetForeground(x, y)) || PlaceableAt(x, y);
+	}
+
+	/// <summary>With placeableCollides set (projectiles), a placeable that stops shots (IsLaserWeaponBlocked) blocks too.</summary>
+	private bool PlaceableAt(int x, int y)
+	{
+		return placeableCollides != CollisionType.None && currentWorld.placeableLayer.GetPlaceable(x, y) != null && currentWorld.IsLaserWeaponBlocked(true, x, y);
 	}
 
 	/// <summary>What stops a fall onto row y: solid tiles, or platforms unless ignorePlatforms.</summary>
@@ -304,6 +310,7 @@ public class Entity : EoSEntity
 		else
 			trace.collision.y = true;
 		trace.tile = new Point(c, r);
+		trace.placeableHit = PlaceableAt(c, r);
 		return bounciness > 0f && Math.Abs(speed) > minBouceVelocity ? -speed * bounciness : 0f;
 	}
 

@@ -112,10 +112,10 @@ public class Placeable : IEventMarker
 		return powerNode != null ? powerNode.Powered : powered;
 	}
 
-	/// <summary>Placeables are the players' (faction 1).</summary>
+	/// <summary>Placeables are the players' (faction 1); a creature nest (HiveData) is the creatures' (2).</summary>
 	public int GetFactionID()
 	{
-		return 1;
+		return data is HiveData ? 2 : 1;
 	}
 
 	/// <summary>Blocks the way: one with the "solid" property while unpowered (a shut gate).</summary>

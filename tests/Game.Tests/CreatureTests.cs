@@ -61,8 +61,24 @@ public class CreatureTests
     {
         var lines = Run("creatures-brain", "wait 10");
 
-        Assert.Contains("ui: bossbar.update {\"name\":\"The Master Brain\",\"currentHealth\":500,\"maxHealth\":500}", lines);
+        Assert.Contains("ui: bossbar.update {\"name\":\"The Master Brain\",\"currentHealth\":100,\"maxHealth\":100}", lines);
         AssertHurt(lines);
+    }
+
+    [Fact]
+    public void TheBlasterKillsTheMasterBrainInItsLairAndItsGatewayOpens()
+    {
+        // The door at the spawn leads into a one-room dungeon, the lair, whose door back (tagged
+        // "gateway") the brain keeps unpowered. Aimed along the lair, the blaster meets the brain
+        // as it comes left: ten 10-damage shots kill it.
+        var lines = Run("creatures-brain", "wait 1", "mouse 15.5 19", "key E", "wait 0.05", "mouse 2.5 9", "key E", "wait 0.05",
+            "ui ItemSlot.Drop \"Inventory_Slot_0\" \"Toolbar_Slot_0\"", "mouse 30 8.8", "hold F", "wait 6", "release F",
+            "mouse 2.5 9", "key E", "wait 0.1", GameRun.Pos);
+
+        int locked = lines.IndexOf("ui: banner.warning \"Locked\""), died = lines.IndexOf("log: The Master Brain died");
+        Assert.True(locked >= 0 && died > locked);
+        Assert.Equal("ui: bossbar.update {\"name\":null,\"currentHealth\":0,\"maxHealth\":0}", lines[died + 1]);
+        Assert.Equal("ui: ReceiveChatLine \"Position: 15.5, 18.2\"", lines.Last(l => l.StartsWith("ui: ReceiveChatLine")));
     }
 
     [Fact]
@@ -77,6 +93,24 @@ public class CreatureTests
         int back = lines.IndexOf("log: Player respawned at (40.0, 18.0)");
         Assert.True(back > downed);
         Assert.Contains("ui: updateHealth 100 100", lines.Skip(back));
+    }
+
+    [Fact]
+    public void TheBlasterKillsTheClinchwormInItsDenWhichDropsLootAndOpensTheWormDoor()
+    {
+        // The door at x 36 leads into a one-room dungeon, the den: the player stands on its door back
+        // (the WormDoor, shut by the worm) on a platform over the worm. Aimed down, the blaster meets
+        // the tail (the one part that takes damage) as the body slides away: the second hit sets off
+        // the death, its segments blow up one by one, and the room's loot falls on the player.
+        var lines = Run("creatures-worm", "wait 1", "mouse 36.5 19", "key E", "wait 0.05", "mouse 47.5 85", "key E", "wait 0.05",
+            "ui ItemSlot.Drop \"Inventory_Slot_0\" \"Toolbar_Slot_0\"", "mouse 47.5 110", "hold F", "wait 1", "release F", "wait 3",
+            "mouse 47.5 85", "key E", "wait 0.1", GameRun.Pos);
+
+        int locked = lines.IndexOf("ui: banner.warning \"Locked\""), gone = lines.IndexOf("log: Clinchworm is gone");
+        Assert.True(locked >= 0 && gone > locked);
+        Assert.Contains("ui: bossbar.update {\"name\":\"Clinchworm\",\"currentHealth\":10,\"maxHealth\":20}", lines);
+        Assert.Contains("ui: ItemSlot.Update \"Inventory_Slot_1\" \"CRYSTAL_BLUE\" 2", lines.Skip(gone));
+        Assert.Equal("ui: ReceiveChatLine \"Position: 36.5, 18.2\"", lines.Last(l => l.StartsWith("ui: ReceiveChatLine")));
     }
 
     [Fact]

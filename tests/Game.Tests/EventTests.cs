@@ -5,11 +5,12 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The predefined events of data/worlds/events.json. The player lands at x 48, on 10 charge and 5
-/// iron ore, and walks at 8 units a second. Boxes (rows 10 to 19): Snail Nest x 2-17 (a nest at
+/// The predefined events of data/worlds/events.json. The player lands at x 48, on 10 charge, 5
+/// iron ore and a blaster (inventory slots 0 to 2), and walks at 8 units a second. Boxes (rows 10 to 19): Snail Nest x 2-17 (a nest at
 /// 10), Unstable Core x 30-43 (switches at 34 and 40), Lost Signal x 52-59 (a terminal at 56),
 /// Hungry Machine x 62-69 (a feeder at 66), Snail Cull x 74-91 (a tower hardpoint at 76, an NPC
-/// spawner of a snail at 88). An event starts when the player enters its box; the tracker shows the
+/// spawner of a snail at 87, walled in on the right at x 89 so that the wandering snail stays within
+/// the tower's 12 units). An event starts when the player enters its box; the tracker shows the
 /// one near (OnPEInfoChange).
 /// </summary>
 public class EventTests
@@ -87,6 +88,16 @@ public class EventTests
 
         Assert.Equal(new[] { " (0/1) Destroy the Snail Nests.|false" }, Goals(lines, "Snail Nest"));
         Assert.Contains(lines, l => l.StartsWith("ui: updateShield ") && l != "ui: updateShield 25 25");
+    }
+
+    [Fact]
+    public void ShootingTheNestWithTheBlasterCompletesTheNestEvent()
+    {
+        // From 48 to 16, in the box, then four 10-damage shots at the 40-health nest, before its first wave.
+        var lines = Run("ui ItemSlot.Drop \"Inventory_Slot_2\" \"Toolbar_Slot_0\"", "hold A", "wait 4", "release A",
+            "mouse 11 19", "wait 0.1", "hold F", "wait 1", "release F", "wait 1.2");
+
+        Assert.Equal(new[] { " (0/1) Destroy the Snail Nests.|false", "Kill the Snails.|true" }, Goals(lines, "Snail Nest"));
     }
 
     [Fact]

@@ -74,10 +74,14 @@ public class HolopetTests
     [Fact]
     public void TheWispSetsCreaturesAroundOnItsOwner()
     {
-        // The caged shark (x 55) never hunts by itself.
-        string[] walk = { Pet(12), "hold D", "wait 3.75", "release D", "wait 0.5" };
-        var set = ToolTests.Run(walk.Concat(new[] { "mouse 38.5 21.7", "key E", "wait 1" }).ToArray());
-        var calm = ToolTests.Run(walk.Concat(new[] { "wait 1" }).ToArray());
+        // The caged shark (x 55) never hunts by itself. It flies through its cage's walls and wanders
+        // up to some 25 units from home, so the player stands under it (the wisp at 55.4), and the
+        // wisp is used three times, 2.5 s apart: a shark that strays beyond the wisp's 30 units (about
+        // one use in 500) came back within 2.2 s in 500 runs.
+        string[] walk = { Pet(12), "hold D", "wait 5.875", "release D", "wait 0.5" };
+        string[] use = { "mouse 55.4 21.7", "key E", "wait 2.5" };
+        var set = ToolTests.Run(walk.Concat(use).Concat(use).Concat(use).ToArray());
+        var calm = ToolTests.Run(walk.Concat(new[] { "wait 7.5" }).ToArray());
 
         Assert.Contains("log: beginning pursuit", set);
         Assert.DoesNotContain("log: beginning pursuit", calm);
