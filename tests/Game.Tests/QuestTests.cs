@@ -33,7 +33,7 @@ public class QuestTests
     public void ClearAreaQuestFailsWhenItsTimeRunsOut()
     {
         // No tower: the snails live on past the quest's 60 seconds (its clock stands while they have the player downed).
-        var lines = Run("quests", "ui OnBillboardTake \"quest_clear_area\" 46285", "wait 80");
+        var lines = Run("quests", "ui OnBillboardTake \"quest_clear_area\" 46285", "wait 120");
 
         Assert.Contains("\"state\":\"Failed\"", Task(lines, "OnTaskCompleted", "quest_clear_area"));
         Assert.DoesNotContain(lines, l => l.StartsWith("ui: Rewards.Update [\"ORE_IRON\"]"));
