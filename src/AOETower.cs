@@ -1,5 +1,5 @@
 /// <summary>Every 3 seconds blasts every creature within 6 units: 15 explosive damage a level (1 + upgrade).</summary>
-public class AOETower : TowerScript
+public class AOETower : TargetingTower
 {
 	private const float Range = 6f;
 	private Timer blastTimer = new Timer(3d);

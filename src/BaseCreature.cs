@@ -106,13 +106,10 @@ public class BaseCreature : ScriptedEntityBehaviour
 	private void MeetNearEntities()
 	{
 		Entity self = scriptedEntity;
-		float r = self.nearEntityRange;
-		self.nearEntities.Clear();
-		foreach (Entity e in self.currentWorld.entities)
-			if (e != self && !e._killed && e.Left < self.Right + r && self.Left - r < e.Right && e.Top < self.Bottom + r && self.Top - r < e.Bottom)
-				self.nearEntities.Add(e);
-		foreach (Entity e in self.nearEntities)
+		self.UpdateNearEntities();
+		for (int i = 0; self.nearEntities[i] != null; i++)
 		{
+			Entity e = self.nearEntities[i];
 			if (e.entityTypeID == EntityType.Projectile || e.entityTypeID == EntityType.Item || self._killed)
 				continue;
 			BaseCreature_OnCheck(e);

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Keeps a beam on the nearest creature within 8 units: 3 energy damage a level (1 + upgrade)
 /// every quarter second.
 /// </summary>
-public class BeamTower : TowerScript
+public class BeamTower : TargetingTower
 {
 	private const float Range = 8f;
 	private Timer tickTimer = new Timer(0.25d);

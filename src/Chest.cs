@@ -26,10 +26,9 @@ public class Chest : PlaceableScript
 		sack.SetVisibleSlots(((ChestData)placeable.data).slots);
 	}
 
-	/// <summary>A server hears every use: OnActivate tells a player the chest another holds is locked.</summary>
 	public override bool CanActivate()
 	{
-		return !locked || gc.net.IsServer;
+		return !locked;
 	}
 
 	public override void OnActivate(PlayerEntity activator)

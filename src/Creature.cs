@@ -43,6 +43,8 @@ public class Creature : Entity
 		ignoreTerrain = d.ignoreTerrain;
 		foreach (var pair in d.animations)
 			anims[pair.Key] = new Animation(pair.Value.sheet, pair.Value.frameTime, pair.Value.frames, pair.Value.loop);
+		// A blank frame until its script plays an animation.
+		currentAnim = new Animation(new AnimationSheet(d.guid, 0, 0, "center"), 0.1f, null, true);
 	}
 
 	public new CreatureData data

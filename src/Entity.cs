@@ -62,7 +62,8 @@ public class Entity : EoSEntity
 	public float bounciness, minBouceVelocity;
 	/// <summary>How far around its box an entity meets others (nearEntities, contact).</summary>
 	public float nearEntityRange = 2f;
-	public List<Entity> nearEntities = new List<Entity>();
+	/// <summary>The others UpdateNearEntities found, ended by a null.</summary>
+	public Entity[] nearEntities = new Entity[64];
 	public CollisionType mask, checkAgaints, placeableCollides;
 	public Collides collides;
 	public Color color = Color.white;
@@ -78,6 +79,17 @@ public class Entity : EoSEntity
 
 	public Entity()
 	{
+	}
+
+	/// <summary>Fills nearEntities with the living others whose box is within nearEntityRange of its own.</summary>
+	public void UpdateNearEntities()
+	{
+		float r = nearEntityRange;
+		int n = 0;
+		foreach (Entity e in currentWorld.entities)
+			if (n < nearEntities.Length - 1 && e != this && !e._killed && e.Left < Right + r && Left - r < e.Right && e.Top < Bottom + r && Top - r < e.Bottom)
+				nearEntities[n++] = e;
+		nearEntities[n] = null;
 	}
 
 	/// <summary>Once a frame, before the physics step.</summary>

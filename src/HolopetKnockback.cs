@@ -34,7 +34,7 @@ public class HolopetKnockback : ScriptedEntityBehaviour
 		
 		if (currentTarget == null)
 		{
-			for (int i = 0; i < pet.owner.nearEntities.Count; i++)
+			for (int i = 0; i < pet.owner.nearEntities.Length; i++)
 			{
 				if (pet.owner.nearEntities[i] == null)
 				{

@@ -115,7 +115,7 @@ public class	HolopetLightEnemies : ScriptedEntityBehaviour
 					// Aims 2 units to the side of the target's centre, the side chosen by its
 					// facing.
 					Vector2 burnSpot = currentTarget.pos + currentTarget.size /2;
-					if (currentTarget.currentAnim != null && currentTarget.currentAnim.flipX)
+					if (currentTarget.currentAnim.flipX)
 					{
 						burnSpot.x +=2;
 					}

@@ -50,7 +50,7 @@ public class HolopetMiningHelper : ScriptedEntityBehaviour
 		{
 			return;
 		}
-		if (tool.data == null || tool.data.behaviour != "ToolPick")
+		if (tool.data.behaviour != "ToolPick")
 		{
 			return;
 		}

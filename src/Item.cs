@@ -65,8 +65,9 @@ public class Item
 	}
 
 	/// <summary>
-	/// Clears the item. Nothing is created elsewhere: an item that only mirrors another (a toolbar
-	/// entry) leaves the one it mirrors where it is. returnToInventory tells the slots showing it.
+	/// Clears the item; the slots showing it show it empty. Nothing is created elsewhere: an item that
+	/// only mirrors another (a toolbar entry) leaves the one it mirrors where it is, whatever
+	/// returnToInventory says.
 	/// </summary>
 	public void Empty(bool returnToInventory = false)
 	{
@@ -76,8 +77,7 @@ public class Item
 		color = new UnityEngine.Color32(255, 255, 255, 255);
 		charges = 0;
 		customData = new CustomData();
-		if (returnToInventory)
-			RefreshSlots();
+		RefreshSlots();
 	}
 
 	/// <summary>A new item with the same contents (its custom data copied, not shared).</summary>
@@ -88,19 +88,18 @@ public class Item
 		return copy;
 	}
 
-	/// <summary>Copies other's contents into this item (null empties it); notify tells the slots showing it.</summary>
-	public void Set(Item other, bool notify = true)
+	/// <summary>Copies other's contents into this item (null empties it); the slots showing it show them. returnToInventory as in Empty.</summary>
+	public void Set(Item other, bool returnToInventory = false)
 	{
 		if (ReferenceEquals(other, this))
 			return;
 		if (other == null)
 		{
-			Empty(notify);
+			Empty(returnToInventory);
 			return;
 		}
 		CopyFrom(other);
-		if (notify)
-			RefreshSlots();
+		RefreshSlots();
 	}
 
 	private void CopyFrom(Item other)

@@ -79,7 +79,7 @@ public class ItemFeeder : PlaceableScript
         //check for against resource type
         string sourceresourceTypes = string.Empty;
         
-        if (inputResource != string.Empty && source.Item.getTangibleData().resourceTypes.Length > 0)
+        if (inputResource != string.Empty)
         {
             for (int i = 0; i < source.Item.getTangibleData().resourceTypes.Length; i++)
             {

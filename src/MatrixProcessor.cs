@@ -590,7 +590,7 @@ public class MatrixProcessor : PlaceableScript
                 inputItem5.Empty(true);
             }
         }
-        outputItem.Set(new Item { TangibleGUID = currentOutputGUID, Charges = numMade }, true);
+        outputItem.Set(new Item { TangibleGUID = currentOutputGUID, Charges = numMade }, false);
         gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>("2888dd324ce2f3"), placeable.GetPosition());
         animTimer.reset();
     }
@@ -671,7 +671,7 @@ public class MatrixProcessor : PlaceableScript
         // chosen slot.
         inv.RemoveCharge(takenItem.TangibleGUID, takeAmount);
         // Set replaces whatever the slot held before, without giving it back.
-        inputItem1.Set(takenItem, true);
+        inputItem1.Set(takenItem, false);
 
         if(matrixProcessorData.matrixRecipes[0].inputResource2 != "BLANK")
         {
@@ -694,7 +694,7 @@ public class MatrixProcessor : PlaceableScript
             Item takenItem2 = inv[itemsMatchingCriteria[maxMatch].slot].Copy();
             takenItem2.Charges = takeAmount;
             inv.RemoveCharge(takenItem2.TangibleGUID, takeAmount);
-            inputItem2.Set(takenItem2, true);
+            inputItem2.Set(takenItem2, false);
         }
 
         if(matrixProcessorData.matrixRecipes[0].inputResource3 != "BLANK")
@@ -718,7 +718,7 @@ public class MatrixProcessor : PlaceableScript
             Item takenItem3 = inv[itemsMatchingCriteria[maxMatch].slot].Copy();
             takenItem3.Charges = takeAmount;
             inv.RemoveCharge(takenItem3.TangibleGUID, takeAmount);
-            inputItem3.Set(takenItem3, true);
+            inputItem3.Set(takenItem3, false);
         }
     }
 

@@ -78,7 +78,7 @@ public class MatterRecombiner : PlaceableScript
 				autoForgeAmount = inputItem1.Charges + inputItem2.Charges;
 
 				// Only the red channel is random; note that Next(0,255) never returns 255.
-				outputItem.Set(new Item { name = MarkovNameGenerator.Name + " " + inputItem1.getTangibleData().name + " Cell", TangibleGUID = inputItem1.getTangibleData().guid, Charges = autoForgeAmount, color = new Color32( (byte)EGame.i.getLocalPlayer().random.Next(0,255), (byte)255, (byte)255, (byte)255  )}, true);
+				outputItem.Set(new Item { name = MarkovNameGenerator.Name + " " + inputItem1.getTangibleData().name + " Cell", TangibleGUID = inputItem1.getTangibleData().guid, Charges = autoForgeAmount, color = new Color32( (byte)EGame.i.getLocalPlayer().random.Next(0,255), (byte)255, (byte)255, (byte)255  )}, false);
 				inputItem1.Empty(true);
 				inputItem2.Empty(true);
 

@@ -152,9 +152,7 @@ public class NPCManager : INetworkSubject
         Placeable anchor = null;
 
         // With no placed anchor of the right kind, the NPC falls back to the master pod's
-        // placeable; in a world with no pod either, it stays where it was made.
-        if( anchors.Count == 0 && EGame.i.GetMasterPod() == null )
-        { return; }
+        // placeable.
         if( anchors.Count == 0 )
         { anchor = EGame.i.GetMasterPod().placeable; }
         else

@@ -1,4 +1,4 @@
-/// <summary>The party panel. Parties come with multiplayer in a later issue; nothing is bound yet.</summary>
+/// <summary>The party panel: no file of the game calls a party, so it binds nothing.</summary>
 public static class PartyUIAPI
 {
 	public static void Bind()

@@ -15,7 +15,7 @@ public abstract class Peer
 	protected Peer(ConnectionSettings settings)
 	{
 		this.settings = settings;
-		configuration = new NetPeerConfiguration("EdgeOfSpace") { LocalAddress = IPAddress.Loopback };
+		configuration = new NetPeerConfiguration("Game") { LocalAddress = IPAddress.Loopback };
 		if(settings.connectionType == ConnectionType.Server) {
 			configuration.Port = settings.port;
 		}

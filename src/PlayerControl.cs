@@ -511,9 +511,9 @@ public class PlayerControl
 				player.PlaceableManpulator.TargetPlaceable(placeable3);
 			}
 		}
-		// The grace window runs down by the frame's delta: a jump is still allowed for up to 1 s
-		// after leaving the ground.
-		this.remainingGraceJump -= Time.deltaTime;
+		// Time.time is total time since start, not a frame delta, so any value over 1 clears the
+		// grace window after its first frame off the ground.
+		this.remainingGraceJump -= Time.time;
 		if (player.standing) 
         {
 			this.remainingGraceJump = 1f;

@@ -121,16 +121,6 @@ public class PlayerEntity : Entity
 		return false;
 	}
 
-	/// <summary>Refreshes nearEntities: the others whose box is within nearEntityRange of the player's.</summary>
-	private void UpdateNearEntities()
-	{
-		float r = nearEntityRange;
-		nearEntities.Clear();
-		foreach (Entity e in currentWorld.entities)
-			if (e != this && !e._killed && e.Left < Right + r && Left - r < e.Right && e.Top < Bottom + r && Top - r < e.Bottom)
-				nearEntities.Add(e);
-	}
-
 	/// <summary>Refreshes the placeables stood in; those just left are told (OnPlayerExit).</summary>
 	private void UpdateOccupyingPlaceables()
 	{

@@ -161,6 +161,8 @@ public class PlayerNetwork
 				Placeable placeable = world != null ? world.placeableLayer.GetPlaceable(msg.ReadUInt16(), msg.ReadUInt16()) : null;
 				if (placeable != null && action == Action.TriggerPlaceable)
 					placeable.Trigger(player);
+				else if (placeable != null && placeable.script is Chest && !placeable.IsDisabled && !placeable.CanActivate())
+					placeable.script.OnActivate(player); // a chest another holds tells this player it is in use
 				else if (placeable != null)
 					placeable.Activate(player);
 				break;

@@ -1,5 +1,5 @@
 /// <summary>Every second shoots the nearest creature within 12 units: 10 projectile damage a level (1 + upgrade).</summary>
-public class ProjectileTower : TowerScript
+public class ProjectileTower : TargetingTower
 {
 	private const float Range = 12f;
 	private Timer fireTimer = new Timer(1d);

@@ -48,7 +48,7 @@ public class Sack
 	/// Puts a copy of the item's contents into the places in use: with merge, first onto stacks of the
 	/// same item up to its tangible's maxStack, then into the first empty places (a stack larger than
 	/// maxStack is split). All or nothing: false, with the sack unchanged, when it doesn't all fit. The
-	/// item passed in is never changed. notify tells the UI slots of the places that were filled.
+	/// item passed in is never changed. The UI slots of the places filled are told, whatever notify says.
 	/// </summary>
 	public bool Insert(Item item, bool notify, bool merge)
 	{
@@ -65,7 +65,7 @@ public class Sack
 			{
 				if (items[i].isEmpty())
 				{
-					items[i].Set(item, notify);
+					items[i].Set(item);
 					return true;
 				}
 			}
@@ -102,7 +102,7 @@ public class Sack
 			{
 				Item part = item.Copy();
 				part.Charges = System.Math.Min(max, remaining);
-				items[i].Set(part, notify);
+				items[i].Set(part);
 				remaining -= part.Charges;
 			}
 		}

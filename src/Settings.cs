@@ -56,7 +56,9 @@ public class Settings
 		toolbarInInventory = info.toolbarInInventory;
 		reverseToolbar = info.reverseToolbar;
 		zoomSpeed = (float)info.zoomSpeed;
-		System.Enum.TryParse<DetailMode>(info.detailMode, out detailMode);
+		DetailMode mode;
+		if (System.Enum.TryParse<DetailMode>(info.detailMode, out mode))
+			detailMode = mode;
 		Save();
 	}
 }

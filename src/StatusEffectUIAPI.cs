@@ -1,7 +1,4 @@
-/// <summary>
-/// The local player's status effect icons. The effects themselves come in a later issue, so an
-/// effect goes to the page as its text.
-/// </summary>
+/// <summary>The local player's status effect icons: an effect goes to the page as its text.</summary>
 public static class StatusEffectUIAPI
 {
 	public static void Bind()

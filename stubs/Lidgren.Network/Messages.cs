@@ -7,11 +7,7 @@ using System.Text;
 
 namespace Lidgren.Network
 {
-    public enum NetIncomingMessageType
-    {
-        Error, StatusChanged, UnconnectedData, ConnectionApproval, Data, Receipt,
-        DiscoveryRequest, DiscoveryResponse, DebugMessage, WarningMessage, ErrorMessage, ConnectionLatencyUpdated
-    }
+    public enum NetIncomingMessageType { StatusChanged, Data, ConnectionLatencyUpdated }
 
     public class NetException : Exception { public NetException(string message) : base(message) { } }
 
@@ -44,8 +40,6 @@ namespace Lidgren.Network
 
         public void Write(bool value) { WriteBits(value ? 1UL : 0UL, 1); }
         public void Write(byte value) { WriteBits(value, 8); }
-        public void Write(sbyte value) { WriteBits((byte)value, 8); }
-        public void Write(short value) { WriteBits((ushort)value, 16); }
         public void Write(ushort value) { WriteBits(value, 16); }
         public void Write(int value) { WriteBits((uint)value, 32); }
         public void Write(uint value) { WriteBits(value, 32); }
@@ -111,13 +105,9 @@ namespace Lidgren.Network
 
         public bool ReadBoolean() { return ReadBits(1) != 0; }
         public byte ReadByte() { return (byte)ReadBits(8); }
-        public sbyte ReadSByte() { return (sbyte)ReadBits(8); }
-        public short ReadInt16() { return (short)ReadBits(16); }
         public ushort ReadUInt16() { return (ushort)ReadBits(16); }
         public int ReadInt32() { return (int)ReadBits(32); }
         public uint ReadUInt32() { return (uint)ReadBits(32); }
-        public long ReadInt64() { return (long)ReadBits(64); }
-        public ulong ReadUInt64() { return ReadBits(64); }
         public float ReadFloat() { return BitConverter.Int32BitsToSingle((int)ReadBits(32)); }
         public float ReadSingle() { return ReadFloat(); }
         public double ReadDouble() { return BitConverter.Int64BitsToDouble((long)ReadBits(64)); }

@@ -18,7 +18,7 @@ namespace Lidgren.Network
 
     public enum NetDeliveryMethod : byte { Unknown, Unreliable, UnreliableSequenced, ReliableUnordered, ReliableSequenced, ReliableOrdered }
 
-    public enum NetPeerStatus { NotRunning, Starting, Running, ShutdownRequested }
+    public enum NetPeerStatus { NotRunning, Running }
 
     public static class NetTime
     {
@@ -48,7 +48,6 @@ namespace Lidgren.Network
 
         public IPEndPoint RemoteEndPoint;
         public NetConnectionStatus Status = NetConnectionStatus.InitiatedConnect;
-        public object Tag;
         /// <summary>Seconds of the last ping's round trip.</summary>
         public float AverageRoundtripTime;
 
@@ -61,7 +60,6 @@ namespace Lidgren.Network
 
         /// <summary>The remote clock (NetTime.Now there) at that local time.</summary>
         public double GetRemoteTime(double localTime) { return localTime + remoteTimeOffset; }
-        public double GetLocalTime(double remoteTime) { return remoteTime - remoteTimeOffset; }
 
         public void SendMessage(NetOutgoingMessage msg, NetDeliveryMethod method, int sequenceChannel)
         {
@@ -195,8 +193,6 @@ namespace Lidgren.Network
             foreach (NetConnection c in ConnectionsArray()) c.Disconnect(reason);
         }
 
-        public NetOutgoingMessage CreateMessage() { return new NetOutgoingMessage(); }
-        public NetOutgoingMessage CreateMessage(int initialCapacity) { return new NetOutgoingMessage(); }
 
         public NetIncomingMessage ReadMessage()
         {
@@ -216,11 +212,6 @@ namespace Lidgren.Network
         public void SendMessage(NetOutgoingMessage msg, NetConnection recipient, NetDeliveryMethod method, int sequenceChannel = 0)
         {
             if (recipient != null) recipient.SendMessage(msg, method, sequenceChannel);
-        }
-
-        public void SendMessage(NetOutgoingMessage msg, IList<NetConnection> recipients, NetDeliveryMethod method, int sequenceChannel)
-        {
-            foreach (NetConnection c in recipients) c.SendMessage(msg, method, sequenceChannel);
         }
 
         internal NetConnection[] ConnectionsArray() { lock (Connections) return Connections.ToArray(); }
@@ -264,8 +255,6 @@ namespace Lidgren.Network
         public NetClient(NetPeerConfiguration config) : base(config) { }
 
         public NetConnection ServerConnection { get { NetConnection[] all = ConnectionsArray(); return all.Length > 0 ? all[0] : null; } }
-
-        public NetConnectionStatus ConnectionStatus { get { NetConnection c = ServerConnection; return c != null ? c.Status : NetConnectionStatus.Disconnected; } }
 
         /// <summary>Connects from 127.0.0.1 in the background; a StatusChanged message tells how it went.</summary>
         public NetConnection Connect(string host, int port)
@@ -313,11 +302,6 @@ namespace Lidgren.Network
                 }
                 catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException) { }
             });
-        }
-
-        public void SendToAll(NetOutgoingMessage msg, NetDeliveryMethod method)
-        {
-            SendMessage(msg, ConnectionsArray(), method, 0);
         }
     }
 }
