@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class Billboard
 {
-	/// <summary>How long a listing stays offered, in seconds.</summary>
+	/// <summary>How long a listing stays offered, in seconds, where its quest's data names no listingTime.</summary>
 	public const double ListingTime = 3600.0;
 
 	private readonly PlayerEntity player;
@@ -20,7 +20,7 @@ public class Billboard
 		foreach (QuestData quest in EGame.i.getDatabase().getTangibles<QuestData>())
 		{
 			if (quest.billboard)
-				listings.Add(new QuestListingInfo { quest = quest, seed = StableSeed(quest.guid), timeRemaining = ListingTime });
+				listings.Add(new QuestListingInfo { quest = quest, seed = StableSeed(quest.guid), timeRemaining = quest.listingTime > 0 ? quest.listingTime : ListingTime });
 		}
 	}
 
@@ -30,6 +30,21 @@ public class Billboard
 		foreach (char c in text ?? string.Empty)
 			seed = (seed * 31 + c) & 0xFFFF;
 		return seed;
+	}
+
+	/// <summary>Each frame: the listings count down; one whose time runs out leaves the board.</summary>
+	public void Update(float dt)
+	{
+		for (int i = listings.Count - 1; i >= 0; i--)
+		{
+			QuestListingInfo listing = listings[i];
+			listing.timeRemaining -= dt;
+			if (listing.timeRemaining > 0)
+				continue;
+			listings.RemoveAt(i);
+			if (player.IsLocal)
+				TaskUIAPI.OnBillboardEvent(BillboardEvent.Remove, listing);
+		}
 	}
 
 	public QuestListingInfo[] GetQuestListings()

@@ -45,13 +45,15 @@ public class Container
 	private Tool activeTool;
 
 	/// <summary>
-	/// Each frame: the toolbar's own entries follow the inventory, the tool in hand runs (OnUpdate)
+	/// Each frame: the toolbar's own entries follow the inventory, the billboard's listings count
+	/// down, the tool in hand runs (OnUpdate)
 	/// unless the player rides a vehicle, and the pet follows the pet slot: a HolopetData item there
 	/// spawns its pet, another item or none sends it away.
 	/// </summary>
 	public void Update()
 	{
 		toolbar.Sync();
+		billboard.Update(gc.system.tick);
 		Tool tool = getActiveTool();
 		if (tool != null && player.mounted == null)
 			tool.OnUpdate();

@@ -219,6 +219,7 @@ public class EGame : MonoBehaviour
 	/// <summary>On quitting, the NPCs and the predefined events are saved (NPCManager.Flush, PredefinedEventManager.Save).</summary>
 	void OnApplicationQuit()
 	{
+		saveSettings();
 		if(overworld != null && overworld.npcManager != null && !gc.net.IsClient) {
 			using(var writer = new System.IO.BinaryWriter(System.IO.File.Create(NPCSavePath))) {
 				overworld.npcManager.Flush(writer);

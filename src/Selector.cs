@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The entity under the player's mouse: the nearest other entity whose box is within Range of the
-/// target position, or null. The Use key activates it.
+/// target position, or null. The Use key activates it. The page hears the hover text of the
+/// placeable under the mouse ("placeable.hover", "" over none) when it changes.
 /// </summary>
 public class Selector
 {
@@ -11,6 +12,7 @@ public class Selector
 	private readonly PlayerEntity player;
 
 	public Entity selectedEntity;
+	private string hoverText;
 
 	public Selector(PlayerEntity player)
 	{
@@ -25,6 +27,10 @@ public class Selector
 		if (world == null || gc.system == null || gc.system.defaultCamera == null)
 			return;
 		Vector2 target = player.GetTargetPosition();
+		Placeable placeable = world.placeableLayer.GetPlaceable(new Point((int)target.x, (int)target.y));
+		string text = placeable == null ? "" : placeable.script == null ? placeable.NameTag : placeable.script.GetHoverText();
+		if (text != hoverText && UIManager.v != null)
+			UIManager.v.TriggerEvent("placeable.hover", hoverText = text);
 		float best = Range;
 		foreach (Entity e in world.entities)
 		{

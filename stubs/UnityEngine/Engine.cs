@@ -40,8 +40,11 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-        /// <summary>No input line moves an axis (the scroll wheel among them).</summary>
-        public static float GetAxis(string axisName) { return 0f; }
+        /// <summary>The scroll wheel ("Mouse ScrollWheel") moves for one frame by the player's `scroll N` line; no other axis moves.</summary>
+        public static float GetAxis(string axisName) { return axisName == "Mouse ScrollWheel" ? wheel : 0f; }
+
+        static float wheel, wheelNext;
+        internal static void Scroll(float value) { wheelNext = value; }
 
         /// <summary>action: 0 press, 1 release, 2 press now and release on the next frame.</summary>
         internal static void Queue(KeyCode key, int action) { queued.Add(new KeyValuePair<KeyCode, int>(key, action)); }
@@ -50,6 +53,8 @@ namespace UnityEngine
         {
             down.Clear();
             up.Clear();
+            wheel = wheelNext;
+            wheelNext = 0f;
             foreach (KeyCode k in releaseNext)
                 if (held.Remove(k)) up.Add(k);
             releaseNext.Clear();

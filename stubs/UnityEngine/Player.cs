@@ -76,6 +76,7 @@ namespace UnityPlayer
                     case "hold": Input.Queue(Key(rest), 0); break;
                     case "release": Input.Queue(Key(rest), 1); break;
                     case "click": Input.Queue(KeyCode.Mouse0 + int.Parse(rest), 2); break;
+                    case "scroll": Input.Scroll(float.Parse(rest)); break;
                     case "mouse": Input.mousePosition = new Vector3(float.Parse(a[0]), float.Parse(a[1]), 0); break;
                     case "gui": pendingGui = rest; break;
                     case "quit": quitRequested = true; break;
