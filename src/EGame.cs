@@ -51,6 +51,15 @@ public class EGame : MonoBehaviour
 		if(port >= 0) {
 			port = gc.net.Host(port);
 		}
+		Play(WorldSaveUIAPI.SaveOf(file));
+		if(gc.net.IsServer) {
+			Debug.Log("Hosting " + System.IO.Path.GetFileName(file) + " on 127.0.0.1:" + port);
+		}
+	}
+
+	/// <summary>Plays a world file or save: the world, its NPCs and events, and the local player at the spawn point with what its avatar save holds.</summary>
+	public void Play(string file)
+	{
 		overworld = EdgeOverworld.Load(file);
 		currentWorld = overworld;
 		LoadNPCs();
@@ -61,10 +70,10 @@ public class EGame : MonoBehaviour
 		}
 		if(gc.net.IsServer) {
 			// A dedicated host has no local player; each client's player joins its overworld.
-			Debug.Log("Hosting " + System.IO.Path.GetFileName(file) + " on 127.0.0.1:" + port);
 			return;
 		}
 		localPlayer = new PlayerEntity(overworld, true);
+		AvatarSaveUIAPI.Load(localPlayer);
 		localPlayer.pos = overworld.spawnPoint;
 		overworld.addEntity(localPlayer);
 		overworld.players.Add(localPlayer);
@@ -108,9 +117,15 @@ public class EGame : MonoBehaviour
 		}
 	}
 
-	/// <summary>Leaves the game for the main menu; this build has no menu world, so nothing is left running.</summary>
+	/// <summary>Leaves the game for the main menu, saving the world and the local player first (save), else dropping the world; this build has no menu world, so nothing is left running.</summary>
 	public void ExitToMainMenu(bool save)
 	{
+		if(save) {
+			Save(true);
+		} else {
+			// A client leaves the host's world behind: nothing of it is saved at quit.
+			overworld = null;
+		}
 		if(currentWorld != null && localPlayer != null) {
 			localPlayer.Container.Exit();
 			currentWorld.entities.Remove(localPlayer);
@@ -219,6 +234,7 @@ public class EGame : MonoBehaviour
 	/// <summary>On quitting, the NPCs and the predefined events are saved (NPCManager.Flush, PredefinedEventManager.Save).</summary>
 	void OnApplicationQuit()
 	{
+		Save(!gc.net.IsClient);
 		if(overworld != null && overworld.npcManager != null && !gc.net.IsClient) {
 			using(var writer = new System.IO.BinaryWriter(System.IO.File.Create(NPCSavePath))) {
 				overworld.npcManager.Flush(writer);
@@ -228,6 +244,17 @@ public class EGame : MonoBehaviour
 			}
 		}
 		gc.net.stop();
+	}
+
+	/// <summary>Saves the overworld, with world (WorldSaveUIAPI), and the local player (AvatarSaveUIAPI) to the working folder.</summary>
+	void Save(bool world)
+	{
+		if(world && overworld != null) {
+			WorldSaveUIAPI.Save(overworld);
+		}
+		if(localPlayer != null) {
+			AvatarSaveUIAPI.Save(localPlayer);
+		}
 	}
 
 	CreatureFactory creatureFactory = new CreatureFactory();

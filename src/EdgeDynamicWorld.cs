@@ -34,6 +34,8 @@ public class EdgeDynamicWorld : EdgeWorld
 	/// <summary>Whether picks may dig tiles and saws cut formations here (world file "allowTileRemove", "allowPlantRemove").</summary>
 	public bool allowTileRemove = true, allowPlantRemove = true;
 	public FormationManager formationManager = new FormationManager();
+	/// <summary>The parsed world file it was loaded from (null: the network gave it), which its save rewrites (WorldSaveUIAPI).</summary>
+	public JsonData worldFile;
 	/// <summary>Damage taken so far by tiles not yet broken, by GetPointHash (foreground positive, background negated).</summary>
 	private readonly Dictionary<int, int> tileDamage = new Dictionary<int, int>();
 
@@ -395,7 +397,7 @@ public class EdgeDynamicWorld : EdgeWorld
 		return world;
 	}
 
-	protected static JsonData ReadWorldFile(string path)
+	public static JsonData ReadWorldFile(string path)
 	{
 		string file = path;
 		if (!File.Exists(file) && !Path.IsPathRooted(path))
@@ -412,6 +414,7 @@ public class EdgeDynamicWorld : EdgeWorld
 	/// <summary>Fills this world from the parsed world file (see Load).</summary>
 	public virtual void LoadJson(JsonData json, Database database)
 	{
+		worldFile = json;
 		int value;
 		if (TangibleData.getInt(json, "id", out value))
 			worldID = value;

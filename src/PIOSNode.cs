@@ -13,7 +13,7 @@ public class PIOSNode
 	private bool powered;
 	private readonly Dictionary<string, bool> inputs = new Dictionary<string, bool>();
 	private readonly Dictionary<string, bool> outputs = new Dictionary<string, bool>();
-	private readonly List<(string output, PIOSNode target, string input)> links = new List<(string, PIOSNode, string)>();
+	public readonly List<(string output, PIOSNode target, string input)> links = new List<(string, PIOSNode, string)>();
 
 	public PIOSNode(Placeable placeable, string dataGUID)
 	{

@@ -46,6 +46,14 @@ public class StatusEffectContainer
 		return effect;
 	}
 
+	/// <summary>Puts an effect read from a save (StatusEffect.Load) back on the owner.</summary>
+	public void AddLoaded(StatusEffect effect)
+	{
+		effects.Add(effect);
+		effect.Ready(owner);
+		FireEvent(StatusEffectUpdateEvent.Added, effect);
+	}
+
 	public void RemoveEffect(StatusEffect effect, bool silent)
 	{
 		if (!effects.Remove(effect))
