@@ -6,8 +6,8 @@ using Xunit;
 /// <summary>
 /// The placeables of data/worlds/placeables.json. The player lands at x 10 on the items lying
 /// there (12 iron ore, 3 blue crystals, 75 refined iron in two stacks, 40 charge, 4 element115, a
-/// command center and a teleporter) and walks right at 8 units a second. A placeable's id on the
-/// UI page is x * 65536 + y of its top-left tile.
+/// command center, a teleporter, 20 refined copper and a station blink kit) and walks right at 8
+/// units a second. A placeable's id on the UI page is x * 65536 + y of its top-left tile.
 /// </summary>
 public class PlaceableTests
 {
@@ -170,7 +170,7 @@ public class PlaceableTests
             Message(52, 21, "CLIENT_RENAME_COMMAND_CENTER|0"), "wait 1", GameRun.Pos));
 
         Assert.Contains("ui: placeable.message 3407893 [\"CLIENT_ACCESS_COMMAND_CENTER\"]", lines);
-        Assert.Contains("ui: placeable.message 3407893 [\"CLIENT_RELOAD_TELEPORTER_LIST\",[{\"id\":0,\"name\":\"Outpost : [231, 22]\",\"posX\":231.5,\"posY\":22.5}]]", lines);
+        Assert.Contains("ui: placeable.message 3407893 [\"CLIENT_RELOAD_TELEPORTER_LIST\",[{\"id\":0,\"name\":\"Outpost : [231, 22]\",\"posX\":231.5,\"posY\":22.5},{\"id\":1,\"name\":\"Module Pad | 191, 23\",\"posX\":191,\"posY\":23.5}]]", lines);
         Assert.Equal(231.5f, GameRun.Position(lines)[0]);
     }
 
