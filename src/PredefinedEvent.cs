@@ -212,12 +212,13 @@ public class PredefinedEvent
 			script.OnReceiveStatePacket(this, msg);
 	}
 
-	/// <summary>Its saved state: "stage", "complete" and what the stage running saves (OnSave).</summary>
+	/// <summary>Its saved state: "stage", "complete", "goal" (the one shown once complete) and what the stage running saves (OnSave).</summary>
 	public CustomData Save()
 	{
 		CustomData saved = new CustomData();
 		saved.set("stage", stage);
 		saved.set("complete", complete);
+		saved.set("goal", GetGoal());
 		if (IsRunning())
 			script.OnSave(this, saved);
 		return saved;
@@ -229,6 +230,7 @@ public class PredefinedEvent
 		int index;
 		saved.get("stage", out index);
 		saved.get("complete", out complete);
+		goal = saved.getString("goal", "");
 		stage = index;
 		awake = false;
 		if (IsRunning() && CreateScript())
