@@ -289,6 +289,7 @@ public class NPCManager : INetworkSubject
                         if( allChats[i].priority == 250 )
                         {
                             selectedChat = allChats[i];
+                            chatStep = 0;
                             break;
                         }
                     }
