@@ -27,6 +27,10 @@ public class FSM<T> where T : class
 		PreviousState = CurrentState;
 		CurrentState = state;
 		Call(state, "doEnter");
+		// A state entered while its creature already hates a target hears of that target.
+		BaseCreature creature = agent as BaseCreature;
+		if (creature != null && creature.MostHated != null && CurrentState == state)
+			Call(state, "OnHateChange", null, creature.MostHated);
 	}
 
 	public void SetGlobalState(FState<T> state)
