@@ -256,6 +256,9 @@ public class ItemProcessor : PlaceableScript
             return; //done
         }
 
+        // What the slot holds goes back to the inventory first, so nothing is lost.
+        if (!inputItem1.isEmpty() && !tempInventory.Insert(inputItem1, true, true)) return;
+
         //pick the one with the largest slot count, just because the items can add up to larger numbers this way
         int idxLargestCharges = 0;
         // Chooses the inventory slot holding the most charges.

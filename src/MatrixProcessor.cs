@@ -652,6 +652,8 @@ public class MatrixProcessor : PlaceableScript
         {
             return;
         }
+        // What the slot holds goes back to the inventory first, so nothing is lost.
+        if(!inputItem1.isEmpty() && !inv.Insert(inputItem1, true, true)) return;
 
         int maxMatch = 0;
         for(int i = 0; i < itemsMatchingCriteria.Length; i ++)
@@ -670,7 +672,6 @@ public class MatrixProcessor : PlaceableScript
         // Charges are removed by GUID, so they can come from any stack of that type, not only the
         // chosen slot.
         inv.RemoveCharge(takenItem.TangibleGUID, takeAmount);
-        // Set replaces whatever the slot held before, without giving it back.
         inputItem1.Set(takenItem, false);
 
         if(matrixProcessorData.matrixRecipes[0].inputResource2 != "BLANK")
@@ -681,6 +682,7 @@ public class MatrixProcessor : PlaceableScript
             {
                 return;
             }
+            if(!inputItem2.isEmpty() && !inv.Insert(inputItem2, true, true)) return;
             
             maxMatch = 0;
             for(int i = 0; i < itemsMatchingCriteria.Length; i ++)
@@ -705,6 +707,7 @@ public class MatrixProcessor : PlaceableScript
             {
                 return;
             }
+            if(!inputItem3.isEmpty() && !inv.Insert(inputItem3, true, true)) return;
             
             maxMatch = 0;
             for(int i = 0; i < itemsMatchingCriteria.Length; i ++)

@@ -100,10 +100,11 @@ public class PlaceableTests
     [Fact]
     public void ItemProcessorFillTakesOreFromTheInventory()
     {
-        var lines = Run(Then(UseAt(31f), Message(30, 22, "Fill all 2"), "wait 0.05"));
+        // Filling again gives back what the slot held first: nothing is lost.
+        var lines = Run(Then(UseAt(31f), Message(30, 22, "Fill all 2"), "wait 0.05", Message(30, 22, "Fill all 2"), "wait 0.05"));
 
-        Assert.Contains("ui: ItemSlot.Update \"Factory_Input_1\" \"ORE_IRON\" 10", lines);
-        Assert.Contains("ui: ItemSlot.Update \"Inventory_Slot_0\" \"ORE_IRON\" 2", lines);
+        Assert.Equal("ui: ItemSlot.Update \"Factory_Input_1\" \"ORE_IRON\" 10", lines.Last(l => l.Contains("\"Factory_Input_1\"")));
+        Assert.Equal("ui: ItemSlot.Update \"Inventory_Slot_0\" \"ORE_IRON\" 2", lines.Last(l => l.Contains("\"Inventory_Slot_0\"")));
     }
 
     [Fact]
@@ -131,10 +132,10 @@ public class PlaceableTests
     [Fact]
     public void MatrixProcessorAutofillTakesTheFirstRecipesInputs()
     {
-        var lines = Run(Then(UseAt(39f), Message(38, 22, "autofill:4"), "wait 0.05"));
+        var lines = Run(Then(UseAt(39f), Message(38, 22, "autofill:4"), "wait 0.05", Message(38, 22, "autofill:4"), "wait 0.05"));
 
-        Assert.Contains("ui: ItemSlot.Update \"Factory_Input_1\" \"ORE_IRON\" 4", lines);
-        Assert.Contains("ui: ItemSlot.Update \"Inventory_Slot_0\" \"ORE_IRON\" 8", lines);
+        Assert.Equal("ui: ItemSlot.Update \"Factory_Input_1\" \"ORE_IRON\" 4", lines.Last(l => l.Contains("\"Factory_Input_1\"")));
+        Assert.Equal("ui: ItemSlot.Update \"Inventory_Slot_0\" \"ORE_IRON\" 8", lines.Last(l => l.Contains("\"Inventory_Slot_0\"")));
         Assert.Contains("ui: ItemSlot.Update \"Factory_Input_2\" \"CRYSTAL_BLUE\" 3", lines);
     }
 
