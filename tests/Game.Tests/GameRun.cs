@@ -75,6 +75,28 @@ public static class GameRun
         }
     }
 
+    /// <summary>
+    /// Two runs with those arguments: the first is fed its lines, then, once it has printed, the
+    /// second runs its lines while the first runs frames (a wait 0.1 line each tenth of a second);
+    /// then the first quits. Returns what each printed.
+    /// </summary>
+    public static (List<string> first, List<string> second) Beside(string args, string[] firstInput, params string[] secondInput)
+    {
+        using (Process first = Start(args))
+        {
+            first.StandardInput.WriteLine(string.Join("\n", firstInput));
+            var firstLines = new List<string> { first.StandardOutput.ReadLine() };
+            var second = System.Threading.Tasks.Task.Run(() => Lines(args, secondInput));
+            while (!second.Wait(100))
+                first.StandardInput.WriteLine("wait 0.1");
+            first.StandardInput.Write("wait 0.5\nquit\n");
+            first.StandardInput.Close();
+            firstLines.AddRange(first.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0));
+            first.WaitForExit();
+            return (firstLines, second.Result);
+        }
+    }
+
     static Process Start(string args)
     {
         string dir = Path.GetDirectoryName(typeof(GameRun).Assembly.Location);

@@ -16,11 +16,14 @@ public class UIManagerTests
     public void SettingsAreSetAndServersSavedAndDiscarded()
     {
         var lines = GameRun.Game("ui GetSettings",
+            "ui SetSettings {\"toolbarInInventory\":false,\"reverseToolbar\":false,\"zoomSpeed\":11,\"detailMode\":\"Ultra\"}", "ui GetSettings",
             "ui SetSettings {\"toolbarInInventory\":true,\"reverseToolbar\":true,\"zoomSpeed\":12,\"detailMode\":\"Low\"}", "ui GetSettings",
             "ui SaveServer \"127.0.0.1:1337\" \"home\"", "ui SaveServer \"127.0.0.1:1400\" \"home\"", "ui GetServerSaveList",
             "ui DiscardSave \"home\"", "ui GetServerSaveList");
 
         Assert.Contains("ui: GetSettings returns {\"toolbarInInventory\":false,\"reverseToolbar\":false,\"zoomSpeed\":10.0,\"detailMode\":\"High\"}", lines);
+        // An unknown detail name keeps the detail mode.
+        Assert.Contains("ui: GetSettings returns {\"toolbarInInventory\":false,\"reverseToolbar\":false,\"zoomSpeed\":11.0,\"detailMode\":\"High\"}", lines);
         Assert.Contains("ui: GetSettings returns {\"toolbarInInventory\":true,\"reverseToolbar\":true,\"zoomSpeed\":12.0,\"detailMode\":\"Low\"}", lines);
         Assert.Contains("ui: GetServerSaveList returns [{\"address\":\"127.0.0.1:1400\",\"nickname\":\"home\"}]", lines);
         Assert.Contains("ui: GetServerSaveList returns []", lines);
