@@ -2,7 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The tasks a player can take: every quest whose data is marked "billboard" and that the player
-/// doesn't have. Accepting one (ClickAccept, from the task panel) adds it to the quest log.
+/// doesn't have. Accepting one (ClickAccept, from the task panel) adds it to the quest log; a client's
+/// host takes it too, and runs it.
 /// </summary>
 public class Billboard
 {
@@ -57,6 +58,7 @@ public class Billboard
 			return;
 		}
 		listings.Remove(info);
+		player.Network.TakeQuest(guid, seed);
 		if (player.IsLocal)
 			TaskUIAPI.OnBillboardEvent(BillboardEvent.Accept, info);
 		player.Stats.quests.AddQuest(info.quest, info.seed);

@@ -149,9 +149,14 @@ public class Container
 		return stat != null && metaStats.Contains(stat);
 	}
 
-	/// <summary>The selected toolbar item (see Toolbar.GetSelectedItem); never null.</summary>
+	/// <summary>A client's player on the host: the item its client holds (PlayerState); null otherwise.</summary>
+	public Item heldByClient;
+
+	/// <summary>The selected toolbar item (see Toolbar.GetSelectedItem), or heldByClient; never null.</summary>
 	public Item GetHeldItem()
 	{
+		if (heldByClient != null)
+			return heldByClient;
 		bool inInventory = EGame.i != null && EGame.i.getSettings() != null && EGame.i.getSettings().toolbarInInventory;
 		return toolbar.GetSelectedItem(inInventory);
 	}

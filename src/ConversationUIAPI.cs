@@ -1,7 +1,7 @@
 /// <summary>
 /// The NPC dialogue panel. Events: conversation.show NAME TEXT [OPTIONS] (a node of the open
 /// dialogue), conversation.close. Calls: conversation.choose INDEX (an offered option),
-/// conversation.close.
+/// conversation.close; a client's host makes the same choice and close.
 /// </summary>
 public static class ConversationUIAPI
 {
@@ -9,11 +9,13 @@ public static class ConversationUIAPI
 	{
 		UIManager.RegisterEvent("conversation.choose", new System.Action<int>(index => {
 			if(Conversation.current != null) {
+				Conversation.current.player.Network.Converse(index);
 				Conversation.current.Choose(index);
 			}
 		}));
 		UIManager.RegisterEvent("conversation.close", new System.Action(() => {
 			if(Conversation.current != null) {
+				Conversation.current.player.Network.Converse(-1);
 				Conversation.current.End();
 			}
 		}));

@@ -119,10 +119,10 @@ public class Creature : Entity
 			behaviour.OnActivated(activator);
 	}
 
-	/// <summary>Unless ignoreDamage: the attacker is hated by the amount, then the script takes the hit.</summary>
+	/// <summary>Unless ignoreDamage (or on a client, which the host's hits reach): the attacker is hated by the amount, then the script takes the hit.</summary>
 	public override void receiveDamage(DamageType type, int amount, Entity from, DamageInfo info = DamageInfo.None, bool notify = true)
 	{
-		if (ignoreDamage || _killed)
+		if (ignoreDamage || _killed || gc.net.IsClient)
 			return;
 		if (script != null && from != null && from != this && from.factionID != factionID)
 			script.AddHate(from, amount);

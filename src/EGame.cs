@@ -164,22 +164,23 @@ public class EGame : MonoBehaviour
 
 	/// <summary>
 	/// A client's local player enters a world the network gives (the menu world, id 1, while it
-	/// connects; then the host's world), standing at pos; it is the game's world from then on.
+	/// connects; then the host's world, or again its overworld when the connection fails), standing
+	/// at pos; it is the game's world from then on.
 	/// </summary>
 	public void EnterWorld(EdgeDynamicWorld world, Vector2 pos)
 	{
 		currentWorld = world;
-		if(world is EdgeOverworld) {
+		if(world is EdgeOverworld && world != overworld) {
 			overworld = (EdgeOverworld)world;
 			overworld.npcManager = new NPCManager();
 			universalPlaceables = new UniversalPlaceables();
-		} else {
+		} else if(!(world is EdgeOverworld)) {
 			mainMenuWorld = world;
 		}
 		if(localPlayer != null) {
 			localPlayer.Container.SetActiveChest(null);
 			world.addEntity(localPlayer);
-			if(world is EdgeOverworld) {
+			if(world is EdgeOverworld && !overworld.players.Contains(localPlayer)) {
 				overworld.players.Add(localPlayer);
 			}
 			localPlayer.pos = pos;
@@ -249,9 +250,13 @@ public class EGame : MonoBehaviour
 		return deployableFactory;
 	}
 
+	/// <summary>Host: the client's player whose tool runs now (PlayerEntity.update), or null.</summary>
+	public PlayerEntity acting;
+
+	/// <summary>The player this machine runs: the local player, or on a host the acting client's player.</summary>
 	public PlayerEntity getLocalPlayer()
 	{
-		return localPlayer;
+		return acting ?? localPlayer;
 	}
 
 	public Settings getSettings()

@@ -24,13 +24,19 @@ public class ENet
 		i = this;
 	}
 
-	/// <summary>Joins the host there: the local player waits, loading, in the menu world until the host's world arrives.</summary>
+	/// <summary>
+	/// Joins the host there: the local player waits, loading, in the menu world until the host's
+	/// world arrives; if the connection fails or is cancelled first, it is back where it stood.
+	/// </summary>
 	public void ConnectServer(string host, int port)
 	{
 		Debug.Log("Connecting to " + host + ":" + port);
 		stop();
 		IsClient = true;
 		if(EGame.i != null) {
+			if(EGame.i.getLocalPlayer() != null) {
+				leftAt = EGame.i.getLocalPlayer().pos;
+			}
 			EGame.i.EnterWorld(new EdgeDynamicWorld(1, WorldNetChunk.Size, WorldNetChunk.Size), Vector2.zero);
 		}
 		peer = new Client(host, port, onNetEvent);
@@ -39,6 +45,7 @@ public class ENet
 	/// <summary>Ends the connection (or the hosting) and forgets what the network held.</summary>
 	public void stop()
 	{
+		bool back = IsClient && sessionID < 0 && EGame.i != null && EGame.i.getOverworld() != null;
 		Peer stopping = peer;
 		peer = null;
 		if(stopping != null) {
@@ -53,6 +60,10 @@ public class ENet
 		entities.Clear();
 		entityIDs.Clear();
 		subjects.Clear();
+		if(back) {
+			EGame.i.EnterWorld(EGame.i.getOverworld(), leftAt);
+			LoadingUI.Close();
+		}
 	}
 
 	/// <summary>The chunk of the world a client has received there (null: not yet, or single player).</summary>
@@ -101,6 +112,7 @@ public class ENet
 	private readonly Dictionary<Entity, ushort> entityIDs = new Dictionary<Entity, ushort>();
 	private ushort nextEntityID = 1;
 	private int nextSessionID = 1, frame;
+	private Vector2 leftAt;
 
 	/// <summary>Hosts the game on 127.0.0.1:port (0: a free one; one in use throws); returns the port.</summary>
 	public int Host(int port)
@@ -139,6 +151,9 @@ public class ENet
 			msg.Write(local.vel.x);
 			msg.Write(local.vel.y);
 			msg.Write(local.flip);
+			msg.Write(local.GetTargetPosition().x);
+			msg.Write(local.GetTargetPosition().y);
+			msg.Write(local.Container.GetHeldItem().TangibleGUID ?? "");
 			SendToServer(msg, false);
 		}
 	}
@@ -271,6 +286,46 @@ public class ENet
 		}
 	}
 
+	/// <summary>Host: a tile of a world changed, to the players of that world.</summary>
+	public void SendTile(int worldID, int x, int y, bool foreground, ushort tile)
+	{
+		if(!IsServer) {
+			return;
+		}
+		NetOutgoingMessage msg = Message(NetworkPacketType.Tile);
+		msg.Write(worldID);
+		msg.Write((ushort)x);
+		msg.Write((ushort)y);
+		msg.Write(foreground);
+		msg.WritePadBits();
+		msg.Write(tile);
+		SendToWorld(worldID, msg, true);
+	}
+
+	/// <summary>Host: a placeable was placed (added) or removed, to the players of its world.</summary>
+	public void SendPlaceableChange(Placeable placeable, bool added)
+	{
+		if(!IsServer || placeable.world == null) {
+			return;
+		}
+		NetOutgoingMessage msg = Message(NetworkPacketType.Placed);
+		msg.Write(added);
+		msg.WritePadBits();
+		msg.Write(placeable.world.worldID);
+		WorldNetChunk.WritePlaceable(msg, placeable);
+		SendToWorld(placeable.world.worldID, msg, true);
+	}
+
+	/// <summary>Host: registers a subject of one player (a quest) and describes it to that player's client alone.</summary>
+	public void RegisterSubject(INetworkSubject subject, PlayerEntity owner)
+	{
+		RegisterSubject(subject);
+		ClientInfo client = ClientOf(owner);
+		if(client != null && client.observer != null) {
+			client.observer.Describe(subject, owner.currentWorld);
+		}
+	}
+
 	/// <summary>Host: an entity's own message, to the clients that see it.</summary>
 	public void SendEntityMessage(Entity entity, NetOutgoingMessage payload, bool reliable)
 	{
@@ -358,6 +413,8 @@ public class ENet
 				player.pos = new Vector2(msg.ReadFloat(), msg.ReadFloat());
 				player.vel = new Vector2(msg.ReadFloat(), msg.ReadFloat());
 				player.flip = msg.ReadBoolean();
+				player.aim = new Vector2(msg.ReadFloat(), msg.ReadFloat());
+				player.Container.heldByClient = new Item { TangibleGUID = msg.ReadString(), Charges = 1 };
 				break;
 			case NetworkPacketType.PlayerAction:
 				PlayerNetwork.Receive(player, msg);
@@ -375,6 +432,26 @@ public class ENet
 				msg.ReadPadBits();
 				if(current != null && current.worldID == eventWorld && index < current.predefinedEventManager.events.Count) {
 					current.predefinedEventManager.events[index].ReceiveState(stage, complete, msg);
+				}
+				break;
+			case NetworkPacketType.Tile:
+				EdgeDynamicWorld tiles = EGame.i.getCurrentWorld();
+				int tileWorld = msg.ReadInt32(), x = msg.ReadUInt16(), y = msg.ReadUInt16();
+				bool foreground = msg.ReadBoolean();
+				msg.ReadPadBits();
+				TerrainType tile = (TerrainType)msg.ReadUInt16();
+				if(tiles != null && tiles.worldID == tileWorld && foreground) {
+					tiles.SetForeground(x, y, tile);
+				} else if(tiles != null && tiles.worldID == tileWorld) {
+					tiles.SetBackground(x, y, tile);
+				}
+				break;
+			case NetworkPacketType.Placed:
+				EdgeDynamicWorld placed = EGame.i.getCurrentWorld();
+				bool added = msg.ReadBoolean();
+				msg.ReadPadBits();
+				if(placed != null && placed.worldID == msg.ReadInt32()) {
+					WorldNetChunk.ReadPlaceable(msg, placed, added);
 				}
 				break;
 		}
@@ -435,7 +512,8 @@ public class ENet
 
 	/// <summary>
 	/// Client: a subject the host describes. One not known yet is made by its type id: the world's
-	/// NPCManager (26) or an NPC (27) of the data guid its description starts with.
+	/// NPCManager (26) or an NPC (27) of the data guid its description starts with; a quest (0) is
+	/// the local player's of that guid.
 	/// </summary>
 	private void SubjectInit(NetworkEvent evt)
 	{
@@ -453,6 +531,8 @@ public class ENet
 				NPCData data = EGame.i.getDatabase().getTangible<NPCData>(msg.ReadString());
 				msg.Position = at;
 				subject = data != null ? EGame.i.getNPCFactory().Create(data, world, 0, 0) : null;
+			} else if(type == 0) {
+				subject = EGame.i.getLocalPlayer().Stats.quests.GetActiveQuest(msg.ReadString());
 			}
 			if(subject == null) {
 				Debug.LogError("Network: no subject of type " + type + " in world " + worldID);

@@ -144,12 +144,12 @@ public class EdgeDynamicWorld : EdgeWorld
 	/// <summary>
 	/// Damages the tile at x, y of the foreground (or background): an editable tile breaks once its
 	/// damage reaches its TileData health (100 without data), leaving its loot item when loot is
-	/// set. Returns true when it broke.
+	/// set. Returns true when it broke. A client's tiles change only as the host sends them.
 	/// </summary>
 	public bool DoDamageTile(bool foregroundLayer, TileDamageType type, bool loot, int damage, int x, int y, bool notify, bool debris = true)
 	{
 		TerrainType t = foregroundLayer ? GetForeground(x, y) : GetBackground(x, y);
-		if (!TileRules.IsEditable(t) || damage <= 0 || x < 0 || y < 0)
+		if (!TileRules.IsEditable(t) || damage <= 0 || x < 0 || y < 0 || gc.net != null && gc.net.IsClient)
 			return false;
 		TileData data = null;
 		Database db = EGame.i != null ? EGame.i.getDatabase() : null;

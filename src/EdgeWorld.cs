@@ -1,7 +1,7 @@
 /// <summary>
 /// A world's tiles: a foreground and a background layer of TerrainType values, stored as
 /// [y, x] ushort arrays (y grows downward). Points outside the world read as Empty and ignore
-/// writes.
+/// writes. A host sends each change to the players of the world.
 /// </summary>
 public class EdgeWorld : World
 {
@@ -55,6 +55,8 @@ public class EdgeWorld : World
 			return;
 		foreground[y, x] = (ushort)t;
 		tileVersion++;
+		if (gc.net != null)
+			gc.net.SendTile(worldID, x, y, true, (ushort)t);
 	}
 
 	public void SetBackground(int x, int y, TerrainType t)
@@ -63,6 +65,8 @@ public class EdgeWorld : World
 			return;
 		background[y, x] = (ushort)t;
 		tileVersion++;
+		if (gc.net != null)
+			gc.net.SendTile(worldID, x, y, false, (ushort)t);
 	}
 
 	/// <summary>One int for a tile position: x in the high 16 bits, y in the low 16 bits.</summary>

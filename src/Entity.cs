@@ -113,10 +113,10 @@ public class Entity : EoSEntity
 			collideTerrain(trace);
 	}
 
-	/// <summary>Damage unless ignoreDamage or dead.</summary>
+	/// <summary>Damage unless ignoreDamage or dead; a client's copies take none (the host's hits reach them).</summary>
 	public override void receiveDamage(DamageType type, int amount, Entity from, DamageInfo info = DamageInfo.None, bool notify = true)
 	{
-		if (!ignoreDamage && !_killed)
+		if (!ignoreDamage && !_killed && !gc.net.IsClient)
 			_receiveDamage(type, amount, from);
 	}
 

@@ -147,7 +147,7 @@ public class ItemSlot
 		gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>(sound), false);
 	}
 
-	/// <summary>The page dragged the item of one slot onto another.</summary>
+	/// <summary>The page dragged the item of one slot onto another (a client's host makes a move of the chest's window too).</summary>
 	private static void OnDropCall(string sourceID, string targetID)
 	{
 		ItemSlot source = GetSlot(sourceID);
@@ -164,6 +164,8 @@ public class ItemSlot
 			source.RefreshIcon();
 			return;
 		}
+		if ((source.SlotType == SlotType.Chest || target.SlotType == SlotType.Chest) && EGame.i.getLocalPlayer() != null)
+			EGame.i.getLocalPlayer().Network.ChestDrop(source, target);
 		ItemDropRules.OnDrop(source, target);
 	}
 

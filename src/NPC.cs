@@ -23,7 +23,8 @@ public class NPC : Entity, INetworkSubject
 
 	private readonly NetworkSubjectInfo _info = new NetworkSubjectInfo();
 	private Placeable anchor;
-	private int stateIndex;
+	private int stateIndex, sentState = -1;
+	private bool sentVisible = true;
 
 	/// <summary>settings: a ScriptedEntitySettings with its NPCData and script (or none).</summary>
 	public NPC(object settings)
@@ -52,7 +53,7 @@ public class NPC : Entity, INetworkSubject
 	public int SubjectChannelID
 	{ get { return 1; } }
 
-	/// <summary>Its description (Initialize): its data guid (first: a client makes the NPC by it), place and state index. NPCs have no messages of their own yet.</summary>
+	/// <summary>Its description (Initialize): its data guid (first: a client makes the NPC by it), place, state index and visibility.</summary>
 	public void CreatePacket(SubjectEvent eventType, NetworkEvent evt)
 	{
 		if(eventType == SubjectEvent.Initialize) {
@@ -60,16 +61,19 @@ public class NPC : Entity, INetworkSubject
 			evt.message.Write(pos.x);
 			evt.message.Write(pos.y);
 			evt.message.Write((byte)stateIndex);
+			evt.message.Write((byte)(visible ? 1 : 0));
 		}
 	}
 
+	/// <summary>Its description, or its message: the state index and visibility the host sends when they change (update).</summary>
 	public void ReceivePacket(SubjectEvent eventType, NetworkEvent evt)
 	{
 		if(eventType == SubjectEvent.Initialize) {
 			evt.message.ReadString();
 			pos = new Vector2(evt.message.ReadFloat(), evt.message.ReadFloat());
-			SetStateIndex(evt.message.ReadByte());
 		}
+		SetStateIndex(evt.message.ReadByte());
+		visible = evt.message.ReadByte() != 0;
 	}
 
 	public void OnDisconnected()
@@ -80,6 +84,14 @@ public class NPC : Entity, INetworkSubject
 	{
 		if(script != null) {
 			script.update();
+		}
+		if(gc.net.IsServer && (stateIndex != sentState || visible != sentVisible)) {
+			sentState = stateIndex;
+			sentVisible = visible;
+			Lidgren.Network.NetOutgoingMessage msg = gc.net.CreateMessage();
+			msg.Write((byte)stateIndex);
+			msg.Write((byte)(visible ? 1 : 0));
+			info.SendSubjectMessage(this, true, msg);
 		}
 	}
 

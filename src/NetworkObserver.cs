@@ -8,8 +8,9 @@ using UnityEngine;
 /// around the client's player that the client lacks; ten times a second, the subjects of the
 /// player's world it has not described yet (SubjectInit), and the entities within view of the
 /// player (other players, items, creatures): those new to the client, where they are, and those
-/// gone; the first time, the state of the world's started predefined events. Receive is the
-/// client's side: it keeps the entities under the host's ids.
+/// gone, and the player's own health, shield and energy when they changed; the first time, the
+/// state of the world's started predefined events. Receive is the client's side: it keeps the
+/// entities under the host's ids.
 /// </summary>
 public class NetworkObserver
 {
@@ -59,18 +60,13 @@ public class NetworkObserver
 			return;
 		}
 		foreach(INetworkSubject subject in new List<INetworkSubject>(ENet.i.Subjects)) {
-			if(subject.info.worldID == world.worldID && subjectsSent.Add(subject)) {
-				NetOutgoingMessage msg = ENet.i.Message(NetworkPacketType.SubjectInit);
-				msg.Write(subject.SubjectTypeID);
-				msg.Write(subject.info.uniqueID);
-				msg.Write(world.worldID);
-				NetworkEvent evt = new NetworkEvent { message = new NetIncomingMessage(new byte[0]) };
-				subject.CreatePacket(SubjectEvent.Initialize, evt);
-				msg.Write(evt.message);
-				ENet.i.SendTo(client, msg, true);
+			Quest quest = subject as Quest;
+			if(quest != null ? quest.owner == player : subject.info.worldID == world.worldID) {
+				Describe(subject, world);
 			}
 		}
 		SendEntities(player);
+		player.playerLink.SendStats();
 		if(frame == Every) {
 			foreach(PredefinedEvent evt in world.predefinedEventManager.events) {
 				if(evt.stage >= 0) {
@@ -78,6 +74,22 @@ public class NetworkObserver
 				}
 			}
 		}
+	}
+
+	/// <summary>Sends the client the subject's description (SubjectInit) unless it was sent.</summary>
+	public void Describe(INetworkSubject subject, EdgeDynamicWorld at)
+	{
+		if(at == null || !subjectsSent.Add(subject)) {
+			return;
+		}
+		NetOutgoingMessage msg = ENet.i.Message(NetworkPacketType.SubjectInit);
+		msg.Write(subject.SubjectTypeID);
+		msg.Write(subject.info.uniqueID);
+		msg.Write(at.worldID);
+		NetworkEvent evt = new NetworkEvent { message = new NetIncomingMessage(new byte[0]) };
+		subject.CreatePacket(SubjectEvent.Initialize, evt);
+		msg.Write(evt.message);
+		ENet.i.SendTo(client, msg, true);
 	}
 
 	/// <summary>The first chunk within a chunk's width of pos not sent yet.</summary>

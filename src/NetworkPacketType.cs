@@ -20,7 +20,7 @@ public enum NetworkPacketType : byte
 	Entity,
 	/// <summary>either: a placeable's message: world, top-left tile, relayed to the others or not, then the script's bytes.</summary>
 	Placeable,
-	/// <summary>client: where its player is.</summary>
+	/// <summary>client: where its player is, where it aims and the guid of the item it holds.</summary>
 	PlayerState,
 	/// <summary>client: what its player did (PlayerNetwork).</summary>
 	PlayerAction,
@@ -29,5 +29,9 @@ public enum NetworkPacketType : byte
 	/// <summary>client: a line; host: the speaker's name and the line.</summary>
 	Chat,
 	/// <summary>host: a predefined event's state: world, index, stage, complete, then its stage's state.</summary>
-	EventState
+	EventState,
+	/// <summary>host: a tile changed: world, x, y, foreground or not, the tile.</summary>
+	Tile,
+	/// <summary>host: a placeable was placed or removed: world, which, then its guid, tile and name tag.</summary>
+	Placed
 }

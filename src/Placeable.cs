@@ -124,11 +124,11 @@ public class Placeable : IEventMarker
 		get { return data.HasProperty("solid") && !IsPowered(); }
 	}
 
-	/// <summary>Damage adds up in customData "damage"; at the data's customData "health" (none: it can't be hurt) the placeable is removed, or disabled when its data has the "disableOnDamage" property (its script's OnDamageDisabled); its events hear of it (DamageDestroyedPlaceable).</summary>
+	/// <summary>Damage adds up in customData "damage"; at the data's customData "health" (none: it can't be hurt) the placeable is removed, or disabled when its data has the "disableOnDamage" property (its script's OnDamageDisabled); its events hear of it (DamageDestroyedPlaceable). A client's take none (the host's removal reaches them).</summary>
 	public void receiveDamage(DamageType type, int amount, Entity from, bool notify)
 	{
 		float health = data.GetCustomFloat("health");
-		if (health <= 0f || amount <= 0)
+		if (health <= 0f || amount <= 0 || gc.net.IsClient)
 			return;
 		float damage = customData.getFloat("damage", 0f) + amount;
 		customData.set("damage", damage);

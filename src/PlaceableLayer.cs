@@ -68,7 +68,8 @@ public class PlaceableLayer
 
 	/// <summary>
 	/// A player places the item's placeable with its top-left tile at (x, y): the tiles must be free
-	/// and its data must allow the spot (CanPlace). The script is told (OnPlaced). Null when refused.
+	/// and its data must allow the spot (CanPlace). The script is told (OnPlaced), a host's players
+	/// of the world see it. Null when refused.
 	/// </summary>
 	public Placeable PlacePlaceable(PlaceableData data, int x, int y, PlayerEntity placer)
 	{
@@ -77,6 +78,8 @@ public class PlaceableLayer
 		Placeable placeable = AddPlaceable(data, x, y);
 		if (placeable != null && placeable.script != null)
 			placeable.script.OnPlaced(placer);
+		if (placeable != null && gc.net != null)
+			gc.net.SendPlaceableChange(placeable, true);
 		return placeable;
 	}
 
@@ -92,7 +95,7 @@ public class PlaceableLayer
 		ThreadEvents.Main(() => RemovePlaceable(placeable));
 	}
 
-	/// <summary>Takes the placeable out of the layer and tells its script.</summary>
+	/// <summary>Takes the placeable out of the layer and tells its script (and a host the players of the world).</summary>
 	public bool RemovePlaceable(Placeable placeable)
 	{
 		if (placeable == null || !placeables.Remove(placeable))
@@ -108,6 +111,8 @@ public class PlaceableLayer
 			placeable.script.OnRemoved();
 		if (EGame.i != null)
 			EGame.i.GetUniversalPlaceables().Remove(placeable);
+		if (gc.net != null)
+			gc.net.SendPlaceableChange(placeable, false);
 		return true;
 	}
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Takes placeables back: the Retrieve key on a placeable whose script allows it (CanRemove) and
 /// whose data is recoverable removes it from the world and gives its item to the player, or drops
-/// the item there when the inventory is full.
+/// the item there when the inventory is full. A client asks its host, which gives the item back.
 /// </summary>
 public class PlaceableManpulator
 {
@@ -17,6 +17,11 @@ public class PlaceableManpulator
 	{
 		if (placeable == null || placeable.data == null || !placeable.data.recoverable)
 			return false;
+		if (gc.net.IsClient)
+		{
+			player.Network.RetrievePlaceable((ushort)placeable.area[0].x, (ushort)placeable.area[0].y);
+			return false;
+		}
 		if (placeable.script != null && !placeable.script.CanRemove(player))
 			return false;
 		EdgeDynamicWorld world = placeable.world ?? player.EOSWorld;

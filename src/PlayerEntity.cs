@@ -52,6 +52,8 @@ public class PlayerEntity : Entity
 	/// <summary>Velocity left from a push, fading over a second from lastRemnantTime.</summary>
 	public Vector2 remnantVelocity = Vector2.zero;
 	public double lastRemnantTime;
+	/// <summary>A client's player on the host: where its client aims (PlayerState).</summary>
+	public Vector2 aim;
 
 	public PlayerEntity(EdgeDynamicWorld world, bool local)
 	{
@@ -89,10 +91,18 @@ public class PlayerEntity : Entity
 
 	/// <summary>
 	/// Each frame: the selection under the mouse and the placeables stood in, then (local player)
-	/// the controls, the jetpack and the toolbar.
+	/// the controls, the jetpack and the toolbar. A client's player on the host uses the tool its
+	/// client holds (as the player EGame.getLocalPlayer gives meanwhile) and runs its quests.
 	/// </summary>
 	public override void update()
 	{
+		if (!local && gc.net.IsServer)
+		{
+			EGame.i.acting = this;
+			Container.Update();
+			EGame.i.acting = null;
+			Stats.quests.Update();
+		}
 		if (!local)
 			return;
 		if (Death.Downed)
@@ -279,10 +289,10 @@ public class PlayerEntity : Entity
 		parentController = null;
 	}
 
-	/// <summary>Where the player aims: the mouse's world position.</summary>
+	/// <summary>Where the player aims: the mouse's world position (a client's player on the host: its client's).</summary>
 	public Vector2 GetTargetPosition()
 	{
-		return gc.system.WorldMousePosition;
+		return local ? gc.system.WorldMousePosition : aim;
 	}
 
 	/// <summary>Where the tool in hand turns: the player's shoulder.</summary>
@@ -331,11 +341,19 @@ public class PlayerEntity : Entity
 			tool.OnReload();
 	}
 
-	/// <summary>Puts the item into the inventory (see Sack.Insert); false, with nothing moved, when it doesn't fit.</summary>
+	/// <summary>
+	/// Puts the item into the inventory (see Sack.Insert); false, with nothing moved, when it doesn't
+	/// fit. A client's player on the host gets it in its client's inventory (PlayerLink.GiveItem).
+	/// </summary>
 	public bool insertItem(Item item, bool notify)
 	{
 		if (item == null || item.isEmpty())
 			return false;
+		if (!local && gc.net.IsServer)
+		{
+			playerLink.GiveItem(item);
+			return true;
+		}
 		bool inserted = Container.inventory.Insert(item, notify, true);
 		if (!inserted && notify && local)
 			UIManager.UpdateInventoryFull(true);

@@ -1,16 +1,18 @@
 using Lidgren.Network;
 
 /// <summary>
-/// What the server tells one player's client (chest windows, refusals). In single player the
+/// What the server tells one player's client (chest windows, refusals, items given, its health,
+/// shield and energy). In single player the
 /// player is on this machine: a refusal shows as a banner, and the chest calls have no other side.
 /// On a host each goes to the player's client as a PlayerLink message (Receive shows it there);
 /// a client's CloseChest tells the host instead.
 /// </summary>
 public class PlayerLink
 {
-	private enum Link : byte { Locked, OpenChest, CloseChest }
+	private enum Link : byte { Locked, OpenChest, CloseChest, Give, Stats }
 
 	private readonly PlayerEntity player;
+	private int sentHealth = -1, sentShield, sentEnergy;
 
 	public PlayerLink(PlayerEntity player)
 	{
@@ -88,6 +90,32 @@ public class PlayerLink
 		Send(msg);
 	}
 
+	/// <summary>The host gives the client's player the item (it goes into the client's inventory).</summary>
+	public void GiveItem(Item item)
+	{
+		NetOutgoingMessage msg = Start(Link.Give);
+		if (msg == null)
+			return;
+		msg.Write(item.TangibleGUID);
+		msg.Write(item.Charges);
+		Send(msg);
+	}
+
+	/// <summary>Host: the player's health, shield and energy, to its client when they changed since last sent.</summary>
+	public void SendStats()
+	{
+		NetOutgoingMessage msg = player.health != sentHealth || player.shield != sentShield || player.energy != sentEnergy ? Start(Link.Stats) : null;
+		if (msg == null)
+			return;
+		sentHealth = player.health;
+		sentShield = player.shield;
+		sentEnergy = player.energy;
+		msg.Write(sentHealth);
+		msg.Write(sentShield);
+		msg.Write(sentEnergy);
+		Send(msg);
+	}
+
 	private static void WriteChest(NetOutgoingMessage msg, ushort x, ushort y, int worldID)
 	{
 		msg.Write(worldID);
@@ -103,6 +131,23 @@ public class PlayerLink
 		{
 			LockedMessages message = (LockedMessages)msg.ReadByte();
 			ShowLocked(message, msg.ReadString());
+			return;
+		}
+		PlayerEntity local = EGame.i.getLocalPlayer();
+		if (link == Link.Give)
+		{
+			string guid = msg.ReadString();
+			local.insertItem(new Item { TangibleGUID = guid, Charges = msg.ReadInt32() }, true);
+			return;
+		}
+		if (link == Link.Stats)
+		{
+			local.health = msg.ReadInt32();
+			local.shield = msg.ReadInt32();
+			local.energy = msg.ReadInt32();
+			StatsUIAPI.SendHealthChange(local.health, local.maxHealth);
+			StatsUIAPI.SendShieldChange(local.shield, local.maxShield);
+			StatsUIAPI.SendEnergyChange(local.energy, local.maxEnergy);
 			return;
 		}
 		EdgeDynamicWorld world = EGame.i.getCurrentWorld();

@@ -8,7 +8,8 @@ using UnityEngine;
 /// </summary>
 public class PlayerNetwork
 {
-	private enum Action : byte { Button, ActivateEntity, ActivatePlaceable, TriggerPlaceable, Kit, Drop, QuestEvent, Research, AbortQuest, CloseChest }
+	private enum Action : byte { Button, ActivateEntity, ActivatePlaceable, TriggerPlaceable, Kit, Drop, QuestEvent, Research, AbortQuest, CloseChest,
+		Tool, Place, Retrieve, ChestDrop, Converse, TakeQuest }
 
 	private readonly PlayerEntity player;
 
@@ -134,6 +135,87 @@ public class PlayerNetwork
 		ENet.i.SendToServer(msg, true);
 	}
 
+	/// <summary>A message of the tool in hand to the host's copy of it.</summary>
+	public void ToolMessage(NetOutgoingMessage payload)
+	{
+		if (!Sending)
+			return;
+		NetOutgoingMessage msg = Start(Action.Tool);
+		msg.Write(payload);
+		ENet.i.SendToServer(msg, true);
+	}
+
+	/// <summary>The player places the placeable of that guid with its top-left tile there.</summary>
+	public void PlacePlaceable(string guid, int x, int y)
+	{
+		if (!Sending)
+			return;
+		NetOutgoingMessage msg = Start(Action.Place);
+		msg.Write(guid);
+		SendTile(msg, (ushort)x, (ushort)y);
+	}
+
+	/// <summary>The player takes back the placeable at that tile (the host removes it and gives its item).</summary>
+	public void RetrievePlaceable(ushort x, ushort y)
+	{
+		if (!Sending)
+			return;
+		SendTile(Start(Action.Retrieve), x, y);
+	}
+
+	/// <summary>An item of the open chest's window was dragged: both slots' ids and items (the host takes the chest's from its own).</summary>
+	public void ChestDrop(ItemSlot source, ItemSlot target)
+	{
+		if (!Sending)
+			return;
+		NetOutgoingMessage msg = Start(Action.ChestDrop);
+		foreach (ItemSlot slot in new[] { source, target })
+		{
+			msg.Write(slot.id);
+			msg.Write(slot.Item.TangibleGUID ?? "");
+			msg.Write(slot.Item.Charges);
+		}
+		ENet.i.SendToServer(msg, true);
+	}
+
+	/// <summary>The dialogue's option of that index was chosen (-1: the dialogue was closed).</summary>
+	public void Converse(int index)
+	{
+		if (!Sending)
+			return;
+		NetOutgoingMessage msg = Start(Action.Converse);
+		msg.Write(index);
+		ENet.i.SendToServer(msg, true);
+	}
+
+	public void TakeQuest(string guid, int seed)
+	{
+		if (!Sending)
+			return;
+		NetOutgoingMessage msg = Start(Action.TakeQuest);
+		msg.Write(guid);
+		msg.Write(seed);
+		ENet.i.SendToServer(msg, true);
+	}
+
+	/// <summary>Host: the slot of that id of the player's open chest or inventory (the client's item put in the inventory's), or null.</summary>
+	private static ItemSlot HostSlot(PlayerEntity player, NetIncomingMessage msg)
+	{
+		GameSlot id;
+		bool known = System.Enum.TryParse(msg.ReadString(), out id);
+		Item item = new Item { TangibleGUID = msg.ReadString(), Charges = msg.ReadInt32() };
+		int chest = known ? SlotInfo.GetGameSlotIndex(id, SlotInfo.chestSlots) : -1;
+		int inventory = known ? SlotInfo.GetGameSlotIndex(id, SlotInfo.inventorySlots) : -1;
+		Sack sack = chest >= 0 ? player.Container.openChestSack : inventory >= 0 ? player.Container.inventory : null;
+		if (sack == null)
+			return null;
+		ItemSlot slot = new ItemSlot(id) { sack = sack };
+		if (inventory >= 0)
+			sack[inventory].Set(item, false);
+		slot.SetItem(sack[chest >= 0 ? chest : inventory]);
+		return slot;
+	}
+
 	/// <summary>Host: does what the client's player did, with that player.</summary>
 	public static void Receive(PlayerEntity player, NetIncomingMessage msg)
 	{
@@ -193,6 +275,40 @@ public class PlayerNetwork
 				Quest quest = player.Stats.quests.GetActiveQuest(msg.ReadString());
 				if (quest != null)
 					quest.RequestAbortQuest();
+				break;
+			case Action.Tool:
+				Tool tool = player.Container.getActiveTool();
+				if (tool != null)
+					tool.OnReceiveMessage(msg);
+				break;
+			case Action.Place:
+				PlaceableData data = EGame.i.getDatabase().getTangible<PlaceableData>(msg.ReadString());
+				if (world != null)
+					world.placeableLayer.PlacePlaceable(data, msg.ReadUInt16(), msg.ReadUInt16(), player);
+				break;
+			case Action.Retrieve:
+				Placeable taken = world != null ? world.placeableLayer.GetPlaceable(msg.ReadUInt16(), msg.ReadUInt16()) : null;
+				if (taken != null)
+					player.PlaceableManpulator.TargetPlaceable(taken);
+				break;
+			case Action.ChestDrop:
+				ItemSlot from = HostSlot(player, msg), to = HostSlot(player, msg);
+				if (from != null && to != null && player.Container.openChest != null && player.Container.openChest.Opener == player)
+					ItemDropRules.OnDrop(from, to);
+				if (from != null)
+					from.SetItem(null);
+				if (to != null)
+					to.SetItem(null);
+				break;
+			case Action.Converse:
+				int index = msg.ReadInt32();
+				if (Conversation.current != null && Conversation.current.player == player && index < 0)
+					Conversation.current.End();
+				else if (Conversation.current != null && Conversation.current.player == player)
+					Conversation.current.Choose(index);
+				break;
+			case Action.TakeQuest:
+				player.Container.billboard.ClickAccept(msg.ReadString(), msg.ReadInt32());
 				break;
 		}
 	}

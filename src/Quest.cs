@@ -1,7 +1,8 @@
 /// <summary>
 /// A quest a player has taken: its data, the seed of its texts, its state and each goal's progress.
 /// When every goal is reached it completes and its rewards wait in the owner's rewards. One whose
-/// data names a "behaviour" is run by that QuestScript, which sets its goal lines and state.
+/// data names a "behaviour" is run by that QuestScript, which sets its goal lines and state. A
+/// client's quest runs on the host, whose copy sends the client its script's messages and its state.
 /// </summary>
 public class Quest : INetworkSubject
 {
@@ -14,6 +15,8 @@ public class Quest : INetworkSubject
 	private readonly string[] goalTexts = new string[8];
 	private readonly bool[] goalDone = new bool[8];
 	private readonly NetworkSubjectInfo subjectInfo = new NetworkSubjectInfo();
+	/// <summary>Its messages' first byte: its state, or its script's message (ClearAreaQuest writes 4).</summary>
+	private const byte StateMessage = 1, ScriptMessage = 4;
 
 	private readonly QuestLog log;
 	private readonly int[] progress;
@@ -32,9 +35,38 @@ public class Quest : INetworkSubject
 	public NetworkSubjectInfo info { get { return subjectInfo; } }
 	public byte SubjectTypeID { get { return 0; } }
 	public int SubjectChannelID { get { return 0; } }
-	public void CreatePacket(SubjectEvent eventType, NetworkEvent evt) { }
-	public void ReceivePacket(SubjectEvent eventType, NetworkEvent evt) { }
 	public void OnDisconnected() { }
+
+	/// <summary>Its description: its data guid (the client's quest of that guid is it).</summary>
+	public void CreatePacket(SubjectEvent eventType, NetworkEvent evt)
+	{
+		if (eventType == SubjectEvent.Initialize)
+			evt.message.Write(data.guid);
+	}
+
+	/// <summary>Client: the host's state (one that ends it removes it) or a message to the script.</summary>
+	public void ReceivePacket(SubjectEvent eventType, NetworkEvent evt)
+	{
+		byte kind = eventType == SubjectEvent.Message ? evt.message.ReadByte() : (byte)0;
+		if (kind == ScriptMessage && script != null)
+			script.OnReceiveMessage(this, evt.message);
+		if (kind != StateMessage)
+			return;
+		QuestState hostState = (QuestState)evt.message.ReadByte();
+		SetState(hostState);
+		markToRemove = hostState != QuestState.Active && hostState != QuestState.Complete;
+	}
+
+	/// <summary>Host: tells the owner's client the quest's state.</summary>
+	private void SendState()
+	{
+		if (!gc.net.IsServer)
+			return;
+		Lidgren.Network.NetOutgoingMessage msg = gc.net.CreateMessage();
+		msg.Write(StateMessage);
+		msg.Write((byte)state);
+		subjectInfo.SendSubjectMessage(this, true, msg);
+	}
 
 	/// <summary>A scripted quest's goal line i (0 to 7): its text and whether it is met; the task log is told of a change.</summary>
 	public void SetGoalInfo(int i, string text, bool complete)
@@ -57,6 +89,7 @@ public class Quest : INetworkSubject
 			return;
 		}
 		state = newState;
+		SendState();
 		log.Fire(QuestEventType.Update, this);
 	}
 
@@ -95,6 +128,7 @@ public class Quest : INetworkSubject
 		if (state != QuestState.Active || !data.abortable)
 			return;
 		state = QuestState.Aborted;
+		SendState();
 		log.End(this, QuestEventType.Abort);
 	}
 
@@ -130,6 +164,7 @@ public class Quest : INetworkSubject
 	private void Complete()
 	{
 		state = QuestState.Complete;
+		SendState();
 		if (data.rewards != null && owner != null)
 		{
 			foreach (string guid in data.rewards)

@@ -31,6 +31,8 @@ public class QuestLog
 			return null;
 		Quest quest = new Quest(data, seed, player, this);
 		activeQuests.Add(quest);
+		if (gc.net.IsServer && !player.IsLocal)
+			gc.net.RegisterSubject(quest, player);
 		Fire(QuestEventType.Added, quest);
 		if (quest.script != null)
 			quest.script.OnAdded(quest);

@@ -14,9 +14,10 @@ public class Tool
 	/// <summary>The damage it deals of each DamageType (by its index); components raise it.</summary>
 	public int[] DamageByType = new int[System.Enum.GetValues(typeof(DamageType)).Length];
 
-	/// <summary>A client tells the server's copy of the tool (the messages come with the network issue).</summary>
+	/// <summary>A client tells the host's copy of the tool (its OnReceiveMessage).</summary>
 	public void SendMessage(NetOutgoingMessage msg)
 	{
+		owner.Network.ToolMessage(msg);
 	}
 
 	/// <summary>A message SendMessage sent from the other side.</summary>

@@ -66,9 +66,11 @@ public class WorldItem : Entity
 			PickUp(activator);
 	}
 
-	/// <summary>Gives the item to the player; true when it left the world.</summary>
+	/// <summary>Gives the item to the player; true when it left the world. On a client the host picks up.</summary>
 	public bool PickUp(PlayerEntity player)
 	{
+		if (gc.net.IsClient)
+			return false;
 		if (item == null || item.isEmpty() || player.insertItem(item, true) || item.isEmpty())
 		{
 			kill();

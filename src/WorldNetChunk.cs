@@ -34,12 +34,37 @@ namespace CommonEOS
 			List<Placeable> inside = world.placeableLayer.placeables.FindAll(p => p.area[0].x / Size == cx && p.area[0].y / Size == cy);
 			msg.Write((ushort)inside.Count);
 			foreach(Placeable p in inside) {
-				msg.Write(p.data.guid);
-				msg.Write((ushort)p.area[0].x);
-				msg.Write((ushort)p.area[0].y);
-				msg.Write(p.NameTag ?? "");
+				WritePlaceable(msg, p);
 			}
 			return msg;
+		}
+
+		/// <summary>A placeable as a chunk lists it: its guid, top-left tile and name tag.</summary>
+		public static void WritePlaceable(NetOutgoingMessage msg, Placeable p)
+		{
+			msg.Write(p.data.guid);
+			msg.Write((ushort)p.area[0].x);
+			msg.Write((ushort)p.area[0].y);
+			msg.Write(p.NameTag ?? "");
+		}
+
+		/// <summary>Client: puts the placeable WritePlaceable wrote in the world (add), or takes the one at its tile out.</summary>
+		public static void ReadPlaceable(NetIncomingMessage msg, EdgeDynamicWorld world, bool add)
+		{
+			PlaceableData data = EGame.i.getDatabase().getTangible<PlaceableData>(msg.ReadString());
+			int px = msg.ReadUInt16(), py = msg.ReadUInt16();
+			string name = msg.ReadString();
+			if(!add) {
+				world.placeableLayer.RemovePlaceable(world.placeableLayer.GetPlaceable(px, py));
+				return;
+			}
+			Placeable placeable = world.placeableLayer.AddPlaceable(data, px, py);
+			if(placeable != null) {
+				placeable.NameTag = name;
+				if(placeable.script != null) {
+					placeable.script.OnWorldReady();
+				}
+			}
 		}
 
 		private static void WriteLayer(NetOutgoingMessage msg, ushort[,] layer, int cx, int cy)
@@ -72,16 +97,7 @@ namespace CommonEOS
 			ReadLayer(msg, world.background, chunk);
 			world.tileVersion++;
 			for(int n = msg.ReadUInt16(); n > 0; n--) {
-				PlaceableData data = EGame.i.getDatabase().getTangible<PlaceableData>(msg.ReadString());
-				int px = msg.ReadUInt16(), py = msg.ReadUInt16();
-				string name = msg.ReadString();
-				Placeable placeable = world.placeableLayer.AddPlaceable(data, px, py);
-				if(placeable != null) {
-					placeable.NameTag = name;
-					if(placeable.script != null) {
-						placeable.script.OnWorldReady();
-					}
-				}
+				ReadPlaceable(msg, world, true);
 			}
 			chunk.chunkReady = true;
 			return chunk;
