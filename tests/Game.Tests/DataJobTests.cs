@@ -89,8 +89,8 @@ public class DataJobTests
     [Fact]
     public void TheLaserSharkHuntsAgainOnceHome()
     {
-        // It downs the player after about 90 s, goes home and finds the respawned player in its range.
-        var lines = Run("creatures-lasershark", "wait 130");
+        // It downs the player after about 90 s, goes home (a trip of random length) and finds the respawned player in its range.
+        var lines = Run("creatures-lasershark", "wait 170");
 
         int home = lines.IndexOf("log: I'm feeling like it's time to go home");
         Assert.True(home >= 0);
