@@ -97,12 +97,22 @@ public static class GameRun
         }
     }
 
-    static Process Start(string args)
+    static Process Start(string args, string workDir = null)
     {
         string dir = Path.GetDirectoryName(typeof(GameRun).Assembly.Location);
         return Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Game.dll") + "\" " + args) {
-            RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Directory.CreateTempSubdirectory("game").FullName,
+            RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = workDir ?? Directory.CreateTempSubdirectory("game").FullName,
         });
+    }
+
+    /// <summary>A port of 127.0.0.1 where nothing listens (it was free a moment ago).</summary>
+    public static int FreePort()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     public static List<string> Lines(string args, params string[] input)
@@ -113,11 +123,7 @@ public static class GameRun
     /// <summary>As Lines, in that working folder (where the game keeps its saves).</summary>
     public static List<string> LinesIn(string workDir, string args, params string[] input)
     {
-        string dir = Path.GetDirectoryName(typeof(GameRun).Assembly.Location);
-        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Game.dll") + "\" " + args) {
-            RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = workDir,
-        };
-        using (Process p = Process.Start(start))
+        using (Process p = Start(args, workDir))
         {
             p.StandardInput.Write(string.Join("\n", input) + "\nquit\n");
             p.StandardInput.Close();

@@ -35,10 +35,7 @@ public class NetworkTests
     [Fact]
     public void AClientThatFindsNoHostIsDisconnected()
     {
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        int port = GameRun.FreePort();
 
         var lines = GameRun.Game("ui ConnectToServer \"127.0.0.1:" + port + "\"", "wait 0.5");
 

@@ -46,10 +46,7 @@ public class UIEventTests
     [Fact]
     public void PageCallsLogOpenAURLSendATicketTellThePatchTimeCancelAConnectAndExit()
     {
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        int port = GameRun.FreePort();
 
         var lines = GameRun.Game("ui ConnectToServer \"127.0.0.1:" + port + "\"", "ui Cancel", "wait 0.5",
             "ui Debug \"error\" \"x is undefined\" \"ui.js\" 12", "ui Debug \"log\" \"hello\" \"ui.js\" 3",
