@@ -42,6 +42,7 @@ public class ChestUIAPI
 				complete = true;
 			}
 			openSack [i].Empty (true);
+			player.Network.ChestTake (i);
 		}
 		if (notEmpty && !complete) {
 			PopupDialogUI.QuickConfirm("Chest too heavy!", "The chest is too big to store in your inventory", "Dang",null);

@@ -169,13 +169,15 @@ public class ItemSlot
 		ItemDropRules.OnDrop(source, target);
 	}
 
-	/// <summary>The page asked to quick-equip the item of a slot.</summary>
+	/// <summary>The page asked to quick-equip the item of a slot (a client's host empties the chest's slot it took from).</summary>
 	private static void OnEquipCall(string slotID)
 	{
 		ItemSlot slot = GetSlot(slotID);
 		if (slot == null || slot.item.isEmpty())
 			return;
 		ItemDropRules.OnEquipItem(slot.SlotType, slot.item);
+		if (slot.SlotType == SlotType.Chest && slot.item.isEmpty())
+			EGame.i.getLocalPlayer().Network.ChestTake(SlotInfo.GetGameSlotIndex(slot.GameSlot, SlotInfo.chestSlots));
 	}
 
 	public override string ToString()

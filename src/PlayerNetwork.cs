@@ -9,7 +9,7 @@ using UnityEngine;
 public class PlayerNetwork
 {
 	private enum Action : byte { Button, ActivateEntity, ActivatePlaceable, TriggerPlaceable, Kit, Drop, QuestEvent, Research, AbortQuest, CloseChest,
-		Tool, Place, Retrieve, ChestDrop, Converse, TakeQuest }
+		Tool, Place, Retrieve, ChestDrop, ChestTake, Converse, TakeQuest }
 
 	private readonly PlayerEntity player;
 
@@ -178,6 +178,16 @@ public class PlayerNetwork
 		ENet.i.SendToServer(msg, true);
 	}
 
+	/// <summary>The player took the item of the open chest's slot of that index into its inventory (take all, quick equip).</summary>
+	public void ChestTake(int index)
+	{
+		if (!Sending)
+			return;
+		NetOutgoingMessage msg = Start(Action.ChestTake);
+		msg.Write(index);
+		ENet.i.SendToServer(msg, true);
+	}
+
 	/// <summary>The dialogue's option of that index was chosen (-1: the dialogue was closed).</summary>
 	public void Converse(int index)
 	{
@@ -301,6 +311,11 @@ public class PlayerNetwork
 					from.SetItem(null);
 				if (to != null)
 					to.SetItem(null);
+				break;
+			case Action.ChestTake:
+				int slot = msg.ReadInt32();
+				if (player.Container.openChest != null && player.Container.openChest.Opener == player)
+					player.Container.openChestSack[slot].Empty(true);
 				break;
 			case Action.Converse:
 				int index = msg.ReadInt32();
