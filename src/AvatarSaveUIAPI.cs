@@ -4,8 +4,8 @@ using System.IO;
 /// <summary>
 /// The avatar (character) save slots on the main menu: a player's save is NAME.avatar in the
 /// working folder (NAME the player's name): its attributes, what it holds (inventory, toolbar and
-/// gear), its codex (Codex.Flush) and its status effects (StatusEffect.Flush). The page calls
-/// GetAvatarSaveList (the saves' names); WorldSaveUIAPI's PlayWorldSave plays a world with it.
+/// gear: each item's guid, charges, name and custom data), its codex (Codex.Flush) and its status
+/// effects (StatusEffect.Flush). The page calls GetAvatarSaveList (the saves' names); WorldSaveUIAPI's PlayWorldSave plays a world with it.
 /// </summary>
 public static class AvatarSaveUIAPI
 {
@@ -27,6 +27,8 @@ public static class AvatarSaveUIAPI
 				for (int i = 0; i < sack.Count; i++) {
 					writer.Write(sack[i].TangibleGUID ?? "");
 					writer.Write(sack[i].Charges);
+					writer.Write(sack[i].name ?? "");
+					sack[i].customData.Flush(writer);
 				}
 			}
 			player.Stats.codex.Flush(writer);
@@ -51,7 +53,9 @@ public static class AvatarSaveUIAPI
 			}
 			foreach (Sack sack in new Sack[] { player.Container.inventory, player.Container.toolbar, player.Container.gear }) {
 				for (int i = 0; i < sack.Count; i++) {
-					sack[i].Set(new Item { TangibleGUID = reader.ReadString(), Charges = reader.ReadInt32() }, false);
+					Item item = new Item { TangibleGUID = reader.ReadString(), Charges = reader.ReadInt32(), name = reader.ReadString() };
+					item.customData.Load(reader);
+					sack[i].Set(item, false);
 				}
 			}
 			player.Stats.codex.Load(reader);

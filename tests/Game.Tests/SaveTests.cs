@@ -41,4 +41,15 @@ public class SaveTests
         Assert.Equal(new[] { 10f, 22.2f }, GameRun.Position(lines));
         Assert.Equal('0', LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, "Tools.world")))["foreground"][20].ToString()[11]);
     }
+
+    [Fact]
+    public void ASavedMapKeepsItsNameAndDataAcrossARestart()
+    {
+        string dir = Directory.CreateTempSubdirectory("game").FullName;
+        GameRun.LinesIn(dir, "", Start.Concat(new[] { "wait 0.5", "ui SaveMap \"cave\" \"{\\\"x\\\":1}\"",
+            "ui ItemSlot.Drop \"Inventory_Slot_0\" \"Toolbar_Slot_0\"", "wait 0.05" }).ToArray());
+        var lines = GameRun.LinesIn(dir, "", Start.Concat(new[] { "wait 0.5", "click 0", "wait 0.05" }).ToArray());
+
+        Assert.Contains("ui: LoadMap \"cave\" \"{\\\"x\\\":1}\"", lines);
+    }
 }
