@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class Billboard
 {
-	/// <summary>How long a listing stays offered, in seconds, where its quest's data names no listingTime.</summary>
+	/// <summary>How long a listing stays offered, in seconds.</summary>
 	public const double ListingTime = 3600.0;
 
 	private readonly PlayerEntity player;
@@ -21,7 +21,7 @@ public class Billboard
 		foreach (QuestData quest in EGame.i.getDatabase().getTangibles<QuestData>())
 		{
 			if (quest.billboard)
-				listings.Add(new QuestListingInfo { quest = quest, seed = StableSeed(quest.guid), timeRemaining = quest.listingTime > 0 ? quest.listingTime : ListingTime });
+				listings.Add(new QuestListingInfo { quest = quest, seed = StableSeed(quest.guid), timeRemaining = ListingTime });
 		}
 	}
 

@@ -25,8 +25,6 @@ public class QuestData : TangibleData
 	public Goal[] goals = new Goal[0];
 	/// <summary>Offered on the billboard.</summary>
 	public bool billboard;
-	/// <summary>Seconds its billboard listing stays (0: Billboard.ListingTime).</summary>
-	public float listingTime;
 
 	public QuestData(JsonData data) : base(data)
 	{
@@ -38,7 +36,6 @@ public class QuestData : TangibleData
 		if (getString(data, "behaviour", out text) && text != null)
 			behaviour = text;
 		getBoolean(data, "billboard", out billboard);
-		getFloat(data, "listingTime", out listingTime);
 		rewards = KnowledgeData.ReadStrings(data, "rewards");
 		List<Goal> list = new List<Goal>();
 		if (data.Keys.Contains("goals") && data["goals"] != null && data["goals"].IsArray)

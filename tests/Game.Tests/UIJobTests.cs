@@ -57,11 +57,11 @@ public class UIJobTests
     [Fact]
     public void ABillboardListingIsRemovedWhenItsTimeRunsOut()
     {
-        // QUEST_CHARACTER's listing stays 30 s; the others an hour.
-        var lines = GameRun.Game("wait 29", GameRun.Pos, "wait 1");
-        int removed = lines.IndexOf("ui: OnBillboardRemove \"QUEST_CHARACTER\" 6043");
+        // Every listing stays Billboard.ListingTime (an hour of game time).
+        var lines = GameRun.Game("wait 3579", GameRun.Pos, "wait 41");
+        int asked = lines.FindIndex(l => l.StartsWith("ui: ReceiveChatLine \"Position"));
 
-        Assert.True(removed > lines.FindIndex(l => l.StartsWith("ui: ReceiveChatLine \"Position")), "removed at line " + removed);
-        Assert.Single(lines, l => l.StartsWith("ui: OnBillboardRemove"));
+        Assert.Equal(2, lines.Skip(asked).Count(l => l.StartsWith("ui: OnBillboardRemove")));
+        Assert.Equal(2, lines.Count(l => l.StartsWith("ui: OnBillboardRemove")));
     }
 }
