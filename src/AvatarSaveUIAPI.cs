@@ -5,7 +5,8 @@ using System.IO;
 /// The avatar (character) save slots on the main menu: a player's save is NAME.avatar in the
 /// working folder (NAME the player's name): its attributes, what it holds (inventory, toolbar and
 /// gear: each item's guid, charges, name and custom data), its codex (Codex.Flush) and its status
-/// effects (StatusEffect.Flush). The page calls GetAvatarSaveList (the saves' names); WorldSaveUIAPI's PlayWorldSave plays a world with it.
+/// effects (StatusEffect.Flush). The page calls GetAvatarSaveList (the saves' names);
+/// WorldSaveUIAPI's PlayWorldSave plays a world with it.
 /// </summary>
 public static class AvatarSaveUIAPI
 {

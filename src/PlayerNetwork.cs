@@ -85,13 +85,19 @@ public class PlayerNetwork
 		ENet.i.SendToServer(msg, true);
 	}
 
-	public void ActivateKit(int index)
+	/// <summary>An action with one number (nothing unless a client).</summary>
+	private static void SendValue(Action action, int value)
 	{
 		if (!Sending)
 			return;
-		NetOutgoingMessage msg = Start(Action.Kit);
-		msg.Write(index);
+		NetOutgoingMessage msg = Start(action);
+		msg.Write(value);
 		ENet.i.SendToServer(msg, true);
+	}
+
+	public void ActivateKit(int index)
+	{
+		SendValue(Action.Kit, index);
 	}
 
 	/// <summary>The item (its guid and charges) is dropped at that world position.</summary>
@@ -109,11 +115,7 @@ public class PlayerNetwork
 
 	public void SendQuestUIEvent(QuestGameEvent evt)
 	{
-		if (!Sending)
-			return;
-		NetOutgoingMessage msg = Start(Action.QuestEvent);
-		msg.Write((int)evt);
-		ENet.i.SendToServer(msg, true);
+		SendValue(Action.QuestEvent, (int)evt);
 	}
 
 	public void AddResearchXP(KnowledgeCategory category, uint amount)
@@ -181,21 +183,13 @@ public class PlayerNetwork
 	/// <summary>The player took the item of the open chest's slot of that index into its inventory (take all, quick equip).</summary>
 	public void ChestTake(int index)
 	{
-		if (!Sending)
-			return;
-		NetOutgoingMessage msg = Start(Action.ChestTake);
-		msg.Write(index);
-		ENet.i.SendToServer(msg, true);
+		SendValue(Action.ChestTake, index);
 	}
 
 	/// <summary>The dialogue's option of that index was chosen (-1: the dialogue was closed).</summary>
 	public void Converse(int index)
 	{
-		if (!Sending)
-			return;
-		NetOutgoingMessage msg = Start(Action.Converse);
-		msg.Write(index);
-		ENet.i.SendToServer(msg, true);
+		SendValue(Action.Converse, index);
 	}
 
 	public void TakeQuest(string guid, int seed)
