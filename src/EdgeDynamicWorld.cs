@@ -479,21 +479,15 @@ public class EdgeDynamicWorld : EdgeWorld
 			for (int i = 0; i < list.Count; i++)
 			{
 				JsonData entry = list[i];
-				string guid;
-				int x, y, charges;
-				TangibleData.getString(entry, "guid", out guid);
+				int x, y;
+				Item item = LoadItem(entry);
 				TangibleData.getInt(entry, "x", out x);
 				TangibleData.getInt(entry, "y", out y);
-				if (!TangibleData.getInt(entry, "charges", out charges))
-					charges = 1;
-				if (database != null && database.getTangible<TangibleData>(guid) == null)
+				if (database != null && database.getTangible<TangibleData>(item.TangibleGUID) == null)
 				{
-					Debug.LogError("World " + worldID + ": no item data " + guid);
+					Debug.LogError("World " + worldID + ": no item data " + item.TangibleGUID);
 					continue;
 				}
-				Item item = new Item();
-				item.TangibleGUID = guid;
-				item.Charges = charges;
 				WorldItem.CreateWorldItem(x + 0.5f, y + 0.5f, this, item);
 			}
 		}
@@ -533,7 +527,7 @@ public class EdgeDynamicWorld : EdgeWorld
 	/// <summary>
 	/// A placeable entry of a world file: "guid", its top-left tile "x", "y", and optionally "name"
 	/// (its name tag), "tag" (for scripts to find it), "customData" (an object, as saved, which
-	/// its script's OnPostLoad reads; an object with "guid" and "charges" in it is an item),
+	/// its script's OnPostLoad reads; see LoadValues),
 	/// "powered" (its power node's saved state) and "links" (see LinkPlaceable). Null when it
 	/// can't be placed.
 	/// </summary>
@@ -559,14 +553,7 @@ public class EdgeDynamicWorld : EdgeWorld
 		if (TangibleData.getString(entry, "name", out text))
 			placeable.NameTag = text;
 		TangibleData.getString(entry, "tag", out placeable.tag);
-		JsonData custom = Field(entry, "customData");
-		if (custom != null && custom.IsObject)
-			foreach (string key in custom.Keys)
-			{
-				JsonData v = custom[key];
-				placeable.customData.set(key, v.IsObject ? new Item { TangibleGUID = (string)v["guid"], Charges = (int)v["charges"] }
-					: v.IsString ? (string)v : v.IsBoolean ? (bool)v : (object)double.Parse(v.ToJson(), System.Globalization.CultureInfo.InvariantCulture));
-			}
+		LoadValues(Field(entry, "customData"), placeable.customData);
 		bool on;
 		if (TangibleData.getBoolean(entry, "powered", out on))
 			placeable.SetPowered(on);
@@ -597,6 +584,37 @@ public class EdgeDynamicWorld : EdgeWorld
 			else
 				placeable.powerNode.Link(output, target.powerNode, input);
 		}
+	}
+
+	/// <summary>
+	/// An item entry (a lying item, an item in a placeable's customData): "guid", "charges" (1 when
+	/// absent) and, as saved, "name", "serialID" (as text) and "customData".
+	/// </summary>
+	private static Item LoadItem(JsonData entry)
+	{
+		Item item = new Item();
+		int charges;
+		string serial;
+		TangibleData.getString(entry, "guid", out item.TangibleGUID);
+		if (TangibleData.getInt(entry, "charges", out charges))
+			item.Charges = charges;
+		TangibleData.getString(entry, "name", out item.name);
+		if (TangibleData.getString(entry, "serialID", out serial))
+			item.serialID = ulong.Parse(serial);
+		LoadValues(Field(entry, "customData"), item.customData);
+		return item;
+	}
+
+	/// <summary>The values of a "customData" object into data: an object is an item (LoadItem), else text, a flag or a number.</summary>
+	private static void LoadValues(JsonData custom, CustomData data)
+	{
+		if (custom != null && custom.IsObject)
+			foreach (string key in custom.Keys)
+			{
+				JsonData v = custom[key];
+				data.set(key, v.IsObject ? LoadItem(v)
+					: v.IsString ? (string)v : v.IsBoolean ? (bool)v : (object)double.Parse(v.ToJson(), System.Globalization.CultureInfo.InvariantCulture));
+			}
 	}
 
 	private static JsonData Field(JsonData json, string key)

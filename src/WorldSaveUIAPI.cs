@@ -70,13 +70,7 @@ public static class WorldSaveUIAPI
 				entry["tag"] = p.tag;
 			}
 			entry["powered"] = p.IsPowered();
-			entry["customData"] = new JsonData();
-			entry["customData"].SetJsonType(JsonType.Object);
-			foreach (var pair in p.customData._data) {
-				Item item = pair.Value as Item;
-				entry["customData"][pair.Key] = item != null ? Entry(item.TangibleGUID, item.Charges)
-					: pair.Value is string ? (string)pair.Value : pair.Value is bool ? (bool)pair.Value : new JsonData(Convert.ToDouble(pair.Value));
-			}
+			entry["customData"] = Values(p.customData);
 			entry["links"] = JsonArray();
 			for (int i = 0; p.powerNode != null && i < p.powerNode.links.Count; i++) {
 				var link = p.powerNode.links[i];
@@ -92,7 +86,7 @@ public static class WorldSaveUIAPI
 		foreach (Entity e in world.entities) {
 			WorldItem lying = e as WorldItem;
 			if (lying != null && !lying._killed && !lying.item.isEmpty()) {
-				JsonData entry = Entry(lying.item.TangibleGUID, lying.item.Charges);
+				JsonData entry = Entry(lying.item);
 				entry["x"] = (int)lying.pos.x;
 				entry["y"] = (int)lying.pos.y;
 				json["items"].Add(entry);
@@ -136,11 +130,28 @@ public static class WorldSaveUIAPI
 		return entry;
 	}
 
-	static JsonData Entry(string guid, int charges)
+	/// <summary>An item's entry (see EdgeDynamicWorld.LoadItem): guid, charges, name, serialID (as text) and customData.</summary>
+	static JsonData Entry(Item item)
 	{
 		JsonData entry = new JsonData();
-		entry["guid"] = guid;
-		entry["charges"] = charges;
+		entry["guid"] = item.TangibleGUID;
+		entry["charges"] = item.Charges;
+		entry["name"] = item.name ?? "";
+		entry["serialID"] = item.serialID.ToString();
+		entry["customData"] = Values(item.customData);
 		return entry;
+	}
+
+	/// <summary>A customData's values as an object: an item as its entry, else text, a flag or a number.</summary>
+	static JsonData Values(CustomData data)
+	{
+		JsonData values = new JsonData();
+		values.SetJsonType(JsonType.Object);
+		foreach (var pair in data._data) {
+			Item item = pair.Value as Item;
+			values[pair.Key] = item != null ? Entry(item)
+				: pair.Value is string ? (string)pair.Value : pair.Value is bool ? (bool)pair.Value : new JsonData(Convert.ToDouble(pair.Value));
+		}
+		return values;
 	}
 }

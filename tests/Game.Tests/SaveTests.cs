@@ -43,13 +43,18 @@ public class SaveTests
     }
 
     [Fact]
-    public void ASavedMapKeepsItsNameAndDataAcrossARestart()
+    public void SavedMapsKeepTheirNameSerialAndDataAcrossARestartInTheToolbarAndInAChest()
     {
         string dir = Directory.CreateTempSubdirectory("game").FullName;
-        GameRun.LinesIn(dir, "", Start.Concat(new[] { "wait 0.5", "ui SaveMap \"cave\" \"{\\\"x\\\":1}\"",
-            "ui ItemSlot.Drop \"Inventory_Slot_0\" \"Toolbar_Slot_0\"", "wait 0.05" }).ToArray());
-        var lines = GameRun.LinesIn(dir, "", Start.Concat(new[] { "wait 0.5", "click 0", "wait 0.05" }).ToArray());
+        // Two maps on the first two toolbar slots; the second then put in the left chest.
+        GameRun.LinesIn(dir, "-world data/worlds/placeables.json", Start.Concat(new[] { "wait 1.5", "ui SaveMap \"lake\" \"[]\"",
+            "ui SaveMap \"cave\" \"{\\\"x\\\":1}\"", "ui ItemSlot.Drop \"Inventory_Slot_10\" \"Toolbar_Slot_0\"", "ui ItemSlot.Drop \"Inventory_Slot_11\" \"Toolbar_Slot_1\"",
+            "hold D", "wait 0.5625", "release D", "mouse 14.5 23", "key E", "wait 0.1", "ui ItemSlot.Drop \"Inventory_Slot_11\" \"Chest_Slot_2\"", "ui closeChest", "wait 0.05" }).ToArray());
+        // Each slot used; the second finds its map only once it is taken back from the chest.
+        var lines = GameRun.LinesIn(dir, "-world data/worlds/placeables.json", Start.Concat(new[] { "wait 1.5", "click 0", "wait 0.05", "key Alpha2",
+            "wait 0.05", "click 0", "hold D", "wait 0.5625", "release D", "mouse 14.5 23", "key E", "wait 0.1", "ui ItemSlot.Equip \"Chest_Slot_2\"",
+            "ui closeChest", "wait 0.05", "click 0", "wait 0.05" }).ToArray());
 
-        Assert.Contains("ui: LoadMap \"cave\" \"{\\\"x\\\":1}\"", lines);
+        Assert.Equal(new[] { "ui: LoadMap \"lake\" \"[]\"", "ui: LoadMap \"cave\" \"{\\\"x\\\":1}\"" }, lines.Where(l => l.StartsWith("ui: LoadMap")));
     }
 }
