@@ -321,6 +321,7 @@ public class ItemDropRules
         {
             if (EGame.i.getLocalPlayer().Container.openChestSack.Insert(item, true, true))
             {
+                EGame.i.getLocalPlayer().Network.ChestPut(item);
                 ItemSlot.PlayDropSound(item);
                 item.Empty(true);
             }

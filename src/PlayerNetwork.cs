@@ -9,7 +9,7 @@ using UnityEngine;
 public class PlayerNetwork
 {
 	private enum Action : byte { Button, ActivateEntity, ActivatePlaceable, TriggerPlaceable, Kit, Drop, QuestEvent, Research, AbortQuest, CloseChest,
-		Tool, Place, Retrieve, ChestDrop, ChestTake, Converse, TakeQuest }
+		Tool, Place, Retrieve, ChestDrop, ChestTake, ChestPut, Converse, TakeQuest }
 
 	private readonly PlayerEntity player;
 
@@ -186,6 +186,17 @@ public class PlayerNetwork
 		SendValue(Action.ChestTake, index);
 	}
 
+	/// <summary>The player put the item (its guid and charges) from its inventory into the open chest (quick equip).</summary>
+	public void ChestPut(Item item)
+	{
+		if (!Sending)
+			return;
+		NetOutgoingMessage msg = Start(Action.ChestPut);
+		msg.Write(item.TangibleGUID);
+		msg.Write(item.Charges);
+		ENet.i.SendToServer(msg, true);
+	}
+
 	/// <summary>The dialogue's option of that index was chosen (-1: the dialogue was closed).</summary>
 	public void Converse(int index)
 	{
@@ -310,6 +321,11 @@ public class PlayerNetwork
 				int slot = msg.ReadInt32();
 				if (player.Container.openChest != null && player.Container.openChest.Opener == player)
 					player.Container.openChestSack[slot].Empty(true);
+				break;
+			case Action.ChestPut:
+				Item put = new Item { TangibleGUID = msg.ReadString(), Charges = msg.ReadInt32() };
+				if (player.Container.openChest != null && player.Container.openChest.Opener == player)
+					player.Container.openChestSack.Insert(put, true, true);
 				break;
 			case Action.Converse:
 				int index = msg.ReadInt32();

@@ -78,15 +78,16 @@ public class NetworkPathTests : IClassFixture<NetworkPathTests.QuestRun>
     }
 
     [Fact]
-    public void TheHostsChestLosesWhatTheClientTakesAllOrQuickEquips()
+    public void TheHostsChestFollowsTheClientsTakeAllAndQuickEquips()
     {
-        // The crystals of the left chest's slot 1 quick-equipped, then the rest (its ore) taken all; closed and opened again.
+        // The crystals of the left chest's slot 1 quick-equipped, then the rest (45 ore) taken all: the 7 ore beyond a stack of 50
+        // land in inventory slot 10. Closed and opened again, those 7 quick-equipped back; closed and opened again.
         var (host, client) = GameRun.Hosted(W("placeables"), "", Join("0.5", "hold D", "wait 0.8", "release D", "mouse 15 23", "key E", "wait 0.3",
-            "ui ItemSlot.Equip \"Chest_Slot_1\"", "ui chestTakeAll", "ui closeChest", "wait 0.1", "key E", "wait 0.3"));
+            "ui ItemSlot.Equip \"Chest_Slot_1\"", "ui chestTakeAll", "ui closeChest", "wait 0.1", "key E", "wait 0.3",
+            "ui ItemSlot.Equip \"Inventory_Slot_10\"", "ui closeChest", "wait 0.1", "key E", "wait 0.3"));
 
-        var reopened = client.Skip(client.LastIndexOf("ui: openChest 917526 16") + 1).ToList();
-        Assert.Equal("ui: ItemSlot.Update \"Chest_Slot_0\" \"\" 0", Last(reopened, "\"Chest_Slot_0\""));
-        Assert.Equal("ui: ItemSlot.Update \"Chest_Slot_1\" \"\" 0", Last(reopened, "\"Chest_Slot_1\""));
+        Assert.Equal("ui: ItemSlot.Update \"Chest_Slot_0\" \"ORE_IRON\" 7", Last(client, "\"Chest_Slot_0\""));
+        Assert.Equal("ui: ItemSlot.Update \"Chest_Slot_1\" \"\" 0", Last(client, "\"Chest_Slot_1\""));
     }
 
     [Fact]
