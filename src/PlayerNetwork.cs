@@ -108,8 +108,7 @@ public class PlayerNetwork
 		NetOutgoingMessage msg = Start(Action.Drop);
 		msg.Write(x);
 		msg.Write(y);
-		msg.Write(item.TangibleGUID);
-		msg.Write(item.Charges);
+		WriteItem(msg, item);
 		ENet.i.SendToServer(msg, true);
 	}
 
@@ -174,8 +173,7 @@ public class PlayerNetwork
 		foreach (ItemSlot slot in new[] { source, target })
 		{
 			msg.Write(slot.id);
-			msg.Write(slot.Item.TangibleGUID ?? "");
-			msg.Write(slot.Item.Charges);
+			WriteItem(msg, slot.Item);
 		}
 		ENet.i.SendToServer(msg, true);
 	}
@@ -192,9 +190,26 @@ public class PlayerNetwork
 		if (!Sending)
 			return;
 		NetOutgoingMessage msg = Start(Action.ChestPut);
-		msg.Write(item.TangibleGUID);
-		msg.Write(item.Charges);
+		WriteItem(msg, item);
 		ENet.i.SendToServer(msg, true);
+	}
+
+	/// <summary>An item as its messages carry it: its guid and charges (see ReadItem).</summary>
+	private static void WriteItem(NetOutgoingMessage msg, Item item)
+	{
+		msg.Write(item.TangibleGUID ?? "");
+		msg.Write(item.Charges);
+	}
+
+	private static Item ReadItem(NetIncomingMessage msg)
+	{
+		return new Item { TangibleGUID = msg.ReadString(), Charges = msg.ReadInt32() };
+	}
+
+	/// <summary>Host: the player holds the open chest (its moves in it count).</summary>
+	private static bool HoldsOpenChest(PlayerEntity player)
+	{
+		return player.Container.openChest != null && player.Container.openChest.Opener == player;
 	}
 
 	/// <summary>The dialogue's option of that index was chosen (-1: the dialogue was closed).</summary>
@@ -218,7 +233,7 @@ public class PlayerNetwork
 	{
 		GameSlot id;
 		bool known = System.Enum.TryParse(msg.ReadString(), out id);
-		Item item = new Item { TangibleGUID = msg.ReadString(), Charges = msg.ReadInt32() };
+		Item item = ReadItem(msg);
 		int chest = known ? SlotInfo.GetGameSlotIndex(id, SlotInfo.chestSlots) : -1;
 		int inventory = known ? SlotInfo.GetGameSlotIndex(id, SlotInfo.inventorySlots) : -1;
 		Sack sack = chest >= 0 ? player.Container.openChestSack : inventory >= 0 ? player.Container.inventory : null;
@@ -278,8 +293,7 @@ public class PlayerNetwork
 				break;
 			case Action.Drop:
 				float x = msg.ReadFloat(), y = msg.ReadFloat();
-				string guid = msg.ReadString();
-				WorldItem.CreateWorldItem(x, y, world, new Item { TangibleGUID = guid, Charges = msg.ReadInt32() });
+				WorldItem.CreateWorldItem(x, y, world, ReadItem(msg));
 				break;
 			case Action.QuestEvent:
 				player.Stats.quests.SendGameEvent((QuestGameEvent)msg.ReadInt32());
@@ -310,7 +324,7 @@ public class PlayerNetwork
 				break;
 			case Action.ChestDrop:
 				ItemSlot from = HostSlot(player, msg), to = HostSlot(player, msg);
-				if (from != null && to != null && player.Container.openChest != null && player.Container.openChest.Opener == player)
+				if (from != null && to != null && HoldsOpenChest(player))
 					ItemDropRules.OnDrop(from, to);
 				if (from != null)
 					from.SetItem(null);
@@ -319,12 +333,12 @@ public class PlayerNetwork
 				break;
 			case Action.ChestTake:
 				int slot = msg.ReadInt32();
-				if (player.Container.openChest != null && player.Container.openChest.Opener == player)
+				if (HoldsOpenChest(player))
 					player.Container.openChestSack[slot].Empty(true);
 				break;
 			case Action.ChestPut:
-				Item put = new Item { TangibleGUID = msg.ReadString(), Charges = msg.ReadInt32() };
-				if (player.Container.openChest != null && player.Container.openChest.Opener == player)
+				Item put = ReadItem(msg);
+				if (HoldsOpenChest(player))
 					player.Container.openChestSack.Insert(put, true, true);
 				break;
 			case Action.Converse:
