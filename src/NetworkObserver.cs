@@ -146,7 +146,7 @@ public class NetworkObserver
 		return msg;
 	}
 
-	/// <summary>Its kind and place, then the player's name, the item's guid and charges, or the creature's data guid.</summary>
+	/// <summary>Its kind and place, then the player's name, the item (PlayerNetwork.WriteItem), or the creature's data guid.</summary>
 	private static NetOutgoingMessage SeenMessage(Entity e)
 	{
 		NetOutgoingMessage msg = EntityMessage(Seen, ENet.i.EntityID(e));
@@ -157,8 +157,7 @@ public class NetworkObserver
 		if(kind == KindPlayer) {
 			msg.Write(e.name);
 		} else if(kind == KindItem) {
-			msg.Write(((WorldItem)e).item.TangibleGUID);
-			msg.Write(((WorldItem)e).item.Charges);
+			PlayerNetwork.WriteItem(msg, ((WorldItem)e).item);
 		} else {
 			msg.Write(e.data.guid);
 		}
@@ -201,8 +200,7 @@ public class NetworkObserver
 				e = new PlayerEntity(world, false) { name = msg.ReadString(), ignorePhysics = true };
 				world.addEntity(e);
 			} else if(kind == KindItem) {
-				string guid = msg.ReadString();
-				e = WorldItem.CreateWorldItem(pos.x, pos.y, world, new Item { TangibleGUID = guid, Charges = msg.ReadInt32() });
+				e = WorldItem.CreateWorldItem(pos.x, pos.y, world, PlayerNetwork.ReadItem(msg));
 			} else {
 				CreatureData data = EGame.i.getDatabase().getTangible<CreatureData>(msg.ReadString());
 				e = data != null ? EGame.i.getCreatureFactory().Create(data, world, pos.x, pos.y, false) : null;

@@ -68,10 +68,7 @@ public class PlayerLink
 		WriteChest(msg, (ushort)chest.placeable.area[0].x, (ushort)chest.placeable.area[0].y, chest.placeable.world.worldID);
 		msg.Write((ushort)chest.sack.Count);
 		for (int i = 0; i < chest.sack.Count; i++)
-		{
-			msg.Write(chest.sack[i].isEmpty() ? "" : chest.sack[i].TangibleGUID);
-			msg.Write(chest.sack[i].isEmpty() ? 0 : chest.sack[i].Charges);
-		}
+			PlayerNetwork.WriteItem(msg, chest.sack[i]);
 		Send(msg);
 	}
 
@@ -96,8 +93,7 @@ public class PlayerLink
 		NetOutgoingMessage msg = Start(Link.Give);
 		if (msg == null)
 			return;
-		msg.Write(item.TangibleGUID);
-		msg.Write(item.Charges);
+		PlayerNetwork.WriteItem(msg, item);
 		Send(msg);
 	}
 
@@ -136,8 +132,7 @@ public class PlayerLink
 		PlayerEntity local = EGame.i.getLocalPlayer();
 		if (link == Link.Give)
 		{
-			string guid = msg.ReadString();
-			local.insertItem(new Item { TangibleGUID = guid, Charges = msg.ReadInt32() }, true);
+			local.insertItem(PlayerNetwork.ReadItem(msg), true);
 			return;
 		}
 		if (link == Link.Stats)
@@ -164,10 +159,9 @@ public class PlayerLink
 		int count = msg.ReadUInt16();
 		for (int n = 0; n < count; n++)
 		{
-			string guid = msg.ReadString();
-			int charges = msg.ReadInt32();
+			Item item = PlayerNetwork.ReadItem(msg);
 			if (n < chest.sack.Count)
-				chest.sack[n].Set(guid == "" ? Item.ItemEmpty : new Item { TangibleGUID = guid, Charges = charges }, false);
+				chest.sack[n].Set(item.isEmpty() ? Item.ItemEmpty : item, false);
 		}
 		chest.Open();
 	}

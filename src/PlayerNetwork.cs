@@ -100,7 +100,7 @@ public class PlayerNetwork
 		SendValue(Action.Kit, index);
 	}
 
-	/// <summary>The item (its guid and charges) is dropped at that world position.</summary>
+	/// <summary>The item is dropped at that world position.</summary>
 	public void DropItem(float x, float y, Item item)
 	{
 		if (!Sending)
@@ -184,7 +184,7 @@ public class PlayerNetwork
 		SendValue(Action.ChestTake, index);
 	}
 
-	/// <summary>The player put the item (its guid and charges) from its inventory into the open chest (quick equip).</summary>
+	/// <summary>The player put the item from its inventory into the open chest (quick equip).</summary>
 	public void ChestPut(Item item)
 	{
 		if (!Sending)
@@ -194,16 +194,26 @@ public class PlayerNetwork
 		ENet.i.SendToServer(msg, true);
 	}
 
-	/// <summary>An item as its messages carry it: its guid and charges (see ReadItem).</summary>
-	private static void WriteItem(NetOutgoingMessage msg, Item item)
+	/// <summary>An item as every message carries it (see ReadItem): its guid, charges, name, serialID and custom data (CustomData.Flush, its byte count first).</summary>
+	public static void WriteItem(NetOutgoingMessage msg, Item item)
 	{
 		msg.Write(item.TangibleGUID ?? "");
 		msg.Write(item.Charges);
+		msg.Write(item.name ?? "");
+		msg.Write(item.serialID);
+		var data = new System.IO.MemoryStream();
+		using (var writer = new System.IO.BinaryWriter(data))
+			item.customData.Flush(writer);
+		byte[] bytes = data.ToArray();
+		msg.Write(bytes.Length);
+		msg.Write(bytes);
 	}
 
-	private static Item ReadItem(NetIncomingMessage msg)
+	public static Item ReadItem(NetIncomingMessage msg)
 	{
-		return new Item { TangibleGUID = msg.ReadString(), Charges = msg.ReadInt32() };
+		Item item = new Item { TangibleGUID = msg.ReadString(), Charges = msg.ReadInt32(), name = msg.ReadString(), serialID = msg.ReadUInt64() };
+		item.customData.Load(new System.IO.BinaryReader(new System.IO.MemoryStream(msg.ReadBytes(msg.ReadInt32()))));
+		return item;
 	}
 
 	/// <summary>Host: the player holds the open chest (its moves in it count).</summary>

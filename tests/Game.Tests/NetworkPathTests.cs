@@ -67,14 +67,17 @@ public class NetworkPathTests : IClassFixture<NetworkPathTests.QuestRun>
     [Fact]
     public void TheHostMakesTheClientsMovesInAChest()
     {
-        // Ore taken from the left chest's slot 0 and put in its slot 3; the right chest opened between.
-        var (host, client) = GameRun.Hosted(W("placeables"), "", Join("0.5", "hold D", "wait 0.8", "release D", "mouse 15 23", "key E", "wait 0.3",
-            "ui ItemSlot.Drop \"Chest_Slot_0\" \"Inventory_Slot_20\"", "ui ItemSlot.Drop \"Inventory_Slot_20\" \"Chest_Slot_3\"", "ui closeChest", "wait 0.1",
-            "mouse 22 23", "key E", "wait 0.3", "ui closeChest", "wait 0.1", "mouse 15 23", "key E", "wait 0.3"));
+        // Ore taken from the left chest's slot 0 and put in its slot 3, and a saved map put in its slot 2; the right chest opened
+        // between. Reopened, the map taken back from the host's chest and used from the toolbar.
+        var (host, client) = GameRun.Hosted(W("placeables"), "", Join("0.5", "ui SaveMap \"cave\" \"{\\\"x\\\":1}\"", "hold D", "wait 0.8", "release D",
+            "mouse 15 23", "key E", "wait 0.3", "ui ItemSlot.Drop \"Chest_Slot_0\" \"Inventory_Slot_20\"", "ui ItemSlot.Drop \"Inventory_Slot_20\" \"Chest_Slot_3\"",
+            "ui ItemSlot.Drop \"Inventory_Slot_10\" \"Chest_Slot_2\"", "ui closeChest", "wait 0.1", "mouse 22 23", "key E", "wait 0.3", "ui closeChest", "wait 0.1",
+            "mouse 15 23", "key E", "wait 0.3", "ui ItemSlot.Equip \"Chest_Slot_2\"", "ui ItemSlot.Drop \"Inventory_Slot_10\" \"Toolbar_Slot_0\"", "click 0", "wait 0.1"));
 
         var reopened = client.Skip(client.IndexOf("ui: openChest 1376278 16") + 1).ToList();
         Assert.Equal("ui: ItemSlot.Update \"Chest_Slot_0\" \"\" 0", Last(reopened, "\"Chest_Slot_0\""));
         Assert.Equal("ui: ItemSlot.Update \"Chest_Slot_3\" \"ORE_IRON\" 45", Last(reopened, "\"Chest_Slot_3\""));
+        Assert.Equal(new[] { "ui: LoadMap \"cave\" \"{\\\"x\\\":1}\"" }, client.Where(l => l.StartsWith("ui: LoadMap")));
     }
 
     [Fact]
