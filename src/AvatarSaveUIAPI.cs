@@ -4,7 +4,7 @@ using System.IO;
 /// <summary>
 /// The avatar (character) save slots on the main menu: a player's save is NAME.avatar in the
 /// working folder (NAME the player's name): its attributes, what it holds (inventory, toolbar and
-/// gear: each item's guid, charges, serialID, name and custom data), its codex (Codex.Flush) and
+/// gear: each item as Item.Flush writes it), its codex (Codex.Flush) and
 /// its status effects (StatusEffect.Flush). The page calls GetAvatarSaveList (the saves' names);
 /// WorldSaveUIAPI's PlayWorldSave plays a world with it.
 /// </summary>
@@ -26,11 +26,7 @@ public static class AvatarSaveUIAPI
 			}
 			foreach (Sack sack in new Sack[] { player.Container.inventory, player.Container.toolbar, player.Container.gear }) {
 				for (int i = 0; i < sack.Count; i++) {
-					writer.Write(sack[i].TangibleGUID ?? "");
-					writer.Write(sack[i].Charges);
-					writer.Write(sack[i].serialID);
-					writer.Write(sack[i].name ?? "");
-					sack[i].customData.Flush(writer);
+					sack[i].Flush(writer);
 				}
 			}
 			player.Stats.codex.Flush(writer);
@@ -55,9 +51,7 @@ public static class AvatarSaveUIAPI
 			}
 			foreach (Sack sack in new Sack[] { player.Container.inventory, player.Container.toolbar, player.Container.gear }) {
 				for (int i = 0; i < sack.Count; i++) {
-					Item item = new Item { TangibleGUID = reader.ReadString(), Charges = reader.ReadInt32(), serialID = reader.ReadUInt64(), name = reader.ReadString() };
-					item.customData.Load(reader);
-					sack[i].Set(item, false);
+					sack[i].Set(Item.Load(reader), false);
 				}
 			}
 			player.Stats.codex.Load(reader);

@@ -117,6 +117,24 @@ public class Item
 		}
 	}
 
+	/// <summary>Writes its guid, charges, serialID, name and custom data (CustomData.Flush), as an avatar save and a network message carry it.</summary>
+	public void Flush(System.IO.BinaryWriter writer)
+	{
+		writer.Write(TangibleGUID ?? "");
+		writer.Write(charges);
+		writer.Write(serialID);
+		writer.Write(name ?? "");
+		customData.Flush(writer);
+	}
+
+	/// <summary>A new item of what Flush wrote.</summary>
+	public static Item Load(System.IO.BinaryReader reader)
+	{
+		Item item = new Item { TangibleGUID = reader.ReadString(), charges = reader.ReadInt32(), serialID = reader.ReadUInt64(), name = reader.ReadString() };
+		item.customData.Load(reader);
+		return item;
+	}
+
 	/// <summary>The tangible of its GUID from the game's database, or null.</summary>
 	public TangibleData getTangibleData()
 	{

@@ -194,16 +194,12 @@ public class PlayerNetwork
 		ENet.i.SendToServer(msg, true);
 	}
 
-	/// <summary>An item as every message carries it (see ReadItem): its guid, charges, name, serialID and custom data (CustomData.Flush, its byte count first).</summary>
+	/// <summary>An item as every message carries it: what Item.Flush writes, its byte count first (see ReadItem).</summary>
 	public static void WriteItem(NetOutgoingMessage msg, Item item)
 	{
-		msg.Write(item.TangibleGUID ?? "");
-		msg.Write(item.Charges);
-		msg.Write(item.name ?? "");
-		msg.Write(item.serialID);
 		var data = new System.IO.MemoryStream();
 		using (var writer = new System.IO.BinaryWriter(data))
-			item.customData.Flush(writer);
+			item.Flush(writer);
 		byte[] bytes = data.ToArray();
 		msg.Write(bytes.Length);
 		msg.Write(bytes);
@@ -211,9 +207,7 @@ public class PlayerNetwork
 
 	public static Item ReadItem(NetIncomingMessage msg)
 	{
-		Item item = new Item { TangibleGUID = msg.ReadString(), Charges = msg.ReadInt32(), name = msg.ReadString(), serialID = msg.ReadUInt64() };
-		item.customData.Load(new System.IO.BinaryReader(new System.IO.MemoryStream(msg.ReadBytes(msg.ReadInt32()))));
-		return item;
+		return Item.Load(new System.IO.BinaryReader(new System.IO.MemoryStream(msg.ReadBytes(msg.ReadInt32()))));
 	}
 
 	/// <summary>Host: the player holds the open chest (its moves in it count).</summary>

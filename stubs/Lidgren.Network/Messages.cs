@@ -108,7 +108,6 @@ namespace Lidgren.Network
         public ushort ReadUInt16() { return (ushort)ReadBits(16); }
         public int ReadInt32() { return (int)ReadBits(32); }
         public uint ReadUInt32() { return (uint)ReadBits(32); }
-        public ulong ReadUInt64() { return ReadBits(64); }
         public float ReadFloat() { return BitConverter.Int32BitsToSingle((int)ReadBits(32)); }
         public float ReadSingle() { return ReadFloat(); }
         public double ReadDouble() { return BitConverter.Int64BitsToDouble((long)ReadBits(64)); }
