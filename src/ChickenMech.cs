@@ -33,6 +33,7 @@ public class ChickenMech : ScriptedEntityBehaviour
 	Timer fireTimer = new Timer(0.1);
 	Laser laser;
 	float beamLength = 12f;
+	float maxBeamLength = 12f;
 	bool hit = false;
 	Point tile = new Point();
 
@@ -64,6 +65,7 @@ public class ChickenMech : ScriptedEntityBehaviour
 			if (beamLength == 0f) {
 				beamLength = 12f;
 			}
+			maxBeamLength = beamLength;
 			string pickType = vData.GetCustomString("pick");
 			if (pickType == string.Empty) {
 				pickType = "MiningChicken";
@@ -295,14 +297,15 @@ public class ChickenMech : ScriptedEntityBehaviour
 
 		Vector2 toMouse = (vehicle.mountedPlayer.GetTargetPosition() - (scriptedEntity.pos + miningTurret.pos)).normalized;
 		miningTurret.angle = Mathf.Atan2(toMouse.y, toMouse.x) * Mathf.Rad2Deg;
-		beamLength = 12f;
+		beamLength = maxBeamLength;
 
 		Vector2 from = vehicle.pos + miningTurret.pos + toMouse * 0.9f;
 		Vector2 worldVector = toMouse * beamLength;
 		float newBeamLength;
 
-		if (world.collisionMap.raycastTest(from.x, from.y, worldVector.x, worldVector.y,
-		                                           true, world.IsLaserWeaponBlocked, out newBeamLength, out tile)) {
+		hit = world.collisionMap.raycastTest(from.x, from.y, worldVector.x, worldVector.y,
+		                                           true, world.IsLaserWeaponBlocked, out newBeamLength, out tile);
+		if (hit) {
 			beamLength = newBeamLength;
 			worldVector = toMouse * beamLength;
 		}

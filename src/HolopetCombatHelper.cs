@@ -145,8 +145,7 @@ public class HolopetCombatHelper: ScriptedEntityBehaviour
 				
 				Creature target = (Creature)ignoreList[i];
 				
-				// Damage is a fixed 10; petDamage is read above but not used here.
-				target.receiveDamage(DamageType.Kinetic, 10, pet.owner, DamageInfo.None, true);
+				target.receiveDamage(DamageType.Kinetic, petDamage, pet.owner, DamageInfo.None, true);
 			}
 		}
 		

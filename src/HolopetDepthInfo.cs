@@ -81,9 +81,11 @@ public class HolopetDepthInfo: ScriptedEntityBehaviour
 			break;
 			case 4:
 			case 5:
-				// Two steps set the end animation; this indexer fails if the pet has no
-				// "ActiveBarkEnd", unlike the checked "ActiveBark".
-				pet.currentAnim = pet.anims["ActiveBarkEnd"];
+				// Two steps set the end animation, if the pet has one.
+				if (pet.anims.ContainsKey("ActiveBarkEnd"))
+				{
+					pet.currentAnim = pet.anims["ActiveBarkEnd"];
+				}
 			break;
 		}
 	}

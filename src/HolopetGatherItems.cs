@@ -40,6 +40,7 @@ public class	HolopetGatherItems : ScriptedEntityBehaviour
 			case GatherState.Searching:
 				// Search radius is 3 units around the owner's aim point.
 				pet.currentWorld.getEntitiesInRange( pet.owner.GetTargetPosition(), 3f, null, ref nearItems);
+				pickingUp = null;
 				
 				for (int i = 0; i < nearItems.Length; i++)
 				{
@@ -50,8 +51,6 @@ public class	HolopetGatherItems : ScriptedEntityBehaviour
 					
 					if (nearItems[i].entityTypeID == EntityType.Item)
 					{
-						// pickingUp is never cleared, so a later search keeps an earlier item if
-						// it finds none.
 						pickingUp = (WorldItem)nearItems[i];
 						break;
 					}

@@ -45,6 +45,7 @@ public class	HolopetLightEnemies : ScriptedEntityBehaviour
 				pet.currentWorld.getEntitiesInRange( pet.owner.GetTargetPosition(), 30f, null, ref nearTargets);
 				
 				int highestHealth = 0;
+				currentTarget = null;
 				
 				for (int i = 0; i < nearTargets.Length; i++)
 				{
@@ -153,6 +154,15 @@ public class	HolopetLightEnemies : ScriptedEntityBehaviour
 		}
 	}
 	
+	
+	public override void onKill()
+	{
+		if (light != null)
+		{
+			pet.EOSWorld.nLighting.RemoveLightSource(light);
+			light = null;
+		}
+	}
 	
 	public override void OnActivated(PlayerEntity activator)
 	{

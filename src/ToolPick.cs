@@ -554,6 +554,7 @@ public class ToolPick : Tool
         toolRenderer.clear();
         if (LightBeam != null)
             LightBeam.Remove();
+        LightBeam = null;
 
         #region Sounds
 
@@ -1053,6 +1054,8 @@ public class ToolPick : Tool
     {
         if (fgLaserOn != null)
             Laser.Remove(fgLaserOn);
+        if (bgLaserOn != null)
+            Laser.Remove(bgLaserOn);
         if (fgLaserOff != null)
             Laser.Remove(fgLaserOff);
         if (bgLaserOff != null)
@@ -1061,6 +1064,11 @@ public class ToolPick : Tool
         {
             crushSound.Stop();
             crushSound = null;
+        }
+        if (steamSound != null)
+        {
+            steamSound.Stop();
+            steamSound = null;
         }
         if (deepSound != null)
         {

@@ -59,8 +59,11 @@ public class ToolRenderer
 
 	public void Fire()
 	{
-		this.muzzleFlare.alpha = 1f;
-		this.muzzleFlare.rewind();
+		if (this.muzzleFlare != null)
+		{
+			this.muzzleFlare.alpha = 1f;
+			this.muzzleFlare.rewind();
+		}
 		if (this.recoilDistance > 0f)
 		{
 			this.recoilTimer.reset();
