@@ -163,6 +163,7 @@ public class Clinchworm : BaseCreature
                 nomedPlayer.RemoveParentController();
                 nomedPlayer.ignorePhysics = false;
                 nomedPlayer.ignoreTerrain = false;
+                nomedPlayer = null;
             }
             // The killing hit is never applied; it starts the segment-by-segment death instead,
             // which runs only once.
@@ -265,8 +266,7 @@ public class Clinchworm : BaseCreature
 
             if (fireCircleTimer.expired())
             {
-                // The tracking volley and the triple shot set each other's damage values.
-                selectedAttackDamage = REGULAR_DAMAGE;
+                selectedAttackDamage = CIRCLE_DAMAGE;
                 List<Entity> nearLocals = GetNearPlayers();
                 if (nearLocals.Count != 0)
                 {
@@ -290,7 +290,7 @@ public class Clinchworm : BaseCreature
 
             if (fireProjectileTimer.expired())
             {
-                selectedAttackDamage = CIRCLE_DAMAGE;
+                selectedAttackDamage = REGULAR_DAMAGE;
                 Pawn head = pawns[0];
                 Pawn tail = pawns[pawns.Length-1];
                 Vector2 headForward = new Vector2(Mathf.Cos(head.rotation * Mathf.Deg2Rad), Mathf.Sin(head.rotation * Mathf.Deg2Rad));

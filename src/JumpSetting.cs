@@ -20,6 +20,12 @@ public class JumpSetting
 		entity.standing = false;
 	}
 
+	/// <summary>A setting of its own with this one's values (a jump's jitter leaves the preset as it is).</summary>
+	public JumpSetting Copy()
+	{
+		return (JumpSetting)MemberwiseClone();
+	}
+
 	public bool IsJumping()
 	{
 		return entity != null && entity.vel.y < 0f;

@@ -106,11 +106,11 @@ public class Leaper : BaseCreature
             return;
         }
 
-        jumpSetting = jumpSettings[jumpTypeIndex];
+        jumpSetting = jumpSettings[jumpTypeIndex].Copy();
         jumpSetting.forwardPower += rand.Next(-2, 3);
         jumpSetting.jumpPower += rand.Next(-5, 5);
         jumpSetting.direction = direction;
-        jumpSettings[jumpTypeIndex].set(scriptedEntity);
+        jumpSetting.set(scriptedEntity);
         SetAnimation("LeaperJump");
         PlaySound("Audio/JetBurst", true);
     }

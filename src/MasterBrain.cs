@@ -157,12 +157,13 @@ public class MasterBrain : BaseCreature
 			WarpIn();
 		}
 
-		// Once the third orb shows, chargedUp latches, and the visibility calls stop for good.
-		if(chargedUp == false)
+		// The orbs follow psiCharge: shown (and the charge sound played) or hidden once as it changes.
+		if(chargedUp != psiCharge)
 		{
 			SetPsiCharg(1, psiCharge);
 			SetPsiCharg(2, psiCharge);
 			SetPsiCharg(3, psiCharge);
+			chargedUp = psiCharge;
 		}
 
 		MovementControl();
@@ -256,7 +257,7 @@ public class MasterBrain : BaseCreature
 			brightness = 0.78f,
 			lightRadius = 3.0f
 		};
-		FireProjectile(psiProjectileData, config);
+		FireProjectile(_projectileData, config);
 	}
 	public void WarpIn()
 	{

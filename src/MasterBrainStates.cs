@@ -60,6 +60,7 @@ public class MasterBrainWildFirePrep : FState<BaseCreature>
 	{
 		if(_entity.tHypnoWildFirePrep.expired())
 		{
+			_entity.psiCharge = false;
 
 			fsm.ChangeState(MasterBrainWildFire.i);
 		}

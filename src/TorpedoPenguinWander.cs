@@ -50,7 +50,7 @@ public class TorpedoPenguinWander : FState<BaseCreature>
 			{
 				if (BaseCreature.rand.NextDouble() > 0.5 && penguin.scriptedEntity.standing)
 				{
-					penguin.UseRocketPack(BaseCreature.rand.Next(0, 2));
+					penguin.UseRocketPack(BaseCreature.rand.Next(0, 3));
 				}
 				else
 				{

@@ -367,11 +367,11 @@ public class nProjectile : Entity
             float n;
             Point p;
             // Targets behind collision geometry are left untouched.
-            if (this.eWorld.collisionMap.raycastCollision(center.x, center.y, vector2_2.x, vector2_2.y, out n, out p, CollisionType.None))
+            if (this.eWorld.collisionMap.raycastCollision(center.x, center.y, vector2_2.x, vector2_2.y, out n, out p, CollisionType.B))
                 return true;
             if (entity.entityTypeID == (byte)12)
             {
-                ((Pawn)entity)._receiveDamage(this.configuration.damageType, (int)((double)this.configuration.healthDamageAmount), (Entity)this.owner);
+                ((Pawn)entity)._receiveDamage(this.configuration.damageType, (int)((double)this.configuration.areaHealthDamage), (Entity)this.owner);
                 return true;
             }
             EoSEntity eoSEntity = entity as EoSEntity;
