@@ -511,9 +511,7 @@ public class PlayerControl
 				player.PlaceableManpulator.TargetPlaceable(placeable3);
 			}
 		}
-		// Time.time is total time since start, not a frame delta, so any value over 1 clears the
-		// grace window after its first frame off the ground.
-		this.remainingGraceJump -= Time.time;
+		this.remainingGraceJump -= Time.deltaTime;
 		if (player.standing) 
         {
 			this.remainingGraceJump = 1f;

@@ -49,6 +49,7 @@ public class UIManager : MonoBehaviour {
 	}
 
 	static bool reloaded = false;
+	static PlayerEntity wiredPlayer;
 
 	public static void reload(){
 		reloaded = true;
@@ -533,13 +534,10 @@ public class UIManager : MonoBehaviour {
 					v.TriggerEvent("popupPanel", "optionmenu");
 				}
 				if(EGame.i.keyMapper.IsPressed("Optimizer")){
-					if(EGame.i.getLocalPlayer() == null)
-						return;
-					if(EGame.i.getLocalPlayer().currentWorld is EdgeAlternateWorld && !(EGame.i.getLocalPlayer().currentWorld as EdgeAlternateWorld).worldData.allowPIOS){
-						return;
-					}
-					// Don't allow the player to open the optimizer while moving around
-					if(EGame.i.getLocalPlayer().vel == Vector2.zero)
+					// Only with a local player, where its world allows it; don't allow the player to open the optimizer while moving around
+					if(EGame.i.getLocalPlayer() != null
+						&& !(EGame.i.getLocalPlayer().currentWorld is EdgeAlternateWorld && !(EGame.i.getLocalPlayer().currentWorld as EdgeAlternateWorld).worldData.allowPIOS)
+						&& EGame.i.getLocalPlayer().vel == Vector2.zero)
 						v.TriggerEvent("popupPanel", "optimizer");
 				}
 				if(EGame.i.keyMapper.IsPressed("Help")){
@@ -711,25 +709,32 @@ public class UIManager : MonoBehaviour {
 		foreach(var qli in qliArr){
 			TaskUIAPI.OnBillboardEvent(BillboardEvent.Added, qli);
 		}
-		player.Stats.attributes.onChanged += delegate(PlayerAttribute attribute, float oldValue, float newValue) {
-			StatsUIAPI.SendAttrChange(attribute, player.Stats.attributes.Get(attribute));
-		};
-		player.Stats.research.onChange += delegate(KnowledgeCategory category, uint newXPAmount, bool rankChange) {
-			StatsUIAPI.SendKnowledgeChange(category);
-		};
-		player.Stats.upgradeSet.onUpgrade += delegate(UpgradeSet upgrades, PlayerUpgrade changed) {
-			StatsUIAPI.SendUpgradeChange(changed);
-		};
-		player.Container.ammoCache.onAmmoChange += delegate(AmmoType ammoType, int current, int max) {
-			StatsUIAPI.SendAmmoChange(ammoType);
-		};
-		player.statusEffects.onStatusEffectUpdated += StatusEffectUIAPI.onStatusEffectUpdated;
+		// The handlers go on each local player once, however often the page initializes.
+		bool wire = wiredPlayer != player;
+		wiredPlayer = player;
+		if(wire){
+			player.Stats.attributes.onChanged += delegate(PlayerAttribute attribute, float oldValue, float newValue) {
+				StatsUIAPI.SendAttrChange(attribute, player.Stats.attributes.Get(attribute));
+			};
+			player.Stats.research.onChange += delegate(KnowledgeCategory category, uint newXPAmount, bool rankChange) {
+				StatsUIAPI.SendKnowledgeChange(category);
+			};
+			player.Stats.upgradeSet.onUpgrade += delegate(UpgradeSet upgrades, PlayerUpgrade changed) {
+				StatsUIAPI.SendUpgradeChange(changed);
+			};
+			player.Container.ammoCache.onAmmoChange += delegate(AmmoType ammoType, int current, int max) {
+				StatsUIAPI.SendAmmoChange(ammoType);
+			};
+			player.statusEffects.onStatusEffectUpdated += StatusEffectUIAPI.onStatusEffectUpdated;
+		}
 
         if(!reloaded)
 		    player.Container.toolbar.SetSelectedSlot(0);
 
-		player.Stats.quests.onQuestEvent += TaskUIAPI.OnQuestEvent;
-		player.Stats.codex.onChange += StatsUIAPI.OnCodexChange;
+		if(wire){
+			player.Stats.quests.onQuestEvent += TaskUIAPI.OnQuestEvent;
+			player.Stats.codex.onChange += StatsUIAPI.OnCodexChange;
+		}
 
 		player.Container.toolbar.RefreshSelected (true);
 

@@ -8,7 +8,7 @@ public class testPolygon : MonoBehaviour {
     Polygon polygon;
 
     void Start() {
-        random = new System.Random();
+        random = new System.Random(seed);
 
         GeneratePolygon();
     }

@@ -15,12 +15,16 @@ public class PlayerControlTests
     }
 
     [Fact]
-    public void ReleasingJumpEarlyGivesAShortHop()
+    public void ReleasingJumpEarlyGivesAShortHopAndAJumpStaysOnAMomentOffALedge()
     {
         float held = GameRun.Position(GameRun.Game("hold Space", "wait 0.3", GameRun.Pos, "wait 0.05"))[1];
         float tapped = GameRun.Position(GameRun.Game("key Space", "wait 0.3", GameRun.Pos, "wait 0.05"))[1];
         float landed = GameRun.Position(GameRun.Game("key Space", "wait 1.5", GameRun.Pos, "wait 0.05"))[1];
+        // Off the platform's right edge, falling, a press within the grace second still jumps.
+        float offLedge = GameRun.Position(GameRun.Game("hold D", "wait 1.5", "release D", "hold Space", "wait 0.6", "release Space", "wait 1",
+            "hold D", "wait 0.9", "key Space", "wait 0.2", GameRun.Pos, "wait 0.05"))[1];
 
+        Assert.True(offLedge < 20.5f, "off the ledge at " + offLedge);
         Assert.True(held < tapped, held + " should be above " + tapped);
         Assert.True(tapped < 22.2f);
         Assert.Equal(22.2f, landed, 1);
