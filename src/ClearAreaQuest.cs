@@ -187,8 +187,9 @@ public class ClearAreaQuest : QuestScript
             timeLeft--;
             UpdateGoals(quest);
             CheckComplete(quest);
-            // The lower bound keeps the -100 "no limit" value from failing the quest.
-            if (timeLeft > -100 && timeLeft <= 0)
+            // The lower bound keeps the -100 "no limit" value from failing the quest; a quest
+            // completed in this tick stays complete.
+            if (timeLeft > -100 && timeLeft <= 0 && quest.State != QuestState.Complete)
             {
                 quest.SetState(QuestState.Failed);
                 quest.markToRemove = true;

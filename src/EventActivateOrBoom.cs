@@ -210,13 +210,13 @@ public class EventActivateOrBoom : PredefinedEventStageScript {
         requiredTargets = msg.ReadByte();
         totalTargets = msg.ReadByte();
         targets = msg.ReadByte();
-        // The array is rebuilt from the packet, and each listed placeable has its activation
-        // replayed on this client.
+        // The array is rebuilt from the packet, and each listed placeable (not the unused (0,0))
+        // has its activation replayed on this client.
         activatedPlaceables = new Point[msg.ReadByte()];
         for (int i = 0; i < activatedPlaceables.Length; i++) {
             activatedPlaceables[i] = new Point(msg.ReadUInt16(), msg.ReadUInt16());
             Placeable p = evt.world.GetPlaceable(activatedPlaceables[i].x, activatedPlaceables[i].y);
-            if(p != null) {
+            if(p != null && (activatedPlaceables[i].x != 0 || activatedPlaceables[i].y != 0)) {
                 p.OnPredefinedEventActivate(evt);
             }
         }
@@ -248,15 +248,12 @@ public class EventActivateOrBoom : PredefinedEventStageScript {
     }
 
     /// <summary>
-    /// Counts down from the targets value set in OnInit; a saved point with x or y equal to zero is
-    /// not counted.
+    /// Counts down from the targets value set in OnInit; the unused point (0,0) is not counted.
     /// </summary>
     public override void OnLoad(PredefinedEvent evt, CustomData data) {
         if (data.get<Point[]>("activatedPlaceables", out activatedPlaceables)) {
             for (int i = 0; i < activatedPlaceables.Length; i++) {
-                // This treats either coordinate being zero as empty, while OnGameEvent treats only
-                // (0,0) as empty.
-                if(activatedPlaceables[i].x != 0 && activatedPlaceables[i].y != 0) {
+                if(activatedPlaceables[i].x != 0 || activatedPlaceables[i].y != 0) {
                     targets--;
                 }
             }
@@ -265,7 +262,7 @@ public class EventActivateOrBoom : PredefinedEventStageScript {
 
     public override void OnWake(PredefinedEvent evt, float sleepTime) {
         for (int i = 0; i < activatedPlaceables.Length; i++) {
-            if (activatedPlaceables[i].x != 0 && activatedPlaceables[i].y != 0) {
+            if (activatedPlaceables[i].x != 0 || activatedPlaceables[i].y != 0) {
                 Placeable p = evt.world.GetPlaceable(activatedPlaceables[i].x, activatedPlaceables[i].y);
                 if (p != null) {
                     p.OnPredefinedEventActivate(evt);

@@ -102,15 +102,15 @@ public class EventFeedPlaceables : PredefinedEventStageScript  {
 		totalTargets = msg.ReadByte();
 		targets = msg.ReadByte();
 
-		// The array is rebuilt from the packet, and every received position is activated again on
-		// the client so its visuals match the server.
+		// The array is rebuilt from the packet, and every received position but the unused (0,0)
+		// is activated again on the client so its visuals match the server.
 		activatedPlaceables = new Point[msg.ReadByte()];
 
 		for (int i = 0; i < activatedPlaceables.Length; i++)
 		{
 			activatedPlaceables[i] = new Point(msg.ReadUInt16(), msg.ReadUInt16());
 			Placeable placeable = evt.world.GetPlaceable(activatedPlaceables[i].x, activatedPlaceables[i].y);
-			if (placeable != null)
+			if (placeable != null && (activatedPlaceables[i].x != 0 || activatedPlaceables[i].y != 0))
 				placeable.OnPredefinedEventActivate(evt);
 		}
 	}
@@ -145,12 +145,12 @@ public class EventFeedPlaceables : PredefinedEventStageScript  {
 	public override void OnLoad(PredefinedEvent evt, CustomData data)
     {
 		// The remaining count is derived from the saved slots rather than stored. A slot counts
-		// only when both x and y are nonzero.
+		// unless it is the unused (0,0).
 		if(data.get("activatedPlaceables", out activatedPlaceables))
         {
             for (int i = 0; i < activatedPlaceables.Length; i++)
             {
-				if (activatedPlaceables[i].x != 0 && activatedPlaceables[i].y != 0)
+				if (activatedPlaceables[i].x != 0 || activatedPlaceables[i].y != 0)
 					targets--;
 			}
 		}
@@ -162,7 +162,7 @@ public class EventFeedPlaceables : PredefinedEventStageScript  {
 		// recipe again.
 		for (int i = 0; i < activatedPlaceables.Length; i++)
 		{
-			if (activatedPlaceables[i].x != 0 && activatedPlaceables[i].y != 0)
+			if (activatedPlaceables[i].x != 0 || activatedPlaceables[i].y != 0)
 			{
 				Placeable placeable = evt.world.GetPlaceable(activatedPlaceables[i].x, activatedPlaceables[i].y);
 				if (placeable != null)

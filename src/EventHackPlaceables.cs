@@ -102,15 +102,15 @@ public class EventHackPlaceables : PredefinedEventStageScript {
 		totalTargets = msg.ReadByte();
 		targets = msg.ReadByte();
 
-		// The array is rebuilt from the packet, and each hacked placeable is activated again on
-		// the client.
+		// The array is rebuilt from the packet, and each hacked placeable (not the unused (0,0)) is
+		// activated again on the client.
 		hackedPlaceables = new Point[msg.ReadByte()];
 
 		for(int i = 0; i < hackedPlaceables.Length; i++)
         {
 			hackedPlaceables[i] = new Point(msg.ReadUInt16(), msg.ReadUInt16());
 			Placeable placeable = evt.world.GetPlaceable(hackedPlaceables[i].x, hackedPlaceables[i].y);
-			if (placeable != null)
+			if (placeable != null && (hackedPlaceables[i].x != 0 || hackedPlaceables[i].y != 0))
 				placeable.OnPredefinedEventActivate(evt);
 		}
 	}
@@ -144,13 +144,13 @@ public class EventHackPlaceables : PredefinedEventStageScript {
 
 	public override void OnLoad(PredefinedEvent evt, CustomData data)
     {
-		// The remaining count comes from the nonzero saved slots. If nothing was saved, the array
+		// The remaining count comes from the saved slots other than (0,0). If nothing was saved, the array
 		// becomes empty so later loops do not hit null.
 		if(data.get("hackedPlaceables", out hackedPlaceables))
         {
             for (int i = 0; i < hackedPlaceables.Length; i++)
             {
-				if (hackedPlaceables[i].x != 0 && hackedPlaceables[i].y != 0)
+				if (hackedPlaceables[i].x != 0 || hackedPlaceables[i].y != 0)
 					targets--;
 			}
 		}
@@ -162,7 +162,7 @@ public class EventHackPlaceables : PredefinedEventStageScript {
     {
 		for (int i = 0; i < hackedPlaceables.Length; i++)
 		{
-			if (hackedPlaceables[i].x != 0 && hackedPlaceables[i].y != 0)
+			if (hackedPlaceables[i].x != 0 || hackedPlaceables[i].y != 0)
 			{
 				Placeable placeable = evt.world.GetPlaceable(hackedPlaceables[i].x, hackedPlaceables[i].y);
 				if (placeable != null)

@@ -264,9 +264,8 @@ public class HoldoutDungeon : DungeonScript
 			}
 		}
 
-		// Waves are checked only after the holdout has started; holdoutOver keeps this running,
-		// and wave spawning goes on while it does.
-		if (!holdoutStarted && !holdoutOver)
+		// Waves are checked only while the holdout runs: after it has started and until it is over.
+		if (!holdoutStarted || holdoutOver)
 			return;
 
 		//Check Wave!
@@ -293,8 +292,7 @@ public class HoldoutDungeon : DungeonScript
 
 			currentWave++;
 
-			// One wave in which no spawner produced a creature ends the holdout; later empty waves
-			// repeat the same switch-back steps.
+			// One wave in which no spawner produced a creature ends the holdout.
 			if (!spawned)
 			{
 				TogglePower(dungeon, "Vehicle Defense", true);

@@ -114,10 +114,10 @@ public class TestDungeon : DungeonScript {
             }
         }
 
-        // With zero or one candidate the deepest room gets the exit directly, even if it is a
+        // One candidate gets the exit directly; with none the deepest room does, even if it is a
         // required room.
         if(roomIndex.Count <= 1) { // if only one deepest room, it is not random
-            dungeon.DeepestRoom.roomInfo = new RoomInfo() {
+            (roomIndex.Count == 1 ? dungeon.rooms[roomIndex[0]] : dungeon.DeepestRoom).roomInfo = new RoomInfo() {
                 worldFileName = dungeon.Data.exitRoom,
                 doorCount = 2,
                 roomType = RoomType.Exit
@@ -138,7 +138,8 @@ public class TestDungeon : DungeonScript {
         
         // Locate possible rooms //
         for(int i = 0; i < dungeon.rooms.Count; i++) {
-            if(dungeon.rooms[(byte)i].roomInfo.roomType == requiredRoom.roomType &&
+            if(!dungeon.rooms[(byte)i].roomInfo.required &&
+               dungeon.rooms[(byte)i].roomInfo.roomType == requiredRoom.roomType &&
                dungeon.rooms[(byte)i].roomInfo.doorCount == requiredRoom.doorCount &&
                dungeon.rooms[(byte)i].depth >= requiredRoom.minDepth) {
                 indices.Add((byte)i);
@@ -211,6 +212,7 @@ public class TestDungeon : DungeonScript {
                 } else {
                     dungeon.AddRoom(parent, GetRandomByType(dungeon, parent, RoomType.End, depth));
                 }
+                branches--;
                 continue;
             } else if(isGate) { // Add gate, or end if unable to place
                 RoomInfo info = GetRandomByType(dungeon, parent, RoomType.Gate, depth);
