@@ -206,7 +206,7 @@ public class Chest : PlaceableScript
 	public override void OnGUIMessage(string message)
 	{
 		if (message.StartsWith("chest:")) {
-			string newName = message.Replace("chest:", string.Empty);
+			string newName = message.Substring("chest:".Length);
 			if (newName != string.Empty) {
 				placeable.NameTag = newName;
 				if (gc.net.IsClient) {

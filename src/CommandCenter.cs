@@ -49,6 +49,7 @@ public class CommandCenter : PlaceableScript
 		if (this.lightSource != null)
 		{
 			this.lightSource.Remove();
+			this.lightSource = null;
 		}
 	}
 

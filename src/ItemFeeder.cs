@@ -86,6 +86,11 @@ public class ItemFeeder : PlaceableScript
                 sourceresourceTypes += source.Item.getTangibleData().resourceTypes[i] + ":";
             }
 
+            // An item with no resource types matches no resource.
+            if (sourceresourceTypes == string.Empty)
+            {
+                return false;
+            }
             // Drops the trailing ':' left by the loop.
             sourceresourceTypes = sourceresourceTypes.Substring(0, sourceresourceTypes.Length - 1);
 

@@ -17,6 +17,7 @@ public class MatrixProcessor : PlaceableScript
     MatrixProcessorData matrixProcessorData;
     TangibleData outputItemData;
     int filledSlots;
+    int requiredSlots;
     List<string> inputsAsStrings = new List<string>();
     int smallestRecipe;
     string currentOutputGUID = string.Empty;
@@ -80,9 +81,8 @@ public class MatrixProcessor : PlaceableScript
             if(resourceSplitter.Length > 0)
             {
                 resource1 = resourceSplitter[resourceSplitter.Length -1];
-                // A length over 1 is the only test, so a "BLANK" placeholder also counts and is
-                // passed on like a real name.
-                if(resource1.Length > 1)
+                // A "BLANK" placeholder is no resource and is not counted.
+                if(resource1.Length > 1 && resource1 != "BLANK")
                 {
                     resourceCount ++;
                 }
@@ -91,7 +91,7 @@ public class MatrixProcessor : PlaceableScript
             if(resourceSplitter.Length > 0)
             {
                 resource2 = resourceSplitter[resourceSplitter.Length -1];
-                if(resource2.Length > 1)
+                if(resource2.Length > 1 && resource2 != "BLANK")
                 {
                     resourceCount ++;
                 }
@@ -100,7 +100,7 @@ public class MatrixProcessor : PlaceableScript
             if(resourceSplitter.Length > 0)
             {
                 resource3 = resourceSplitter[resourceSplitter.Length -1];
-                if(resource3.Length > 1)
+                if(resource3.Length > 1 && resource3 != "BLANK")
                 {
                     resourceCount ++;
                 }
@@ -109,7 +109,7 @@ public class MatrixProcessor : PlaceableScript
             if(resourceSplitter.Length > 0)
             {
                 resource4 = resourceSplitter[resourceSplitter.Length -1];
-                if(resource4.Length > 1)
+                if(resource4.Length > 1 && resource4 != "BLANK")
                 {
                     resourceCount ++;
                 }
@@ -118,7 +118,7 @@ public class MatrixProcessor : PlaceableScript
             if(resourceSplitter.Length > 0)
             {
                 resource5 = resourceSplitter[resourceSplitter.Length -1];
-                if(resource5.Length > 1)
+                if(resource5.Length > 1 && resource5 != "BLANK")
                 {
                     resourceCount ++;
                 }
@@ -245,9 +245,7 @@ public class MatrixProcessor : PlaceableScript
                 {
                     if(!ValidInputNumber())
                     {
-                        // filledSlots is the player's own count, not the number the recipe asks
-                        // for.
-                        BannerTextUIAPI.AddCenterBannerText("Requires " + filledSlots + " different resource types. Please check input.","message");
+                        BannerTextUIAPI.AddCenterBannerText("Requires " + requiredSlots + " different resource types. Please check input.","message");
                     }
                     else
                     {
@@ -479,33 +477,37 @@ public class MatrixProcessor : PlaceableScript
     }
 
     /// <summary>
-    /// True when any recipe has as many non-empty fields as there are filled slots. "BLANK" is
-    /// non-empty, so a recipe parsed from data always counts 5.
+    /// True when any recipe has as many fields other than empty and "BLANK" as there are filled
+    /// slots; requiredSlots keeps the first recipe's count.
     /// </summary>
     bool ValidInputNumber()
     {
         for(int i = 0; i < matrixProcessorData.matrixRecipes.Length; i ++)
         {
             int countInputs = 0;
-            if(matrixProcessorData.matrixRecipes[i].inputResource1 != string.Empty)
+            if(matrixProcessorData.matrixRecipes[i].inputResource1 != string.Empty && matrixProcessorData.matrixRecipes[i].inputResource1 != "BLANK")
             {
                 countInputs ++;
             }
-            if(matrixProcessorData.matrixRecipes[i].inputResource2 != string.Empty)
+            if(matrixProcessorData.matrixRecipes[i].inputResource2 != string.Empty && matrixProcessorData.matrixRecipes[i].inputResource2 != "BLANK")
             {
                 countInputs ++;
             }
-            if(matrixProcessorData.matrixRecipes[i].inputResource3 != string.Empty)
+            if(matrixProcessorData.matrixRecipes[i].inputResource3 != string.Empty && matrixProcessorData.matrixRecipes[i].inputResource3 != "BLANK")
             {
                 countInputs ++;
             }
-            if(matrixProcessorData.matrixRecipes[i].inputResource4 != string.Empty)
+            if(matrixProcessorData.matrixRecipes[i].inputResource4 != string.Empty && matrixProcessorData.matrixRecipes[i].inputResource4 != "BLANK")
             {
                 countInputs ++;
             }
-            if(matrixProcessorData.matrixRecipes[i].inputResource5 != string.Empty)
+            if(matrixProcessorData.matrixRecipes[i].inputResource5 != string.Empty && matrixProcessorData.matrixRecipes[i].inputResource5 != "BLANK")
             {
                 countInputs ++;
+            }
+            if(i == 0)
+            {
+                requiredSlots = countInputs;
             }
             if(countInputs == filledSlots)
             {

@@ -132,11 +132,10 @@ public class MatrixProcessorData : PlaceableData
 		if (r == null)
 			return elementLayout;
 
-		// Null is reported as "no biomes allowed" even though CanPlace allows any biome in that
-		// case.
-		if (r.allowedBiomes == null)
+		// Without a list CanPlace allows any biome.
+		if (r.allowedBiomes == null || r.allowedBiomes.Length == 0)
 		{
-			elementLayout.AddParagraph("No biomes are allowed.", "warningText");
+			elementLayout.AddParagraph("All biomes are allowed.", "warningText");
 			return elementLayout;
 		}
 

@@ -58,8 +58,9 @@ public class NPCSpawner : PlaceableScript
 			}
 		}
 
+		// A live creature stays the marker's own, kept from auto cleanup again.
 		if( creature != null )
-		{ return; }
+		{ creature.allowAutoCleanup = false; return; }
 
 		string guid = string.Empty;
 		string schemGUID = string.Empty;

@@ -68,7 +68,7 @@ public class TowerHardpoint : PlaceableScript
 		if (this.placeable.data.guid == "plc_tower_small")
 		{
 			this.style = 1;
-			Animation animation = new Animation(new AnimationSheet("effect_construction_spheres", 64, 64, "center"), 0.11f, new int[]
+			this.constructionFX = new Animation(new AnimationSheet("effect_construction_spheres", 64, 64, "center"), 0.11f, new int[]
 			{
 				0,
 				1,

@@ -113,7 +113,7 @@ public class PlaceableTests
         var lines = Run(Then(UseAt(39f), "ui ItemSlot.Drop \"Inventory_Slot_0\" \"Factory_Input_1\"",
             "ui ItemSlot.Drop \"Inventory_Slot_1\" \"Factory_Input_2\"", Message(38, 22, "start"), "wait 0.05"));
 
-        Assert.Contains("ui: placeable.message 2490390 [\"showMcsDecal\",\"Iron\",\"Crystal\",\"BLANK\",\"BLANK\",\"BLANK\"]", lines);
+        Assert.Contains("ui: placeable.message 2490390 [\"showMcsDecal\",\"Iron\",\"Crystal\"]", lines);
         Assert.Contains("ui: ItemSlot.Update \"Factory_Input_1\" \"ORE_IRON\" 9", lines);
         Assert.Contains("ui: ItemSlot.Update \"Factory_Output\" \"ALLOY_BLUE\" 3", lines);
     }
