@@ -37,8 +37,9 @@ public class Client : Peer
 
     protected override void onReceiveMessage(Lidgren.Network.NetIncomingMessage msg)
     {
-        //only 1 func for getting messages for the client, so just always grab this
-        serverConnection = msg.SenderConnection;
+        //only 1 func for getting messages for the client, so grab this from each that has a sender
+        if (msg.SenderConnection != null)
+            serverConnection = msg.SenderConnection;
 
         switch (msg.MessageType)
         {
