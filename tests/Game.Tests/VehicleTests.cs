@@ -10,12 +10,16 @@ public class VehicleTests
         var lines = ToolTests.Run("mouse 13 22.5", "key E", "wait 0.1", GameRun.Pos, "hold A", "wait 0.5", "release A", "wait 0.3", GameRun.Pos,
             "mouse 18.5 23.5", "hold F", "wait 0.5", "release F", "wait 0.1", "mouse 11 23", "key E", "wait 0.5", GameRun.Pos);
         var positions = lines.Where(l => l.StartsWith("ui: ReceiveChatLine \"Position")).Select(l => GameRun.Position(new() { l })).ToList();
+        // The laser hurts once a tenth of a second: a burst of three frames leaves the dummy standing.
+        var burst = ToolTests.Run("mouse 13 22.5", "key E", "wait 0.1", "hold A", "wait 0.5", "release A", "wait 0.3",
+            "mouse 18.5 23.5", "hold F", "wait 0.05", "release F", "wait 0.5");
 
         Assert.DoesNotContain(lines, l => l.StartsWith("error:"));
         Assert.Equal(new[] { 13.5f, 20.3f }, positions[0]);
         Assert.InRange(positions[1][0], 10f, 12.5f);
         Assert.Equal(20.3f, positions[1][1]);
         Assert.Contains("log: Target Dummy died", lines);
+        Assert.DoesNotContain("log: Target Dummy died", burst);
         // Off again, standing where the mech stands.
         Assert.Equal(new[] { positions[1][0], 22.2f }, positions[2]);
     }
