@@ -234,9 +234,9 @@ public class MasterBrain : BaseCreature
 			AnimationPsiChargeThree.visible = charge;
 			break;
 		}
-		// Checks node three's visibility after any node, so the sound plays once node three is
-		// shown.
-		if(AnimationPsiChargeThree.visible)
+		// Checks node three's visibility after a node is shown, so the sound plays once node three
+		// is shown (and not while the orbs are hidden again).
+		if(charge && AnimationPsiChargeThree.visible)
 		{
 			PlaySound(F.Dx("Sounds/Boss Chargin"), true);
 			chargedUp = true;
