@@ -6,12 +6,12 @@ using UnityEngine;
 public class Mathz
 {
 	/// <summary>
-	/// Measures to the segment from orgin to orgin+direction, not to an infinite ray, so points
+	/// Measures to the segment from origin to origin+direction, not to an infinite ray, so points
 	/// past the far end measure to that endpoint.
 	/// </summary>
-	public static float DistanceFromRay(Vector2 orgin, Vector2 direction, Vector2 point)
+	public static float DistanceFromRay(Vector2 origin, Vector2 direction, Vector2 point)
 	{
-		return (DistanceFromLine(orgin, orgin + direction, point));
+		return (DistanceFromLine(origin, origin + direction, point));
 	}
 	public static float DistanceFromLine(Vector2 v, Vector2 w, Vector2 p)
 	{
