@@ -12,9 +12,9 @@ public class ClipboardHelper
     {
         if (m_systemCopyBufferProperty == null)
         {
-            Type T = typeof(GUIUtility);
+            Type type = typeof(GUIUtility);
 
-            m_systemCopyBufferProperty = T.GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic);
+            m_systemCopyBufferProperty = type.GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic);
             if (m_systemCopyBufferProperty == null)
                 throw new Exception("Can't access internal member 'GUIUtility.systemCopyBuffer' it may have been removed / renamed");
         }
@@ -26,15 +26,15 @@ public class ClipboardHelper
     {
         get
         {
-            PropertyInfo P = GetSystemCopyBufferProperty();
+            PropertyInfo property = GetSystemCopyBufferProperty();
 
-            return (string)P.GetValue(null, null);
+            return (string)property.GetValue(null, null);
         }
         set
         {
-            PropertyInfo P = GetSystemCopyBufferProperty();
+            PropertyInfo property = GetSystemCopyBufferProperty();
 
-            P.SetValue(null, value, null);
+            property.SetValue(null, value, null);
         }
     }     
 }
