@@ -24,9 +24,9 @@ public class EdgeAlternateWorld : EdgeDynamicWorld
 	public override void LoadJson(JsonData json, Database database)
 	{
 		base.LoadJson(json, database);
-		bool flag;
-		if (TangibleData.getBoolean(json, "allowPIOS", out flag))
-			worldData.allowPIOS = flag;
+		bool allowPIOS;
+		if (TangibleData.getBoolean(json, "allowPIOS", out allowPIOS))
+			worldData.allowPIOS = allowPIOS;
 		TangibleData.getInt(json, "dungeonID", out dungeonID);
 		TangibleData.getInt(json, "roomID", out roomID);
 		if (json.ContainsKey("customData"))
