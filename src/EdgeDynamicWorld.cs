@@ -415,12 +415,12 @@ public class EdgeDynamicWorld : EdgeWorld
 	public virtual void LoadJson(JsonData json, Database database)
 	{
 		worldFile = json;
-		int value;
-		if (TangibleData.getInt(json, "id", out value))
-			worldID = value;
-		string text;
-		if (TangibleData.getString(json, "name", out text))
-			name = text;
+		int id;
+		if (TangibleData.getInt(json, "id", out id))
+			worldID = id;
+		string worldName;
+		if (TangibleData.getString(json, "name", out worldName))
+			name = worldName;
 		int w = 0, h = 0;
 		TangibleData.getInt(json, "width", out w);
 		TangibleData.getInt(json, "height", out h);
@@ -443,15 +443,15 @@ public class EdgeDynamicWorld : EdgeWorld
 		TangibleData.getEnum<Biome>(json, "biome", out biome);
 		map = new EdgeMap(this, biome);
 
-		bool flag;
-		if (TangibleData.getBoolean(json, "allowJetpacks", out flag))
-			allowJetpacks = flag;
-		if (TangibleData.getBoolean(json, "allowDropItems", out flag))
-			allowDropItems = flag;
-		if (TangibleData.getBoolean(json, "allowTileRemove", out flag))
-			allowTileRemove = flag;
-		if (TangibleData.getBoolean(json, "allowPlantRemove", out flag))
-			allowPlantRemove = flag;
+		bool allowed;
+		if (TangibleData.getBoolean(json, "allowJetpacks", out allowed))
+			allowJetpacks = allowed;
+		if (TangibleData.getBoolean(json, "allowDropItems", out allowed))
+			allowDropItems = allowed;
+		if (TangibleData.getBoolean(json, "allowTileRemove", out allowed))
+			allowTileRemove = allowed;
+		if (TangibleData.getBoolean(json, "allowPlantRemove", out allowed))
+			allowPlantRemove = allowed;
 
 		Vector2 spawn;
 		if (TangibleData.getVector2(json, "spawn", out spawn))
@@ -533,7 +533,7 @@ public class EdgeDynamicWorld : EdgeWorld
 	/// </summary>
 	private Placeable LoadPlaceable(JsonData entry, Database database)
 	{
-		string guid, text;
+		string guid, nameTag;
 		int x, y;
 		TangibleData.getString(entry, "guid", out guid);
 		TangibleData.getInt(entry, "x", out x);
@@ -550,8 +550,8 @@ public class EdgeDynamicWorld : EdgeWorld
 			Debug.LogError("World " + worldID + ": no room for " + guid + " at " + x + ", " + y);
 			return null;
 		}
-		if (TangibleData.getString(entry, "name", out text))
-			placeable.NameTag = text;
+		if (TangibleData.getString(entry, "name", out nameTag))
+			placeable.NameTag = nameTag;
 		TangibleData.getString(entry, "tag", out placeable.tag);
 		LoadValues(Field(entry, "customData"), placeable.customData);
 		bool on;
