@@ -73,18 +73,18 @@ namespace Coherent.UI
             if (handler == null) { Print("error: ui: no call " + name); return; }
 
             MethodInfo invoke = handler.GetType().GetMethod("Invoke");
-            ParameterInfo[] ps = invoke.GetParameters();
-            if (tokens.Count - 1 != ps.Length)
+            ParameterInfo[] parameters = invoke.GetParameters();
+            if (tokens.Count - 1 != parameters.Length)
             {
-                Print("error: ui: " + name + " takes " + ps.Length + " argument(s), not " + (tokens.Count - 1));
+                Print("error: ui: " + name + " takes " + parameters.Length + " argument(s), not " + (tokens.Count - 1));
                 return;
             }
-            var args = new object[ps.Length];
-            for (int i = 0; i < ps.Length; i++)
-                try { args[i] = Json.Read(tokens[i + 1], ps[i].ParameterType); }
+            var args = new object[parameters.Length];
+            for (int i = 0; i < parameters.Length; i++)
+                try { args[i] = Json.Read(tokens[i + 1], parameters[i].ParameterType); }
                 catch (Exception)
                 {
-                    Print("error: ui: " + name + ": argument " + (i + 1) + " is not a valid " + ps[i].ParameterType.Name + ": " + tokens[i + 1]);
+                    Print("error: ui: " + name + ": argument " + (i + 1) + " is not a valid " + parameters[i].ParameterType.Name + ": " + tokens[i + 1]);
                     return;
                 }
 

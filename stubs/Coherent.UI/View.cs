@@ -99,9 +99,9 @@ namespace Coherent.UI
                 return "{" + string.Join(",", d.Keys.Cast<object>().Select(k => Quote("" + k) + ":" + Write(d[k], depth + 1))) + "}";
             }
             if (o is IEnumerable) return "[" + string.Join(",", ((IEnumerable)o).Cast<object>().Select(e => Write(e, depth + 1))) + "]";
-            FieldInfo[] fs = o.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
-            if (fs.Length == 0) return Quote(o.ToString());
-            return "{" + string.Join(",", fs.Select(f => Quote(f.Name) + ":" + Write(f.GetValue(o), depth + 1))) + "}";
+            FieldInfo[] fields = o.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
+            if (fields.Length == 0) return Quote(o.ToString());
+            return "{" + string.Join(",", fields.Select(f => Quote(f.Name) + ":" + Write(f.GetValue(o), depth + 1))) + "}";
         }
 
         static string Quote(string s) { return Write(s); }
