@@ -61,12 +61,12 @@ namespace UnityPlayer
         static void Execute(string line)
         {
             if (line.Length == 0 || line.StartsWith("#")) return;
-            int sp = line.IndexOf(' ');
-            string cmd = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
-            string[] a = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            int space = line.IndexOf(' ');
+            string command = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             try
             {
-                switch (cmd)
+                switch (command)
                 {
                     case "wait":
                         int frames = (int)Math.Round(float.Parse(rest) * 60);
@@ -77,12 +77,12 @@ namespace UnityPlayer
                     case "release": Input.Queue(Key(rest), 1); break;
                     case "click": Input.Queue(KeyCode.Mouse0 + int.Parse(rest), 2); break;
                     case "scroll": Input.Scroll(float.Parse(rest)); break;
-                    case "mouse": Input.mousePosition = new Vector3(float.Parse(a[0]), float.Parse(a[1]), 0); break;
+                    case "mouse": Input.mousePosition = new Vector3(float.Parse(words[0]), float.Parse(words[1]), 0); break;
                     case "gui": pendingGui = rest; break;
                     case "quit": quitRequested = true; break;
                     default:
                         Action<string> handler;
-                        if (Commands.TryGetValue(cmd, out handler)) handler(rest);
+                        if (Commands.TryGetValue(command, out handler)) handler(rest);
                         else Print("error: unknown line: " + line);
                         break;
                 }
