@@ -55,17 +55,17 @@ public class nTileRenderer
     // the atlas, inset by tileFudge on every side; the inset is 0 when there is no game instance.
     for (int index = 0; index < nTileRenderer.tileUV_Position.Length; ++index)
     {
-      float num1 = Mathf.Floor((float) index * 32f) % 224f;
-      float f = Mathf.Floor((float) index * 32f / 224f) * 32f;
-      float num2 = 0.0f;
+      float cellLeft = Mathf.Floor(index * 32f) % 224f;
+      float cellTop = Mathf.Floor(index * 32f / 224f) * 32f;
+      float fudge = 0.0f;
       if (EGame.i != null)
-        num2 = gc.system.tileFudge;
-      float num3 = num1 / 224f + num2;
-      float num4 = f / 128f + num2;
-      float num5 = 0.14285715f - num2 * 2f;
-      float num6 = 0.25f - num2 * 2f;
-      nTileRenderer.tileUV_Position[index] = new Vector2(num3, num4);
-      nTileRenderer.tileUV_Size[index] = new Vector2(num5, num6);
+        fudge = gc.system.tileFudge;
+      float cellU = cellLeft / 224f + fudge;
+      float cellV = cellTop / 128f + fudge;
+      float uSize = 0.14285715f - fudge * 2f;
+      float vSize = 0.25f - fudge * 2f;
+      nTileRenderer.tileUV_Position[index] = new Vector2(cellU, cellV);
+      nTileRenderer.tileUV_Size[index] = new Vector2(uSize, vSize);
     }
   }
 
@@ -138,22 +138,22 @@ public class nTileRenderer
     if (this.SkipTile(x, y))
       return false;
     // The cell count comes from images[0], so all stack images must share its size.
-    int num1 = this.images[0].width / this.tileSize * (this.images[0].height / this.tileSize);
+    int cellsPerImage = this.images[0].width / this.tileSize * (this.images[0].height / this.tileSize);
     // Zero when the image is smaller than one tile.
-    if (num1 == 0)
+    if (cellsPerImage == 0)
       return false;
-    int index1 = this.GetEdge(x, y);
-    int index2 = index1 % num1;
-    if (index2 == 0)
+    int edge = this.GetEdge(x, y);
+    int cell = edge % cellsPerImage;
+    if (cell == 0)
     {
-      this.OnDrawTile((ushort) index2, (ushort) 0, (ushort) x, (ushort) y);
+      this.OnDrawTile((ushort) cell, (ushort) 0, (ushort) x, (ushort) y);
       return false;
     }
-    int index3 = index1 / num1 - this.tileIndexOffset;
-    if (index3 >= this.terrainVerts.Length || index3 < 0)
+    int stack = edge / cellsPerImage - this.tileIndexOffset;
+    if (stack >= this.terrainVerts.Length || stack < 0)
       return false;
-    this.OnDrawTile((ushort) index2, (ushort) index3, (ushort) x, (ushort) y);
-    this.drawTile(x, y, index3, index2 - 1);
+    this.OnDrawTile((ushort) cell, (ushort) stack, (ushort) x, (ushort) y);
+    this.drawTile(x, y, stack, cell - 1);
     this.onStackDrawTile(x, y);
     if (!this.NeedOverlay(x, y))
       return true;
@@ -168,11 +168,10 @@ public class nTileRenderer
       nTileRenderer.neigh[2].y = y;
       nTileRenderer.neigh[3].x = x;
       nTileRenderer.neigh[3].y = y + 1;
-      for (int index4 = 0; index4 < 4; ++index4)
+      for (int side = 0; side < 4; ++side)
       {
-        bool flag = this.DrawOverlay(x, y, nTileRenderer.neigh[index4].x, nTileRenderer.neigh[index4].y);
-        if (flag)
-          this.drawTile(nTileRenderer.neigh[index4].x, nTileRenderer.neigh[index4].y, index3, nTileRenderer.sideIndex[index4]);
+        if (this.DrawOverlay(x, y, nTileRenderer.neigh[side].x, nTileRenderer.neigh[side].y))
+          this.drawTile(nTileRenderer.neigh[side].x, nTileRenderer.neigh[side].y, stack, nTileRenderer.sideIndex[side]);
       }
     }
     return true;
@@ -184,39 +183,39 @@ public class nTileRenderer
   /// </summary>
   public void Draw()
   {
-    for (int index1 = 0; index1 < this.images.Length; ++index1)
+    for (int stack = 0; stack < this.images.Length; ++stack)
     {
-      if (this.terrainVerts[index1].buffer != null && this.terrainVerts[index1].size != 0 && (this.images[index1] != null && (!((Object) this.images[index1].material == (Object) null))))
+      if (this.terrainVerts[stack].buffer != null && this.terrainVerts[stack].size != 0 && (this.images[stack] != null && (!((Object) this.images[stack].material == (Object) null))))
       {
         // _Amount receives the stack's vertex count.
-        this.images[index1].material.SetFloat("_Amount", (float) this.terrainVerts[index1].size);
-        this.images[index1].material.SetPass(0);
-        if ((Object) this.meshes[index1] == (Object) null)
+        this.images[stack].material.SetFloat("_Amount", this.terrainVerts[stack].size);
+        this.images[stack].material.SetPass(0);
+        if ((Object) this.meshes[stack] == (Object) null)
         {
-          this.meshes[index1] = new Mesh();
-          this.meshes[index1].MarkDynamic();
+          this.meshes[stack] = new Mesh();
+          this.meshes[stack].MarkDynamic();
         }
-        this.terrainTriangles[index1].Clear();
+        this.terrainTriangles[stack].Clear();
         // Each 4-vertex quad becomes two triangles (6 indices), so the index count is vertices / 2
         // × 3; for example, 8 vertices give 12 indices.
-        for (int index2 = 0; index2 < this.terrainVerts[index1].buffer.Length; index2 += 4)
+        for (int vertex = 0; vertex < this.terrainVerts[stack].buffer.Length; vertex += 4)
         {
-          this.terrainTriangles[index1].Add(index2);
-          this.terrainTriangles[index1].Add(index2 + 1);
-          this.terrainTriangles[index1].Add(index2 + 2);
-          this.terrainTriangles[index1].Add(index2 + 2);
-          this.terrainTriangles[index1].Add(index2 + 3);
-          this.terrainTriangles[index1].Add(index2);
+          this.terrainTriangles[stack].Add(vertex);
+          this.terrainTriangles[stack].Add(vertex + 1);
+          this.terrainTriangles[stack].Add(vertex + 2);
+          this.terrainTriangles[stack].Add(vertex + 2);
+          this.terrainTriangles[stack].Add(vertex + 3);
+          this.terrainTriangles[stack].Add(vertex);
         }
-        int num = (this.terrainVerts[index1].buffer.Length >> 1) * 3;
-        this.terrainTriangles[index1].ForceResize(num);
-        this.meshes[index1].Clear();
-        this.meshes[index1].vertices = this.terrainVerts[index1].buffer;
-        this.meshes[index1].uv = this.terrainUVs[index1].buffer;
-        this.meshes[index1].uv2 = this.terrainUV2s[index1].buffer;
-        this.meshes[index1].colors32 = this.terrainColors[index1].buffer;
-        this.meshes[index1].triangles = this.terrainTriangles[index1].buffer;
-        Graphics.DrawMeshNow(this.meshes[index1], Vector3.zero, Quaternion.identity);
+        int indexCount = (this.terrainVerts[stack].buffer.Length >> 1) * 3;
+        this.terrainTriangles[stack].ForceResize(indexCount);
+        this.meshes[stack].Clear();
+        this.meshes[stack].vertices = this.terrainVerts[stack].buffer;
+        this.meshes[stack].uv = this.terrainUVs[stack].buffer;
+        this.meshes[stack].uv2 = this.terrainUV2s[stack].buffer;
+        this.meshes[stack].colors32 = this.terrainColors[stack].buffer;
+        this.meshes[stack].triangles = this.terrainTriangles[stack].buffer;
+        Graphics.DrawMeshNow(this.meshes[stack], Vector3.zero, Quaternion.identity);
       }
     }
     this.OnPostDrawAll();
@@ -256,24 +255,24 @@ public class nTileRenderer
     this.terrainVerts[stackIndex].Add(new Vector3((float) x, (float) (y + 1)));
     // All four corners share uv2.x equal to the vertex count before this quad: 0 for the first
     // quad, 4 for the second.
-    Vector2 vector2 = new Vector2((float) this.terrainUV2s[stackIndex].size, 0.0f);
-    this.terrainUV2s[stackIndex].Add(vector2);
-    this.terrainUV2s[stackIndex].Add(vector2);
-    this.terrainUV2s[stackIndex].Add(vector2);
-    this.terrainUV2s[stackIndex].Add(vector2);
+    Vector2 quadUV2 = new Vector2(this.terrainUV2s[stackIndex].size, 0.0f);
+    this.terrainUV2s[stackIndex].Add(quadUV2);
+    this.terrainUV2s[stackIndex].Add(quadUV2);
+    this.terrainUV2s[stackIndex].Add(quadUV2);
+    this.terrainUV2s[stackIndex].Add(quadUV2);
     this.terrainColors[stackIndex].Add(this.color);
     this.terrainColors[stackIndex].Add(this.color);
     this.terrainColors[stackIndex].Add(this.color);
     this.terrainColors[stackIndex].Add(this.color);
-    float x1 = nTileRenderer.tileUV_Position[tileIndex].x;
-    float y1 = nTileRenderer.tileUV_Position[tileIndex].y;
-    float x2 = nTileRenderer.tileUV_Size[tileIndex].x;
-    float y2 = nTileRenderer.tileUV_Size[tileIndex].y;
+    float uvLeft = nTileRenderer.tileUV_Position[tileIndex].x;
+    float uvTop = nTileRenderer.tileUV_Position[tileIndex].y;
+    float uvWidth = nTileRenderer.tileUV_Size[tileIndex].x;
+    float uvHeight = nTileRenderer.tileUV_Size[tileIndex].y;
     // V is 1 minus the atlas row position, because texture V runs upward while rows are counted
     // from the top.
-    this.terrainUVs[stackIndex].Add(new Vector2(x1, 1f - y1));
-    this.terrainUVs[stackIndex].Add(new Vector2(x1 + x2, 1f - y1));
-    this.terrainUVs[stackIndex].Add(new Vector2(x1 + x2, 1f - (y1 + y2)));
-    this.terrainUVs[stackIndex].Add(new Vector2(x1, 1f - (y1 + y2)));
+    this.terrainUVs[stackIndex].Add(new Vector2(uvLeft, 1f - uvTop));
+    this.terrainUVs[stackIndex].Add(new Vector2(uvLeft + uvWidth, 1f - uvTop));
+    this.terrainUVs[stackIndex].Add(new Vector2(uvLeft + uvWidth, 1f - (uvTop + uvHeight)));
+    this.terrainUVs[stackIndex].Add(new Vector2(uvLeft, 1f - (uvTop + uvHeight)));
   }
 }
