@@ -159,81 +159,80 @@ public class StatsUIAPI
 	/// </summary>
 	private static KnowledgeInfo GetKnowledgeInfo(KnowledgeCategory category)
 	{
-		KnowledgeData knowledgeData = null;
-		KnowledgeData knowledgeData2 = null;
+		KnowledgeData currentRankData = null;
+		KnowledgeData nextRankData = null;
 		int currentRank = 0;
-		EGame.i.getLocalPlayer().Stats.research.GetCurrentRankData(category, ref currentRank, ref knowledgeData, ref knowledgeData2);
-		int num = (int)EGame.i.getLocalPlayer().Stats.research.GetXP(category);
+		EGame.i.getLocalPlayer().Stats.research.GetCurrentRankData(category, ref currentRank, ref currentRankData, ref nextRankData);
+		int currentXP = (int)EGame.i.getLocalPlayer().Stats.research.GetXP(category);
 		int lastXP = 0;
 		int nextXP = 0;
 		ElementLayout elementLayout = new ElementLayout();
-		if (knowledgeData != null)
+		if (currentRankData != null)
 		{
-			lastXP = knowledgeData.xpRequirement;
+			lastXP = currentRankData.xpRequirement;
 		}
-		if (knowledgeData2 != null)
+		if (nextRankData != null)
 		{
-			nextXP = knowledgeData2.xpRequirement;
-			elementLayout.AddParagraph("NEXT RANK >> " + knowledgeData2.name, "categoryTitle");
+			nextXP = nextRankData.xpRequirement;
+			elementLayout.AddParagraph("NEXT RANK >> " + nextRankData.name, "categoryTitle");
 			elementLayout.AddParagraph(string.Concat(new object[]
 			{
 				"experience ",
-				num,
+				currentXP,
 				" / ",
-				knowledgeData2.xpRequirement
+				nextRankData.xpRequirement
 			}), "medium");
-			elementLayout.AddParagraph(knowledgeData2.desc, null);
-			string[] schematicGUIDs = knowledgeData2.schematicGUIDs;
+			elementLayout.AddParagraph(nextRankData.desc, null);
+			string[] schematicGUIDs = nextRankData.schematicGUIDs;
 			for (int i = 0; i < schematicGUIDs.Length; i++)
 			{
-				string text = schematicGUIDs[i];
+				string schematicGUID = schematicGUIDs[i];
 				Item item = new Item
 				{
-					TangibleGUID = text
+					TangibleGUID = schematicGUID
 				};
 				TangibleData.AddItemTitle(elementLayout, item, true);
 			}
 		}
 		else
 		{
-			nextXP = num;
+			nextXP = currentXP;
 			elementLayout.AddParagraph("MAXED OUT", null);
 		}
-		List<KnowledgeData> list = EGame.i.getLocalPlayer().Stats.research.GetMarkedBetweenRank(category, knowledgeData);
-		KnowledgeMarkerInfo[] array = new KnowledgeMarkerInfo[list.Count];
-		for (int j = 0; j < list.Count; j++)
+		List<KnowledgeData> markedRanks = EGame.i.getLocalPlayer().Stats.research.GetMarkedBetweenRank(category, currentRankData);
+		KnowledgeMarkerInfo[] markers = new KnowledgeMarkerInfo[markedRanks.Count];
+		for (int j = 0; j < markedRanks.Count; j++)
 		{
 			// A marker's position is (marker XP - lastXP) / (nextXP - lastXP). For example, with
 			// lastXP 100, nextXP 300 and a marker at 200, that is 100 / 200 = 50%. If nextXP
 			// equals lastXP the marker sits at the end.
-			float num2 = (float)(nextXP - lastXP);
-			float num3 = (float)num - (float)lastXP;
-			float num4 = (float)list[j].xpRequirement - (float)lastXP;
-			float num5 = num2 != 0f ? num4 / num2 : 1f;
-			ElementLayout elementLayout2 = new ElementLayout();
-			elementLayout2.AddParagraph("RANK " + list[j].name, "categoryTitle");
-			elementLayout2.AddParagraph(string.Concat(new object[]
+			float xpSpan = nextXP - lastXP;
+			float markerOffset = (float)markedRanks[j].xpRequirement - (float)lastXP;
+			float markerFraction = xpSpan != 0f ? markerOffset / xpSpan : 1f;
+			ElementLayout markerLayout = new ElementLayout();
+			markerLayout.AddParagraph("RANK " + markedRanks[j].name, "categoryTitle");
+			markerLayout.AddParagraph(string.Concat(new object[]
 			{
 				"experience ",
-				num,
+				currentXP,
 				" / ",
-				list[j].xpRequirement
+				markedRanks[j].xpRequirement
 			}), "medium");
-			elementLayout2.AddParagraph(list[j].desc, null);
-			string[] schematicGUIDs2 = list[j].schematicGUIDs;
-			for (int i = 0; i < schematicGUIDs2.Length; i++)
+			markerLayout.AddParagraph(markedRanks[j].desc, null);
+			string[] schematicGUIDs = markedRanks[j].schematicGUIDs;
+			for (int i = 0; i < schematicGUIDs.Length; i++)
 			{
-				string text2 = schematicGUIDs2[i];
-				Item item2 = new Item
+				string schematicGUID = schematicGUIDs[i];
+				Item item = new Item
 				{
-					TangibleGUID = text2
+					TangibleGUID = schematicGUID
 				};
-				TangibleData.AddItemTitle(elementLayout2, item2, true);
+				TangibleData.AddItemTitle(markerLayout, item, true);
 			}
-			array[j] = new KnowledgeMarkerInfo
+			markers[j] = new KnowledgeMarkerInfo
 			{
-				percentage = num5 * 100f,
-				tooltip = elementLayout2.GetInfoObject()
+				percentage = markerFraction * 100f,
+				tooltip = markerLayout.GetInfoObject()
 			};
 		}
 		// This rank is read again with GetCurrentRank, so the value placed by GetCurrentRankData
@@ -242,11 +241,11 @@ public class StatsUIAPI
 		return new KnowledgeInfo
 		{
 			category = string.Concat(category),
-			currentXP = num,
+			currentXP = currentXP,
 			nextXP = nextXP,
 			lastXP = lastXP,
 			rank = currentRank,
-			markers = array,
+			markers = markers,
 			tooltip = elementLayout.GetInfoObject()
 		};
 	}
@@ -262,9 +261,9 @@ public class StatsUIAPI
 			return default(UpgradeInfo);
 		}
 		UpgradeSet upgradeSet = EGame.i.getLocalPlayer().Stats.upgradeSet;
-		int upgrade2 = upgradeSet.GetUpgrade(upgrade);
-		ElementLayoutInfo[] array = new ElementLayoutInfo[10];
-		for (int i = 0; i < array.Length; i++)
+		int currentLevel = upgradeSet.GetUpgrade(upgrade);
+		ElementLayoutInfo[] tooltips = new ElementLayoutInfo[UpgradeSet.MaxLevel];
+		for (int i = 0; i < tooltips.Length; i++)
 		{
 			ElementLayout elementLayout = new ElementLayout();
 			UpgradeData upgradeData = UpgradeSet.GetUpgradeData(upgrade, i);
@@ -272,7 +271,7 @@ public class StatsUIAPI
 			PlayerAttributes attributes = upgradeData.attributes;
 			// Loops over all 49 attribute slots, casting each index to PlayerAttribute. Only
 			// nonzero attributes are listed.
-			for (int j = 0; j < 49; j++)
+			for (int j = 0; j < PlayerAttributes.COUNT; j++)
 			{
 				PlayerAttribute attribute = (PlayerAttribute)(byte)j;
 				if (attributes[attribute] != 0f)
@@ -291,14 +290,14 @@ public class StatsUIAPI
 					elementLayout.AddItemTitle(item, true, false);
 				}
 			}
-			array[i] = elementLayout.GetInfoObject();
+			tooltips[i] = elementLayout.GetInfoObject();
 		}
 		return new UpgradeInfo
 		{
 			upgrade = string.Concat(upgrade),
-			current = upgrade2,
-			max = 10,
-			tooltips = array
+			current = currentLevel,
+			max = UpgradeSet.MaxLevel,
+			tooltips = tooltips
 		};
 	}
 
@@ -423,7 +422,7 @@ public class StatsUIAPI
 	
 	public static void SendAllUpgrades()
 	{
-		PlayerUpgrade[] array = new PlayerUpgrade[6];
+		PlayerUpgrade[] array = new PlayerUpgrade[UpgradeSet.UpgradeCount];
 		for (int i = 0; i < array.Length; i++)
 		{
 			array[i] = (PlayerUpgrade)i;
@@ -457,9 +456,9 @@ public class StatsUIAPI
 		}
 		// Both arrays are indexed by attribute number 0..48, so names and values line up by
 		// position.
-		string[] attrNames = new string[49];
-		string[] newValues = new string[49];
-		for (int i = 0; i < 49; i++)
+		string[] attrNames = new string[PlayerAttributes.COUNT];
+		string[] newValues = new string[PlayerAttributes.COUNT];
+		for (int i = 0; i < PlayerAttributes.COUNT; i++)
 		{
 			attrNames[i] = ((PlayerAttribute)(byte)i).ToString();
 			newValues[i] = EGame.i.getLocalPlayer().Stats.attributes.Get((PlayerAttribute)(byte)i);
