@@ -160,12 +160,12 @@ public class EParticleEmitter {
             }
             p = manager.CreateParticle(ID);
             if (p != null) {
-                float sphi = RandMV(spawnDirection, spawnDirectionVar);
+                float spawnAngle = RandMV(spawnDirection, spawnDirectionVar);
                 Vector2 spawnVel = Vector2.zero;
-                spawnVel.x = Mathf.Cos(sphi * Mathf.Deg2Rad);
-                spawnVel.y = Mathf.Sin(sphi * Mathf.Deg2Rad);
+                spawnVel.x = Mathf.Cos(spawnAngle * Mathf.Deg2Rad);
+                spawnVel.y = Mathf.Sin(spawnAngle * Mathf.Deg2Rad);
                 spawnVel *= RandMV(spawnSpeed, spawnSpeedVar);
-                Color sc = Color.Lerp(colorMin, colorMax, (float)rand.NextDouble());
+                Color spawnColor = Color.Lerp(colorMin, colorMax, (float)rand.NextDouble());
 
                 p.physics = physics;
                 if (physics) {
@@ -196,7 +196,7 @@ public class EParticleEmitter {
                 Vector2 spawnPos = RandomExtensions.Direction(rand) * RandMV(spawnRange, spawnRangeVar);
                 spawnPos += position;
 
-                p.Init(spawnPos, spawnVel, acceleration, sc, spawnAlpha, deathAlpha, p.roll, p.deltaRoll, RandMV(scale, scaleVar), deltaScale, RandMV(lifeTime, lifeTimeVar), (float)gc.system.Time, ID, image);
+                p.Init(spawnPos, spawnVel, acceleration, spawnColor, spawnAlpha, deathAlpha, p.roll, p.deltaRoll, RandMV(scale, scaleVar), deltaScale, RandMV(lifeTime, lifeTimeVar), (float)gc.system.Time, ID, image);
             }
             else {
                 // CreateParticle returned null (server or pool full), so the rest of this burst is

@@ -56,12 +56,12 @@ public class EParticleManager {
             if (p == null) {
                 return;
             }
-            float sphi = RandMV(data.spawnDirection, data.spawnDirectionVar);
+            float spawnAngle = RandMV(data.spawnDirection, data.spawnDirectionVar);
             Vector2 spawnVel = Vector2.zero;
-            spawnVel.x = Mathf.Cos(sphi * Mathf.Deg2Rad);
-            spawnVel.y = Mathf.Sin(sphi * Mathf.Deg2Rad);
+            spawnVel.x = Mathf.Cos(spawnAngle * Mathf.Deg2Rad);
+            spawnVel.y = Mathf.Sin(spawnAngle * Mathf.Deg2Rad);
             spawnVel *= RandMV(data.spawnSpeed, data.spawnSpeedVar);
-            Color sc = Color.Lerp(data.colorMin, data.colorMax, (float)rand.NextDouble());
+            Color spawnColor = Color.Lerp(data.colorMin, data.colorMax, (float)rand.NextDouble());
 
             p.physics = data.physicsSimulated;
             if(data.physicsSimulated) {
@@ -89,7 +89,7 @@ public class EParticleManager {
             Vector2 spawnPos = RandomExtensions.Direction(rand) * (RandMV(data.spawnRange, data.spawnRangeVar) * rangeModifier);
             spawnPos += position;
 
-            p.Init(spawnPos, spawnVel, data.acceleration, sc, data.spawnAlpha, data.deathAlpha, p.roll, p.deltaRoll, RandMV(data.scale, data.scaleVar), data.deltaScale, RandMV(data.lifeTime, data.lifeTimeVar), (float)gc.system.Time, 0, spawnImage);
+            p.Init(spawnPos, spawnVel, data.acceleration, spawnColor, data.spawnAlpha, data.deathAlpha, p.roll, p.deltaRoll, RandMV(data.scale, data.scaleVar), data.deltaScale, RandMV(data.lifeTime, data.lifeTimeVar), (float)gc.system.Time, 0, spawnImage);
         }
     }
 
@@ -124,10 +124,10 @@ public class EParticleManager {
                 return;
             }
         }
-        EParticleEmitter newEmmmiter = new EParticleEmitter(position, this, optionalData);
-        newEmmmiter.ChangeSprite(gibSheet);
-        creatureGibs.AddLast(newEmmmiter);
-        newEmmmiter.Enabled = true;
+        EParticleEmitter newEmitter = new EParticleEmitter(position, this, optionalData);
+        newEmitter.ChangeSprite(gibSheet);
+        creatureGibs.AddLast(newEmitter);
+        newEmitter.Enabled = true;
     }
 
     /// <summary>
@@ -139,12 +139,12 @@ public class EParticleManager {
             return;
         }
         gibData = EGame.i.getDatabase().getTangible<ParticleEmitterData>("particle_cHumanoidGibs");
-        EParticleEmitter newEmmmiter = new EParticleEmitter(Vector2.zero, this, gibData);
-        newEmmmiter.Enabled = false;
-        creatureGibs.AddLast(newEmmmiter);
-        newEmmmiter = new EParticleEmitter(Vector2.zero, this, gibData); ;
-        newEmmmiter.Enabled = false;
-        creatureGibs.AddLast(newEmmmiter);
+        EParticleEmitter newEmitter = new EParticleEmitter(Vector2.zero, this, gibData);
+        newEmitter.Enabled = false;
+        creatureGibs.AddLast(newEmitter);
+        newEmitter = new EParticleEmitter(Vector2.zero, this, gibData);
+        newEmitter.Enabled = false;
+        creatureGibs.AddLast(newEmitter);
     }
 
     /// <summary>
@@ -213,19 +213,19 @@ public class EParticleManager {
                     particle.velocity.y += fricVel;
                 }
 
-                Vector2 newPos = particle.velocity * dt;
-                TraceResult ctr = new TraceResult();
+                Vector2 displacement = particle.velocity * dt;
+                TraceResult traceResult = new TraceResult();
                 // Without a world the particle moves freely, and the default TraceResult reports
                 // no collision.
                 if (world != null) {
-                    ctr = world.collisionMap.trace(particle.position.x, particle.position.y, newPos.x, newPos.y,
+                    traceResult = world.collisionMap.trace(particle.position.x, particle.position.y, displacement.x, displacement.y,
                     particle.physicsSize.x, particle.physicsSize.y, true, CollisionType.None, true);
                 }
                 else {
-                    ctr.pos = particle.position + newPos;
+                    traceResult.pos = particle.position + displacement;
                 }
                 
-                if(ctr.collision.y) {
+                if(traceResult.collision.y) {
                     // Bounces only above minBounceVelocity; e.g. vy -8 and bounciness 0.5 becomes
                     // 4, while slower hits stop on that axis.
                     if(particle.bounciness > 0f && Mathf.Abs(particle.velocity.y) > particle.minBounceVelocity) {
@@ -235,7 +235,7 @@ public class EParticleManager {
                         particle.velocity.y = 0.0f;
                     }
                 }
-                if (ctr.collision.x) {
+                if (traceResult.collision.x) {
                     if (particle.bounciness > 0f && Mathf.Abs(particle.velocity.x) > particle.minBounceVelocity) {
                         particle.velocity.x *= -particle.bounciness;
                     }
@@ -243,7 +243,7 @@ public class EParticleManager {
                         particle.velocity.x = 0.0f;
                     }
                 }
-                particle.position = ctr.pos;
+                particle.position = traceResult.pos;
             }
             else {
                 particle.position += particle.velocity * dt;
@@ -321,7 +321,7 @@ public class EParticleManager {
                         // Example: 4x2 sheet (8 frames) with 25% of life left is 75% used, so
                         // frame ceil(6) = 6.
                         float itemLifePercentage = 1.0f - (particle.lifeTime / particle.totalLifeTime);
-                        int frameToDraw = Mathf.CeilToInt(((float)totalFrames) * itemLifePercentage);
+                        int frameToDraw = Mathf.CeilToInt(totalFrames * itemLifePercentage);
                         particle.image.drawTile(particle.position.x + offsetX, particle.position.y + offsetY, frameToDraw, spriteWidth, spriteHeight, 0, 0, false, false, particle.roll, particle.scale);
                     }
                     else {
