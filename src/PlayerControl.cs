@@ -455,27 +455,27 @@ public class PlayerControl
 				gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>("sound_itemclick_02"), player.pos);
 			}
 		}
-		for (int k = 0; k < KeyActions.ToolbarKeys.Length; k++)
+		for (int slot = 0; slot < KeyActions.ToolbarKeys.Length; slot++)
 		{
-			string toolbarGameKey = KeyActions.ToolbarKeys[k];
+			string toolbarGameKey = KeyActions.ToolbarKeys[slot];
 			if (EGame.i.keyMapper.IsPressed(toolbarGameKey)) 
 			{
-				player.Container.toolbar.SetSelectedSlot(k);
+				player.Container.toolbar.SetSelectedSlot(slot);
 				if (player == EGame.i.getLocalPlayer()) 
 				{
 					gc.system.sound.Play(EGame.i.getDatabase().getTangible<SoundData>("sound_itemclick_02"), player.pos);
 				}
 			}
 		}
-		for (int l = 0; l < KeyActions.ActionKeys.Length; l++) 
+		for (int kit = 0; kit < KeyActions.ActionKeys.Length; kit++) 
 		{
-			if (EGame.i.keyMapper.IsPressed(KeyActions.ActionKeys[l]))
+			if (EGame.i.keyMapper.IsPressed(KeyActions.ActionKeys[kit]))
 			{
 				if (gc.net.IsClient) 
 				{
-					player.Network.ActivateKit(l);
+					player.Network.ActivateKit(kit);
 				}
-				player.Container.actionSet.Trigger(l);
+				player.Container.actionSet.Trigger(kit);
 			}
 		}
 		if (EGame.i.keyMapper.IsPressed("DebugEnable")) 
@@ -490,12 +490,12 @@ public class PlayerControl
 		// empty or platforms; the 0.2 nudge moves the player past the platform edge.
 		if (EGame.i.keyMapper.IsReleased("DropThroughPlatform") && player.standing) 
 		{
-			TerrainType foreground = player.EOSWorld.GetForeground((int)player.pos.x, Mathf.CeilToInt(player.pos.y + (float)player.size.y));
-			TerrainType foreground2 = player.EOSWorld.GetForeground((int)(player.pos.x - (float)player.size.x / 2f), Mathf.CeilToInt(player.pos.y + (float)player.size.y));
-			TerrainType foreground3 = player.EOSWorld.GetForeground((int)(player.pos.x + (float)player.size.x / 2f), Mathf.CeilToInt(player.pos.y + (float)player.size.y));
-			bool canDropCenter = foreground == 0 || TileRules.IsPlatform(foreground);
-			bool canDropLeft = foreground2 == 0 || TileRules.IsPlatform(foreground2);
-			bool canDropRight = foreground3 == 0 || TileRules.IsPlatform(foreground3);
+			TerrainType footCenter = player.EOSWorld.GetForeground((int)player.pos.x, Mathf.CeilToInt(player.pos.y + player.size.y));
+			TerrainType footLeft = player.EOSWorld.GetForeground((int)(player.pos.x - player.size.x / 2f), Mathf.CeilToInt(player.pos.y + player.size.y));
+			TerrainType footRight = player.EOSWorld.GetForeground((int)(player.pos.x + player.size.x / 2f), Mathf.CeilToInt(player.pos.y + player.size.y));
+			bool canDropCenter = footCenter == 0 || TileRules.IsPlatform(footCenter);
+			bool canDropLeft = footLeft == 0 || TileRules.IsPlatform(footLeft);
+			bool canDropRight = footRight == 0 || TileRules.IsPlatform(footRight);
 			if (canDropCenter && canDropLeft && canDropRight) 
 			{
 				player.OnJump();
@@ -504,11 +504,11 @@ public class PlayerControl
 		}
 		if (EGame.i.keyMapper.IsPressed("Retrieve")) 
         {
-			Vector2 targetPosition2 = player.GetTargetPosition();
-			Placeable placeable3 = player.EOSWorld.placeableLayer.GetPlaceable(new Point((int)targetPosition2.x, (int)targetPosition2.y));
-			if (placeable3 != null)
+			Vector2 targetPosition = player.GetTargetPosition();
+			Placeable placeable = player.EOSWorld.placeableLayer.GetPlaceable(new Point((int)targetPosition.x, (int)targetPosition.y));
+			if (placeable != null)
 			{
-				player.PlaceableManpulator.TargetPlaceable(placeable3);
+				player.PlaceableManpulator.TargetPlaceable(placeable);
 			}
 		}
 		this.remainingGraceJump -= Time.deltaTime;
@@ -524,7 +524,7 @@ public class PlayerControl
             {
 				player.vel.x = -player.Stats.attributes[PlayerAttribute.Speed];
 			}
-            else if (EGame.i.keyMapper.IsHeld("Right") && player.pos.x < (float)(player.currentWorld.width - 2))
+            else if (EGame.i.keyMapper.IsHeld("Right") && player.pos.x < player.currentWorld.width - 2)
 			{
 				player.vel.x = player.Stats.attributes[PlayerAttribute.Speed];
 			}
