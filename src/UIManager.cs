@@ -188,8 +188,8 @@ public class UIManager : MonoBehaviour {
 					if(EGame.i.getLocalPlayer().EOSWorld is EdgeAlternateWorld && !(EGame.i.getLocalPlayer().EOSWorld as EdgeAlternateWorld).allowDropItems){
 						return;
 					}
-					TerrainType pos = EGame.i.getLocalPlayer().EOSWorld.GetForeground((int)mousePosition.x, (int)mousePosition.y);
-					if(TileRules.IsVisible(pos)) {
+					TerrainType mouseTile = EGame.i.getLocalPlayer().EOSWorld.GetForeground((int)mousePosition.x, (int)mousePosition.y);
+					if(TileRules.IsVisible(mouseTile)) {
 						return;
 					}
 				}
