@@ -28,7 +28,7 @@ public class CommandCenter : PlaceableScript
 		if (gc.net.IsClient)
 		{
 			NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage();
-			netOutgoingMessage.Write((byte)0);
+			netOutgoingMessage.Write((byte)CommandCenterMessage.CC_MSG_RENAME);
 			netOutgoingMessage.Write(base.placeable.NameTag);
 			base.placeable.SendMessage(netOutgoingMessage, false);
 		}
@@ -136,13 +136,13 @@ public class CommandCenter : PlaceableScript
 		}
 		if (message.StartsWith("UI_RENAME_COMMAND_CENTER|"))
 		{
-			string text = message.Replace("UI_RENAME_COMMAND_CENTER|", string.Empty);
-			base.placeable.NameTag = String.Concat(new object[] { text, " : [", (int)base.placeable.Middle.x, ", ", (int)base.placeable.Middle.y, "]" });
+			string newName = message.Replace("UI_RENAME_COMMAND_CENTER|", string.Empty);
+			base.placeable.NameTag = String.Concat(new object[] { newName, " : [", (int)base.placeable.Middle.x, ", ", (int)base.placeable.Middle.y, "]" });
 			Debug.Log("Command center name tag : " + base.placeable.NameTag);
 			if (gc.net.IsClient)
 			{
 				NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage();
-				netOutgoingMessage.Write((byte)0);
+				netOutgoingMessage.Write((byte)CommandCenterMessage.CC_MSG_RENAME);
 				netOutgoingMessage.Write(base.placeable.NameTag);
 				base.placeable.SendMessage(netOutgoingMessage, true);
 			}
@@ -157,35 +157,35 @@ public class CommandCenter : PlaceableScript
 		}
 		case "CLIENT_TELEPORT_TO_LOCATION":
 		{
-			int num2 = int.Parse(value);
-			List<Placeable> placeables = EGame.i.GetUniversalPlaceables().GetPlaceables("CommandCenter");
-			List<Placeable> placeables2 = EGame.i.GetUniversalPlaceables().GetPlaceables("Teleporter_Module");
+			int destinationIndex = int.Parse(value);
+			List<Placeable> commandCenters = EGame.i.GetUniversalPlaceables().GetPlaceables("CommandCenter");
+			List<Placeable> teleporterModules = EGame.i.GetUniversalPlaceables().GetPlaceables("Teleporter_Module");
 			List<Placeable> list = new List<Placeable>();
-			if (placeables != null)
+			if (commandCenters != null)
 			{
-				for (int i = 0; i < placeables.Count; i++)
+				for (int i = 0; i < commandCenters.Count; i++)
 				{
-					if (placeables[i].UniqueID != base.placeable.UniqueID)
+					if (commandCenters[i].UniqueID != base.placeable.UniqueID)
 					{
-						list.Add(placeables[i]);
+						list.Add(commandCenters[i]);
 					}
 				}
 			}
-			if (placeables2 != null)
+			if (teleporterModules != null)
 			{
-				for (int j = 0; j < placeables2.Count; j++)
+				for (int j = 0; j < teleporterModules.Count; j++)
 				{
-					if (placeables2[j].UniqueID != base.placeable.UniqueID)
+					if (teleporterModules[j].UniqueID != base.placeable.UniqueID)
 					{
-						list.Add(placeables2[j]);
+						list.Add(teleporterModules[j]);
 					}
 				}
 			}
-			if (num2 >= list.Count)
+			if (destinationIndex >= list.Count)
 			{
 				break;
 			}
-			EGame.i.WarpEntity(list[num2].Middle, EGame.i.getLocalPlayer(), EGame.i.getOverworld(), false, true);
+			EGame.i.WarpEntity(list[destinationIndex].Middle, EGame.i.getLocalPlayer(), EGame.i.getOverworld(), false, true);
 			break;
 		}
 		}
@@ -207,41 +207,37 @@ public class CommandCenter : PlaceableScript
 
 	private TeleportInfo[] GetTeleporters()
 	{
-		int num = 0;
-		List<Placeable> placeables = EGame.i.GetUniversalPlaceables().GetPlaceables("CommandCenter");
-		List<Placeable> placeables2 = EGame.i.GetUniversalPlaceables().GetPlaceables("Teleporter_Module");
+		int nextID = 0;
+		List<Placeable> commandCenters = EGame.i.GetUniversalPlaceables().GetPlaceables("CommandCenter");
+		List<Placeable> teleporterModules = EGame.i.GetUniversalPlaceables().GetPlaceables("Teleporter_Module");
 		List<TeleportInfo> list = new List<TeleportInfo>();
-		if (placeables != null)
+		if (commandCenters != null)
 		{
-			for (int i = 0; i < placeables.Count; i++)
+			for (int i = 0; i < commandCenters.Count; i++)
 			{
-				if (placeables[i].UniqueID != base.placeable.UniqueID)
+				if (commandCenters[i].UniqueID != base.placeable.UniqueID)
 				{
 					TeleportInfo teleportInfo = default(TeleportInfo);
-					teleportInfo.id = num++;
-					teleportInfo.name = placeables[i].NameTag;
-					TeleportInfo item = teleportInfo;
-					Placeable placeable = placeables[i];
-					item.posX = placeable.Middle.x;
-					item.posY = placeable.Middle.y;
-					list.Add(item);
+					teleportInfo.id = nextID++;
+					teleportInfo.name = commandCenters[i].NameTag;
+					teleportInfo.posX = commandCenters[i].Middle.x;
+					teleportInfo.posY = commandCenters[i].Middle.y;
+					list.Add(teleportInfo);
 				}
 			}
 		}
-		if (placeables2 != null)
+		if (teleporterModules != null)
 		{
-			for (int j = 0; j < placeables2.Count; j++)
+			for (int j = 0; j < teleporterModules.Count; j++)
 			{
-				if (placeables2[j].UniqueID != base.placeable.UniqueID)
+				if (teleporterModules[j].UniqueID != base.placeable.UniqueID)
 				{
-					TeleportInfo teleportInfo2 = default(TeleportInfo);
-					teleportInfo2.id = num++;
-					teleportInfo2.name = placeables2[j].NameTag;
-					TeleportInfo item2 = teleportInfo2;
-					Placeable placeable2 = placeables2[j];
-					item2.posX = placeable2.Middle.x;
-					item2.posY = placeable2.Middle.y;
-					list.Add(item2);
+					TeleportInfo teleportInfo = default(TeleportInfo);
+					teleportInfo.id = nextID++;
+					teleportInfo.name = teleporterModules[j].NameTag;
+					teleportInfo.posX = teleporterModules[j].Middle.x;
+					teleportInfo.posY = teleporterModules[j].Middle.y;
+					list.Add(teleportInfo);
 				}
 			}
 		}
