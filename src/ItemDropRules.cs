@@ -145,16 +145,16 @@ public class ItemDropRules
     {
         if (targetSlot.SlotType == SlotType.Toolbar)
         {
-            Toolbar sack = targetSlot.sack as Toolbar;
+            Toolbar targetToolbar = targetSlot.sack as Toolbar;
             if (sourceSlot.SlotType != SlotType.Inventory && sourceSlot.SlotType != SlotType.Toolbar)
             {
                 //Toolbar is limited to other toolbar or inventory
                 return false;
             }
-            if (sack.GetToolbarReference(sourceSlot.Item) != -1 && sourceSlot.SlotType == SlotType.Inventory)
+            if (targetToolbar.GetToolbarReference(sourceSlot.Item) != -1 && sourceSlot.SlotType == SlotType.Inventory)
             {
                 //Update the reference slot otherwise there will  be two slots with this reference
-                sack.ClearToolbarReference(sourceSlot.Item);
+                targetToolbar.ClearToolbarReference(sourceSlot.Item);
             }
         }
         else if (sourceSlot.GameSlot == GameSlot.Gear_Slot_Kit1
@@ -187,19 +187,19 @@ public class ItemDropRules
     /// </summary>
     static bool ValidateGear(ItemSlot source, ItemSlot dest)
     {
-        var tangibledata = EGame.i.getDatabase().getTangible<TangibleData>(source.Item.TangibleGUID);
+        var tangibleData = EGame.i.getDatabase().getTangible<TangibleData>(source.Item.TangibleGUID);
 
-        switch (tangibledata.type)
+        switch (tangibleData.type)
         {
             case "tangible_gear_armor":
             case "tangible_gear_head":
-                ArmorData armorData = tangibledata as ArmorData;
+                ArmorData armorData = tangibleData as ArmorData;
                 GearSlot gearSlot = armorData.gearSlot;
-                GameSlot tempSlot = SlotInfo.gearSlots[(int)gearSlot];
+                GameSlot armorSlot = SlotInfo.gearSlots[(int)gearSlot];
 
                 // Each gear slot has a second copy 4 enum values later, and both copies are
                 // accepted.
-                if (tempSlot == dest.GameSlot || (int)tempSlot + 4 == (int)dest.GameSlot) //Since the enum values for gear slots in clump slots go by 4 gear in battle outfit
+                if (armorSlot == dest.GameSlot || (int)armorSlot + 4 == (int)dest.GameSlot) //Since the enum values for gear slots in clump slots go by 4 gear in battle outfit
                     return true; //this means that slot is correct so its valid
 
                 break;
@@ -260,10 +260,10 @@ public class ItemDropRules
         }
         else
         {
-            Item temp = sourceSlot.Item.Copy();
+            Item sourceCopy = sourceSlot.Item.Copy();
 
             sourceSlot.Item.Set(targetSlot.Item.Copy());
-            targetSlot.Item.Set(temp);
+            targetSlot.Item.Set(sourceCopy);
         }
     }
 
@@ -337,9 +337,9 @@ public class ItemDropRules
         {
             case "tangible_gear_head":
                 {
-                    ArmorData armorDat = item.getTangibleData() as ArmorData;
-                    if (armorDat != null)
-                        QuickSwap(item, gear[(int)armorDat.gearSlot]);
+                    ArmorData headArmor = item.getTangibleData() as ArmorData;
+                    if (headArmor != null)
+                        QuickSwap(item, gear[(int)headArmor.gearSlot]);
                 }
                 return;
 
@@ -398,16 +398,16 @@ public class ItemDropRules
     /// True when the player may change into this kit here. Otherwise a banner explains which
     /// condition failed.
     /// </summary>
-    private static bool CheckOutfitStation(TangibleData _tangibledata)
+    private static bool CheckOutfitStation(TangibleData kitTangible)
     {
         if (EGame.i.getLocalPlayer() == null)
         {
             return false;
         }
 
-        KitData kitdata = _tangibledata as KitData;
+        KitData kitData = kitTangible as KitData;
         // A requirement of "BattleOutfit" means no station is needed.
-        if (kitdata.stationRequirementProperties == "BattleOutfit")
+        if (kitData.stationRequirementProperties == "BattleOutfit")
         {
             //if nothing required then no need for a station
             return true;
@@ -417,21 +417,21 @@ public class ItemDropRules
         // truncated to whole cells.
         Placeable place = EGame.i.getLocalPlayer().EOSWorld.placeableLayer.GetPlaceable(new Point((int)EGame.i.getLocalPlayer().pos.x, (int)EGame.i.getLocalPlayer().pos.y));
         //CHECKING STATION CONDITIONS - FUNCTIONING, POWERED, CORRECT STATION
-        if (place == null || place.data.HasProperty(kitdata.stationRequirementProperties) == false)
+        if (place == null || place.data.HasProperty(kitData.stationRequirementProperties) == false)
         {
-            BannerTextUIAPI.AddWarningBannerText("This outfit requires a " + kitdata.stationRequirementProperties + " to be changed");
+            BannerTextUIAPI.AddWarningBannerText("This outfit requires a " + kitData.stationRequirementProperties + " to be changed");
             return false;
         }
 
         if (place.IsDisabled)
         {
-            BannerTextUIAPI.AddWarningBannerText("The " + kitdata.stationRequirementProperties + " needed for this outfit is non-functioning");
+            BannerTextUIAPI.AddWarningBannerText("The " + kitData.stationRequirementProperties + " needed for this outfit is non-functioning");
             return false;
         }
 
         if (place.IsPowered() == false)
         {
-            BannerTextUIAPI.AddWarningBannerText("The " + kitdata.stationRequirementProperties + " needed for this outfit is not powered");
+            BannerTextUIAPI.AddWarningBannerText("The " + kitData.stationRequirementProperties + " needed for this outfit is not powered");
             return false;
         }
 
