@@ -28,18 +28,18 @@ public class ItemFeeder : PlaceableScript
             itemName = "(" + chargesRequired + ")";
             if (inputResource != string.Empty)
             {
-                string[] temparray = inputResource.Split(new char[] { '/' });
+                string[] pathSegments = inputResource.Split(new char[] { '/' });
 
-                itemName += temparray[temparray.Length - 1];
+                itemName += pathSegments[pathSegments.Length - 1];
             }
             else
             {
                 // This item exists only to look up the name for the GUID.
-                Item newitem = new Item();
-                newitem.TangibleGUID = inputGUID;
-                newitem.Charges = 1;
+                Item nameLookup = new Item();
+                nameLookup.TangibleGUID = inputGUID;
+                nameLookup.Charges = 1;
 
-                itemName += newitem.getTangibleData().name;
+                itemName += nameLookup.getTangibleData().name;
             }
 
             itemName += " Needed";
@@ -77,24 +77,24 @@ public class ItemFeeder : PlaceableScript
         }
 
         //check for against resource type
-        string sourceresourceTypes = string.Empty;
+        string joinedResourceTypes = string.Empty;
         
         if (inputResource != string.Empty)
         {
             for (int i = 0; i < source.Item.getTangibleData().resourceTypes.Length; i++)
             {
-                sourceresourceTypes += source.Item.getTangibleData().resourceTypes[i] + ":";
+                joinedResourceTypes += source.Item.getTangibleData().resourceTypes[i] + ":";
             }
 
             // An item with no resource types matches no resource.
-            if (sourceresourceTypes == string.Empty)
+            if (joinedResourceTypes == string.Empty)
             {
                 return false;
             }
             // Drops the trailing ':' left by the loop.
-            sourceresourceTypes = sourceresourceTypes.Substring(0, sourceresourceTypes.Length - 1);
+            joinedResourceTypes = joinedResourceTypes.Substring(0, joinedResourceTypes.Length - 1);
 
-            if (sourceresourceTypes.StartsWith(inputResource))
+            if (joinedResourceTypes.StartsWith(inputResource))
             {
                 return true;
             }

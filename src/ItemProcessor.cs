@@ -68,18 +68,18 @@ public class ItemProcessor : PlaceableScript
     /// </summary>
     public bool ValidateInput1(ItemSlot source, ItemSlot dest)
     {
-        string[] sourcearray = source.Item.getTangibleData().resourceTypes;
-        if (sourcearray == null)
+        string[] itemResourceTypes = source.Item.getTangibleData().resourceTypes;
+        if (itemResourceTypes == null)
             return false;
 
-        string sourceresourceTypes = string.Empty;
-        for (int i = 0; i < sourcearray.Length; i++)
+        string joinedResourceTypes = string.Empty;
+        for (int i = 0; i < itemResourceTypes.Length; i++)
         {
 
-            sourceresourceTypes += sourcearray[i] + ":";
+            joinedResourceTypes += itemResourceTypes[i] + ":";
         }
 
-        if (sourceresourceTypes.StartsWith(itemProcessorData.inputResource1))
+        if (joinedResourceTypes.StartsWith(itemProcessorData.inputResource1))
         {
             return true;
         }
@@ -109,11 +109,11 @@ public class ItemProcessor : PlaceableScript
 
     public override void OnGUIMessage(string message)
     {
-        int intarg = 0;
+        int fillCount = 0;
         if (message.Contains("Fill"))
         {
             // The count is read from the characters after the ninth. A failed parse leaves 0.
-            int.TryParse(message.Substring(9), out intarg);
+            int.TryParse(message.Substring(9), out fillCount);
             message = "Fill";
         }
 
@@ -150,8 +150,8 @@ public class ItemProcessor : PlaceableScript
                 break;
 
             case "Fill": //fills the item processor up with the input material
-                Debug.Log("Fill "+ intarg);
-                AutoFill(intarg);
+                Debug.Log("Fill "+ fillCount);
+                AutoFill(fillCount);
                 break;
         }
     }
@@ -193,19 +193,19 @@ public class ItemProcessor : PlaceableScript
             // capped at the output's maxStack.
             int itemCraftableCount = inputItem1.Charges / itemProcessorData.inputRatio1;
 
-            Item newitem = new Item();
-            newitem.TangibleGUID = itemProcessorData.outputGUID;
-            newitem.Charges = 1;
+            Item producedItem = new Item();
+            producedItem.TangibleGUID = itemProcessorData.outputGUID;
+            producedItem.Charges = 1;
 
-            if (newitem == null)
+            if (producedItem == null)
             {
                 Debug.LogError("No item with the guid found: " + itemProcessorData.outputGUID);
                 return;
             }
 
-            if (itemCraftableCount > newitem.getTangibleData().maxStack)
+            if (itemCraftableCount > producedItem.getTangibleData().maxStack)
             {
-                itemCraftableCount = newitem.getTangibleData().maxStack;
+                itemCraftableCount = producedItem.getTangibleData().maxStack;
             }
 
             inputItem1.Charges -= itemCraftableCount * itemProcessorData.inputRatio1;
@@ -215,9 +215,9 @@ public class ItemProcessor : PlaceableScript
                 inputItem1.Empty(true);
             }
 
-            newitem.Charges = itemCraftableCount;
+            producedItem.Charges = itemCraftableCount;
 
-            outputItem.Set(newitem);
+            outputItem.Set(producedItem);
 
             // Restarting the timer plays the "on" animation for 2 seconds.
             animateTimer.reset();
@@ -244,7 +244,7 @@ public class ItemProcessor : PlaceableScript
     {
         if (EGame.i.getLocalPlayer() == null) return;
 
-        Inventory tempInventory = EGame.i.getLocalPlayer().Container.inventory;
+        Inventory playerInventory = EGame.i.getLocalPlayer().Container.inventory;
 
         //this is the items avaiable as fillers
         SchematicItemValid[] validItems = GetItemsByResourceType(itemProcessorData.inputResource1);
@@ -257,28 +257,28 @@ public class ItemProcessor : PlaceableScript
         }
 
         // What the slot holds goes back to the inventory first, so nothing is lost.
-        if (!inputItem1.isEmpty() && !tempInventory.Insert(inputItem1, true, true)) return;
+        if (!inputItem1.isEmpty() && !playerInventory.Insert(inputItem1, true, true)) return;
 
         //pick the one with the largest slot count, just because the items can add up to larger numbers this way
         int idxLargestCharges = 0;
         // Chooses the inventory slot holding the most charges.
         for  (int c = 0; c < validItems.Length; c++)
         {
-            if (tempInventory[validItems[c].slot].Charges > tempInventory[validItems[idxLargestCharges].slot].Charges)
+            if (playerInventory[validItems[c].slot].Charges > playerInventory[validItems[idxLargestCharges].slot].Charges)
             {
                 idxLargestCharges = c;
             }
         }
 
         //take the charges needed out of the chosen slot, limited by what it holds
-        int charges = Mathf.Min(tempInventory[validItems[idxLargestCharges].slot].Charges, numToFill * itemProcessorData.inputRatio1);
-        Item newitem = tempInventory[validItems[idxLargestCharges].slot].Copy();
-        newitem.Charges = charges;
+        int charges = Mathf.Min(playerInventory[validItems[idxLargestCharges].slot].Charges, numToFill * itemProcessorData.inputRatio1);
+        Item fillerItem = playerInventory[validItems[idxLargestCharges].slot].Copy();
+        fillerItem.Charges = charges;
         // Charges are removed by GUID, not from that specific slot.
-        tempInventory.RemoveCharge(newitem.TangibleGUID, charges);
+        playerInventory.RemoveCharge(fillerItem.TangibleGUID, charges);
 
         //insert the item
-        inputItem1.Set(newitem);
+        inputItem1.Set(fillerItem);
     }
 
     //gets items as schematicItems with a resource type, returns array of items matching resourceType
@@ -286,7 +286,7 @@ public class ItemProcessor : PlaceableScript
     {
         if (EGame.i.getLocalPlayer() == null) return null;
 
-        var temp = new System.Collections.Generic.List<SchematicItemValid>();
+        var matchingItems = new System.Collections.Generic.List<SchematicItemValid>();
 
         Inventory inventory = EGame.i.getLocalPlayer().Container.inventory;
         for (int i = 0; i < inventory.Count; i++)
@@ -295,18 +295,18 @@ public class ItemProcessor : PlaceableScript
             if (data == null || data.resourceTypes == null)
                 continue;
 
-            string sourceresourceTypes = string.Empty;
+            string joinedResourceTypes = string.Empty;
             foreach (string t in data.resourceTypes)
             {
-                sourceresourceTypes += t + ":";
+                joinedResourceTypes += t + ":";
             }
 
-            if (sourceresourceTypes.StartsWith(resourceType))
+            if (joinedResourceTypes.StartsWith(resourceType))
             {
-                temp.Add(new SchematicItemValid { info = inventory[i].Name + ", " + inventory[i].Charges, slot = i });
+                matchingItems.Add(new SchematicItemValid { info = inventory[i].Name + ", " + inventory[i].Charges, slot = i });
             }
         }
 
-        return temp.ToArray();
+        return matchingItems.ToArray();
     }
 }
