@@ -26,10 +26,10 @@ public class TowerHardpoint : PlaceableScript
 	{
 		get
 		{
-			byte data = 0;
-			if (this.placeable.customData.get<byte>("towertype", out data) && (int)data < TowerHardpoint.towerScripts.Length)
+			byte storedTowerType = 0;
+			if (this.placeable.customData.get<byte>("towertype", out storedTowerType) && storedTowerType < TowerHardpoint.towerScripts.Length)
 			{
-				this.activeTower = (TowerType)data;
+				this.activeTower = (TowerType)storedTowerType;
 			}
 			return this.activeTower;
 		}
@@ -125,31 +125,31 @@ public class TowerHardpoint : PlaceableScript
 
 	public override void OnGUIMessage(string message)
 	{
-		string name = "charge";
-		string str = "towers";
+		string costGUID = "charge";
+		string costName = "towers";
 		if (this.placeable.data.guid == "plc_tower_small")
 		{
-			name = "element115";
-			str = "lightweapons";
+			costGUID = "element115";
+			costName = "lightweapons";
 		}
 		if (message.StartsWith("TowerSelect_"))
 		{
-			string name2 = message.Split(new char[]{'_'})[1];
-			TowerType towerType = (TowerType)((int)Enum.Parse(typeof(TowerType), name2, true));
-			if (EGame.i.getLocalPlayer().Container.inventory.getTotal(name) >= TowerHardpoint.towerCost[(int)towerType] && EGame.i.getLocalPlayer().Container.inventory.RemoveCharge(name, TowerHardpoint.towerCost[(int)towerType]))
+			string towerName = message.Split(new char[]{'_'})[1];
+			TowerType towerType = (TowerType)Enum.Parse(typeof(TowerType), towerName, true);
+			if (EGame.i.getLocalPlayer().Container.inventory.getTotal(costGUID) >= TowerHardpoint.towerCost[(int)towerType] && EGame.i.getLocalPlayer().Container.inventory.RemoveCharge(costGUID, TowerHardpoint.towerCost[(int)towerType]))
 			{
 				this.BuildTower(towerType);
 				if (gc.net.IsClient)
 				{
 					NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage(0);
-					netOutgoingMessage.Write((byte)0);
+					netOutgoingMessage.Write((byte)TowerPacket.Build);
 					netOutgoingMessage.Write((byte)towerType);
 					this.placeable.SendMessage(netOutgoingMessage, true);
 				}
 			}
 			else
 			{
-				BannerTextUIAPI.AddWarningBannerText("Need More " + str);
+				BannerTextUIAPI.AddWarningBannerText("Need More " + costName);
 			}
 		}
 		else
@@ -163,7 +163,7 @@ public class TowerHardpoint : PlaceableScript
 					if (gc.net.IsClient)
 					{
 						NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage(0);
-						netOutgoingMessage.Write((byte)1);
+						netOutgoingMessage.Write((byte)TowerPacket.Destroy);
 						this.placeable.SendMessage(netOutgoingMessage, true);
 					}
 				}
@@ -171,20 +171,20 @@ public class TowerHardpoint : PlaceableScript
 			case "TowerUpgrade":
 				if (this.ActiveTower != TowerType.None && this.CanUpgrade())
 				{
-					if (EGame.i.getLocalPlayer().Container.inventory.getTotal(name) >= TowerHardpoint.upgradeCost[(int)this.ActiveTower] && EGame.i.getLocalPlayer().Container.inventory.RemoveCharge(name, TowerHardpoint.upgradeCost[(int)this.ActiveTower]))
+					if (EGame.i.getLocalPlayer().Container.inventory.getTotal(costGUID) >= TowerHardpoint.upgradeCost[(int)this.ActiveTower] && EGame.i.getLocalPlayer().Container.inventory.RemoveCharge(costGUID, TowerHardpoint.upgradeCost[(int)this.ActiveTower]))
 					{
 						this.Upgrade(this);
 						if (gc.net.IsClient)
 						{
-							NetOutgoingMessage netOutgoingMessage2 = gc.net.CreateMessage(0);
-							netOutgoingMessage2.Write((byte)2);
-							netOutgoingMessage2.Write(this.UpgradeValue);
-							this.placeable.SendMessage(netOutgoingMessage2, true);
+							NetOutgoingMessage upgradeMessage = gc.net.CreateMessage(0);
+							upgradeMessage.Write((byte)TowerPacket.Upgrade);
+							upgradeMessage.Write(this.UpgradeValue);
+							this.placeable.SendMessage(upgradeMessage, true);
 						}
 					}
 					else
 					{
-						BannerTextUIAPI.AddWarningBannerText("Need More " + str);
+						BannerTextUIAPI.AddWarningBannerText("Need More " + costName);
 					}
 				}
 				break;
@@ -213,7 +213,7 @@ public class TowerHardpoint : PlaceableScript
 			this.UpgradeValue = msg.ReadByte();
 			if (this.towerScript != null)
 			{
-				this.towerScript.OnUpgraded(this, (int)this.UpgradeValue);
+				this.towerScript.OnUpgraded(this, this.UpgradeValue);
 			}
 			break;
 		case TowerPacket.TowerMessage:
@@ -228,7 +228,7 @@ public class TowerHardpoint : PlaceableScript
 	public void SendTowerMessage(NetOutgoingMessage msg, bool replicated = false)
 	{
 		NetOutgoingMessage netOutgoingMessage = gc.net.CreateMessage(0);
-		netOutgoingMessage.Write((byte)3);
+		netOutgoingMessage.Write((byte)TowerPacket.TowerMessage);
 		netOutgoingMessage.Write(msg);
 		this.placeable.SendMessage(netOutgoingMessage, replicated);
 	}
@@ -317,7 +317,7 @@ public class TowerHardpoint : PlaceableScript
 		this.UpgradeValue += 1;
 		if (this.towerScript != null)
 		{
-			this.towerScript.OnUpgraded(hardpoint, (int)this.UpgradeValue);
+			this.towerScript.OnUpgraded(hardpoint, this.UpgradeValue);
 		}
 		UIManager.SendPlaceableMessage(this.placeable, new object[]
 		{
