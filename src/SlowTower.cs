@@ -65,7 +65,7 @@ public class SlowTower : TowerScript {
 			if(this.nearCreatures[i] == null) {
 				break;
 			}
-			if(this.nearCreatures[i].entityTypeID != 5) {
+			if(this.nearCreatures[i].entityTypeID != EntityType.Creature) {
 				continue;
 			}
 			if(this.nearCreatures[i].oldMaxVel != UnityEngine.Vector2.zero) {
@@ -75,13 +75,13 @@ public class SlowTower : TowerScript {
 		}
 		// The restore pass above walked the entries of the previous scan.
 		if(applyEffectTimer.expired()) {
-			hardpoint.placeable.world.getEntitiesInRange(hardpoint.placeable.GetPosition(), SlowTower.TargetingRange, (Entity) null, ref this.nearCreatures);
+			hardpoint.placeable.world.getEntitiesInRange(hardpoint.placeable.GetPosition(), SlowTower.TargetingRange, null, ref this.nearCreatures);
 			bool anyCreatures = false;
 			for(int i = 0; i < this.nearCreatures.Length; ++i) {
 				if(this.nearCreatures[i] == null) {
 					break;
 				}
-				if(this.nearCreatures[i].entityTypeID != 5) {
+				if(this.nearCreatures[i].entityTypeID != EntityType.Creature) {
 					continue;
 				}
 				anyCreatures = true;
@@ -95,7 +95,7 @@ public class SlowTower : TowerScript {
 					if(this.nearCreatures[i] == null) {
 						break;
 					}
-					if(this.nearCreatures[i].entityTypeID != 5) {
+					if(this.nearCreatures[i].entityTypeID != EntityType.Creature) {
 						continue;
 					}
 					// Entities of type 5 are expected to be Creature. Any other class would make
