@@ -21,7 +21,7 @@ public class Teleporter : PlaceableScript {
             
             // Leading byte tells the receiver which message this is; 0 is read back as
             // SetNameMessage.
-            msg.Write((byte)0); // 0 : name message
+            msg.Write((byte)CommandCenterMessage.SetNameMessage);
             msg.Write(placeable.NameTag);
 
             placeable.SendMessage(msg, false);
@@ -99,7 +99,7 @@ public class Teleporter : PlaceableScript {
             if(gc.net.IsClient) {
                 NetOutgoingMessage msg = gc.net.CreateMessage((byte)PlaceableCommand.SET_TEXT);
 
-                msg.Write((byte)0); // 0: namemessage
+                msg.Write((byte)CommandCenterMessage.SetNameMessage);
                 msg.Write(placeable.NameTag);
 
                 placeable.SendMessage(msg, true);
@@ -115,7 +115,7 @@ public class Teleporter : PlaceableScript {
 
             case "teleport":
                 // Throws if the interface sends something that is not a whole number.
-                int teleID = int.Parse(data);
+                int padIndex = int.Parse(data);
 
                 // The list must be built in the same order and with the same exclusion of this pad
                 // as GetTeleporters, because the index points into that list.
@@ -139,8 +139,8 @@ public class Teleporter : PlaceableScript {
 
                 // An index past the end is ignored, as the pad list may have shrunk since the
                 // interface was filled.
-                if(teleID >= pads.Count) return;
-                EGame.i.WarpEntity(pads[teleID].Middle, EGame.i.getLocalPlayer(), EGame.i.getOverworld(), false, true);
+                if(padIndex >= pads.Count) return;
+                EGame.i.WarpEntity(pads[padIndex].Middle, EGame.i.getLocalPlayer(), EGame.i.getOverworld(), false, true);
                 break;
         }
     }
