@@ -62,7 +62,7 @@ public class MatterRecombiner : PlaceableScript
 
     public override void OnGUIMessage(string message)
     {
-		int autoForgeAmount = 0;
+		int combinedCharges = 0;
 
 		switch (message)
 		{
@@ -75,10 +75,10 @@ public class MatterRecombiner : PlaceableScript
 					break;
 
 				// The charges add up, for example 30 + 45 gives an output of 75.
-				autoForgeAmount = inputItem1.Charges + inputItem2.Charges;
+				combinedCharges = inputItem1.Charges + inputItem2.Charges;
 
 				// Only the red channel is random; note that Next(0,255) never returns 255.
-				outputItem.Set(new Item { name = MarkovNameGenerator.Name + " " + inputItem1.getTangibleData().name + " Cell", TangibleGUID = inputItem1.getTangibleData().guid, Charges = autoForgeAmount, color = new Color32( (byte)EGame.i.getLocalPlayer().random.Next(0,255), (byte)255, (byte)255, (byte)255  )}, false);
+				outputItem.Set(new Item { name = MarkovNameGenerator.Name + " " + inputItem1.getTangibleData().name + " Cell", TangibleGUID = inputItem1.getTangibleData().guid, Charges = combinedCharges, color = new Color32( (byte)EGame.i.getLocalPlayer().random.Next(0,255), 255, 255, 255  )}, false);
 				inputItem1.Empty(true);
 				inputItem2.Empty(true);
 
