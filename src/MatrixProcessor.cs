@@ -740,15 +740,15 @@ public class MatrixProcessor : PlaceableScript
         Inventory inv = EGame.i.getLocalPlayer().Container.inventory;
         for(int i = 0; i < inv.Count; ++i)
         {
-            TangibleData tempData = inv[i].getTangibleData();
-            if(tempData == null ||tempData.resourceTypes ==  null)
+            TangibleData itemData = inv[i].getTangibleData();
+            if(itemData == null ||itemData.resourceTypes ==  null)
             {
                 continue;
             }
             string itemResources =  string.Empty;
-            foreach(string tempString in tempData.resourceTypes)
+            foreach(string itemResourceType in itemData.resourceTypes)
             {
-                itemResources += tempString + "/";
+                itemResources += itemResourceType + "/";
             }
             // Matches by prefix on the joined types, for example "Ore" matches "Ore/Metal/".
             if(itemResources.StartsWith(resourceType))

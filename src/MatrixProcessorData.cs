@@ -49,38 +49,38 @@ public class MatrixProcessorData : PlaceableData
             JsonData matrixRecipesJson = json["matrixRecipes"];
 
             // Add each combination
-            for (int opIndex = 0; opIndex < matrixRecipesJson.Count; opIndex++)
+            for (int recipeIndex = 0; recipeIndex < matrixRecipesJson.Count; recipeIndex++)
             {
                 if (!matrixRecipesJson.IsArray)
                     break;
 
-                if (opIndex > matrixRecipesJson.Count)
+                if (recipeIndex > matrixRecipesJson.Count)
                     break;
 
-                matrixRecipes[opIndex] = new MatrixRecipe();
+                matrixRecipes[recipeIndex] = new MatrixRecipe();
                 // A missing input field becomes "BLANK", which the processor matches against its
                 // placeholder for an empty slot.
-                if (!TangibleData.getString(matrixRecipesJson[opIndex], "inputResource1", out matrixRecipes[opIndex].inputResource1))
+                if (!TangibleData.getString(matrixRecipesJson[recipeIndex], "inputResource1", out matrixRecipes[recipeIndex].inputResource1))
                 {
-                    matrixRecipes[opIndex].inputResource1 = "BLANK";
+                    matrixRecipes[recipeIndex].inputResource1 = "BLANK";
                 }
-                if (!TangibleData.getString(matrixRecipesJson[opIndex], "inputResource2", out matrixRecipes[opIndex].inputResource2))
+                if (!TangibleData.getString(matrixRecipesJson[recipeIndex], "inputResource2", out matrixRecipes[recipeIndex].inputResource2))
                 {
-                    matrixRecipes[opIndex].inputResource2 = "BLANK";
+                    matrixRecipes[recipeIndex].inputResource2 = "BLANK";
                 }
-                if (!TangibleData.getString(matrixRecipesJson[opIndex], "inputResource3", out matrixRecipes[opIndex].inputResource3))
+                if (!TangibleData.getString(matrixRecipesJson[recipeIndex], "inputResource3", out matrixRecipes[recipeIndex].inputResource3))
                 {
-                    matrixRecipes[opIndex].inputResource3 = "BLANK";
+                    matrixRecipes[recipeIndex].inputResource3 = "BLANK";
                 }
-                if (!TangibleData.getString(matrixRecipesJson[opIndex], "inputResource4", out matrixRecipes[opIndex].inputResource4))
+                if (!TangibleData.getString(matrixRecipesJson[recipeIndex], "inputResource4", out matrixRecipes[recipeIndex].inputResource4))
                 {
-                    matrixRecipes[opIndex].inputResource4 = "BLANK";
+                    matrixRecipes[recipeIndex].inputResource4 = "BLANK";
                 }
-                if (!TangibleData.getString(matrixRecipesJson[opIndex], "inputResource5", out matrixRecipes[opIndex].inputResource5))
+                if (!TangibleData.getString(matrixRecipesJson[recipeIndex], "inputResource5", out matrixRecipes[recipeIndex].inputResource5))
                 {
-                    matrixRecipes[opIndex].inputResource5 = "BLANK";
+                    matrixRecipes[recipeIndex].inputResource5 = "BLANK";
                 }
-                TangibleData.getString(matrixRecipesJson[opIndex], "outputGUID", out matrixRecipes[opIndex].outputGUID);
+                TangibleData.getString(matrixRecipesJson[recipeIndex], "outputGUID", out matrixRecipes[recipeIndex].outputGUID);
             }
         }
 		
@@ -128,12 +128,12 @@ public class MatrixProcessorData : PlaceableData
 		if (player == null)
 			return elementLayout;
 
-		MatrixProcessorData r = item.getTangibleData() as MatrixProcessorData;
-		if (r == null)
+		MatrixProcessorData processorData = item.getTangibleData() as MatrixProcessorData;
+		if (processorData == null)
 			return elementLayout;
 
 		// Without a list CanPlace allows any biome.
-		if (r.allowedBiomes == null || r.allowedBiomes.Length == 0)
+		if (processorData.allowedBiomes == null || processorData.allowedBiomes.Length == 0)
 		{
 			elementLayout.AddParagraph("All biomes are allowed.", "warningText");
 			return elementLayout;
@@ -141,9 +141,9 @@ public class MatrixProcessorData : PlaceableData
 
 		string biomeString = string.Empty;
 
-		for (int i = 0; i < r.allowedBiomes.Length; i++)
+		for (int i = 0; i < processorData.allowedBiomes.Length; i++)
 		{
-			biomeString += r.allowedBiomes[i].ToString() + "; ";
+			biomeString += processorData.allowedBiomes[i].ToString() + "; ";
 		}
 
 		elementLayout.AddParagraph("Biomes: " + biomeString, "warningText");
