@@ -35,11 +35,11 @@ public class CommandCenterData : PlaceableData
 					list.Add(placeables[i].script as CommandCenter);
 				}
 			}
-			Vector2 vector = new Vector2((float)x, (float)y);
+			Vector2 spotPosition = new Vector2(x, y);
 			foreach (CommandCenter current in list)
 			{
-				Vector2 vector2 = current.placeable.Middle - vector;
-				if (vector2.sqrMagnitude < 40000f)
+				Vector2 offsetToCenter = current.placeable.Middle - spotPosition;
+				if (offsetToCenter.sqrMagnitude < 40000f)
 				{
 					BannerTextUIAPI.AddWarningBannerText("A command center is too close to this spot.");
 					return false;
