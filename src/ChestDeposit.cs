@@ -73,11 +73,11 @@ public class ChestDeposit: PlaceableScript
 			}
 		}
 		if (updatedItems.Count > 0 && EGame.i.getLocalPlayer() == activator) {
-			string str = "Depositing... \n";
+			string depositedNames = "Depositing... \n";
 			for (int a=0; a<updatedItems.Count; a++) {
-				str += updatedItems[a].getTangibleData().name + ", ";
+				depositedNames += updatedItems[a].getTangibleData().name + ", ";
 			}
-			BannerTextUIAPI.AddCenterBannerText(str.Substring(0, str.Length-2), "close");
+			BannerTextUIAPI.AddCenterBannerText(depositedNames.Substring(0, depositedNames.Length-2), "close");
 		}
 	}
 }

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 public class ChestUIAPI
 {
-	private static onCallback uc;
-
 	public static void Bind()
 	{
 		UIManager.RegisterEvent("closeChest", new System.Action(OnCloseChest));

@@ -30,8 +30,8 @@ public class PlaceableData : TangibleData
 		string sound;
 		if(getString(data, "activateSound", out sound)) activateSound = sound;
 		if(getString(data, "deactivateSound", out sound)) deactivateSound = sound;
-		bool flag;
-		if(getBoolean(data, "recoverable", out flag)) recoverable = flag;
+		bool isRecoverable;
+		if(getBoolean(data, "recoverable", out isRecoverable)) recoverable = isRecoverable;
 		string list;
 		if(getString(data, "properties", out list)) {
 			properties = list.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
