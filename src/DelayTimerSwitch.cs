@@ -6,35 +6,35 @@ using f=CleverLocalize.Lookup;
 public class DelayTimerSwitch : PlaceableScript
 {
 	/// <summary>
-	/// Selectable delays in seconds; ArrayPosition indexes this table and must stay within 0 to 4.
+	/// Selectable delays in seconds; DelayIndex indexes this table and must stay within 0 to 4.
 	/// </summary>
-	private float[] TimeSignatures = new float[5] { 0.12f, 0.25f, 0.5f, 1f, 2f };
-	private int ArrayPosition = 0;
-	private int ArrayPositionBuffer = 0;
-	private Timer TimeForSwitch = new Timer(0);
+	private float[] DelaySeconds = new float[5] { 0.12f, 0.25f, 0.5f, 1f, 2f };
+	private int DelayIndex = 0;
+	private int NextDelayIndex = 0;
+	private Timer SwitchTimer = new Timer(0);
 	private bool On = false;
 
 	public override void OnPostLoad()
 	{
-		this.placeable.customData.get(f.S.A.get( "24835CC4" ), out ArrayPosition);
+		this.placeable.customData.get(f.S.A.get( "24835CC4" ), out DelayIndex);
 	}
 	
 	public override void OnPreSave()
 	{
-		this.placeable.customData.set(f.S.A.get( "24835CC4" ), ArrayPosition);
+		this.placeable.customData.set(f.S.A.get( "24835CC4" ), DelayIndex);
 	}
 
 	public override void OnPlaced( PlayerEntity placer )
 	{
 		// The timer is armed with the chosen delay but left paused.
-		TimeForSwitch.set(TimeSignatures[ArrayPosition]);
-		TimeForSwitch.pause();
+		SwitchTimer.set(DelaySeconds[DelayIndex]);
+		SwitchTimer.pause();
 	}
 
 	public override void OnWorldReady()
 	{
-		TimeForSwitch.set(TimeSignatures[ArrayPosition]);
-		TimeForSwitch.pause();
+		SwitchTimer.set(DelaySeconds[DelayIndex]);
+		SwitchTimer.pause();
 	}
     
 	public override void OnUpdate()
@@ -47,11 +47,11 @@ public class DelayTimerSwitch : PlaceableScript
 	/// </summary>
 	public override void OnActivate(PlayerEntity activator)
 	{
-		if(ArrayPositionBuffer > 4)
+		if(NextDelayIndex > 4)
 		{
-			ArrayPositionBuffer = 0;
+			NextDelayIndex = 0;
 		}
-		ArrayPosition = ArrayPositionBuffer;
-		ArrayPositionBuffer++;
+		DelayIndex = NextDelayIndex;
+		NextDelayIndex++;
 	}
 }
