@@ -131,7 +131,6 @@ public class ItemFeeder : PlaceableScript
                     {
                         // The surplus goes back to the player. For example, 12 held with 10
                         // required returns 2.
-                        int leftoverFuel = fuelCharges - chargesRequired;
                         if (EGame.i.getLocalPlayer() != null)
                         {
                             input.Charges -= chargesRequired;
