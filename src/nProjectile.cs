@@ -8,9 +8,9 @@ using UnityEngine;
 /// </summary>
 public class nProjectile : Entity
 {
-  private static ParticleEmitterData hitTileEmitterData = (ParticleEmitterData) null;
-  private static ParticleEmitterData trailEmitterData = (ParticleEmitterData) null;
-  private static ParticleEmitterData hitEmitterData = (ParticleEmitterData) null;
+  private static ParticleEmitterData hitTileEmitterData = null;
+  private static ParticleEmitterData trailEmitterData = null;
+  private static ParticleEmitterData hitEmitterData = null;
   private DynamicPointLight light;
   private EdgeDynamicWorld eWorld;
   public EoSEntity owner;
@@ -37,7 +37,7 @@ public class nProjectile : Entity
   /// Allows at most one damage round per 0.1 seconds while the projectile keeps overlapping
   /// targets.
   /// </summary>
-  public Timer minDamageTimer = new Timer(0.100000001490116);
+  public Timer minDamageTimer = new Timer(0.1f);
 
   /// <summary>
   /// Private, so instances come only from CreateProjectile and are recycled through the pool.
@@ -45,7 +45,7 @@ public class nProjectile : Entity
   private nProjectile()
   {
     this.maxVel = new Vector2(100f, 100f);
-    this.entityTypeID = (byte) 3;
+    this.entityTypeID = EntityType.Projectile;
   }
 
   public event OnProjectileEvent onProjectileEvent;
@@ -54,7 +54,7 @@ public class nProjectile : Entity
   /// <summary>
   /// Indexed by tile type value. It is built on the first CreateProjectile.
   /// </summary>
-  private static TileData[] terrainHash = (TileData[]) null;
+  private static TileData[] terrainHash = null;
 
   public static void Setup()
   {
@@ -81,7 +81,7 @@ public class nProjectile : Entity
   private static string GetTerrainDebris(TerrainType type)
   {
     if (nProjectile.terrainHash[(int) type] == null)
-      return (string) null;
+      return null;
     return nProjectile.terrainHash[(int) type].guid;
   }
 
@@ -125,10 +125,10 @@ public class nProjectile : Entity
     // the owner (squared distance above 900), it stops following for the rest of this life.
     if (this.owner != null && this.configuration.inhertOwnerVelocity)
     {
-      Vector2 vector2 = this.owner.pos - this.owner.last;
-      this.pos += vector2;
-      Vector2 vector0 = this.owner.pos - this.pos;
-      if (vector0.sqrMagnitude > 30f*30f)
+      Vector2 ownerStep = this.owner.pos - this.owner.last;
+      this.pos += ownerStep;
+      Vector2 fromOwner = this.owner.pos - this.pos;
+      if (fromOwner.sqrMagnitude > 30f*30f)
         this.configuration.inhertOwnerVelocity = false;
     }
     bool wasDestroyed = false;
@@ -146,31 +146,31 @@ public class nProjectile : Entity
                         return false;
                     // Skips type 3 (projectiles) and type 4 entities, the own faction, and the
                     // owner.
-                    if (entity.entityTypeID == (byte)3 || entity.entityTypeID == (byte)4 || entity.factionID == this.factionID || (object)entity == (object)this.owner)
+                    if (entity.entityTypeID == EntityType.Projectile || entity.entityTypeID == EntityType.Item || entity.factionID == this.factionID || (object)entity == (object)this.owner)
                         return true;
-                    Vector2 vector2_1 = this.pos + this.size / 2f;
-                    Vector2 vector2_2 = entity.pos + entity.size / 2f - vector2_1;
+                    Vector2 center = this.pos + this.size / 2f;
+                    Vector2 toTarget = entity.pos + entity.size / 2f - center;
                     float n;
                     Point p;
                     // No hit when collision geometry blocks the line from this centre to the
                     // target's centre.
-                    if (this.currentWorld.collisionMap.raycastCollision(vector2_1.x, vector2_1.y, vector2_2.x, vector2_2.y, out n, out p, CollisionType.B))
+                    if (this.currentWorld.collisionMap.raycastCollision(center.x, center.y, toTarget.x, toTarget.y, out n, out p, CollisionType.B))
                         return true;
                     // Type 12 entities only take health damage through Pawn: no heal, energy
                     // drain, gibs or knockback.
-                    if (entity.entityTypeID == (byte)12)
+                    if (entity.entityTypeID == EntityType.Pawn)
                     {
                         hitSomething = true;
                         if (this.minDamageTimer.expired())
                             ((Pawn)entity)._receiveDamage(this.configuration.damageType, this.configuration.healthDamageAmount, (Entity)this.owner);
                         return true;
                     }
-                    EoSEntity eoSEntity = entity as EoSEntity;
-                    if ((EoSEntity)null == eoSEntity)
+                    EoSEntity hitEntity = entity as EoSEntity;
+                    if (hitEntity == null)
                         return true;
                     hitSomething = true;
                     if (this.minDamageTimer.expired())
-                        this.DoDamage(eoSEntity);
+                        this.DoDamage(hitEntity);
                     // Only EoSEntity hits set this. Destruction waits until the search has
                     // finished.
                     wasDestroyed = this.configuration.destroyOnEntityHit;
@@ -201,7 +201,7 @@ public class nProjectile : Entity
     // The sheet width stays 0 until the image is loaded. Frame size is then the image divided by
     // animFrames; for example, a 128x32 image with animFrames (4,1) gives 32x32 frames. Both
     // animFrames components must be nonzero.
-    if (this.currentAnim != null && this.currentAnim.sheet.width == 0 && (UnityEngine.Object) this.currentAnim.sheet.image != (UnityEngine.Object) null)
+    if (this.currentAnim != null && this.currentAnim.sheet.width == 0 && this.currentAnim.sheet.image != null)
     {
       this.currentAnim.sheet.width = this.currentAnim.sheet.image.width / (int) this.configuration.animFrames.x;
       this.currentAnim.sheet.height = this.currentAnim.sheet.image.height / (int) this.configuration.animFrames.y;
@@ -211,12 +211,12 @@ public class nProjectile : Entity
       // Turns the sprite to face the direction of travel, in degrees. At zero velocity it keeps
       // the last angle.
       if (this.vel != Vector2.zero)
-        this.currentAnim.angle = Mathf.Atan2(this.vel.y, this.vel.x) * 57.29578f;
+        this.currentAnim.angle = Mathf.Atan2(this.vel.y, this.vel.x) * Mathf.Rad2Deg;
       this.currentAnim.update();
     }
     if (this.currentAnim != null)
     {
-      if ((double) this.vel.x < 0.0)
+      if (this.vel.x < 0f)
         this.currentAnim.pivot = this.size / 2f;
       else
         this.currentAnim.pivot = -(this.size / 2f);
@@ -241,8 +241,8 @@ public class nProjectile : Entity
   private void DoDamage(EoSEntity hitEntity)
   {
     Entity projectileDamageResponsible = (Entity) this.owner;
-    if ((EoSEntity) null == this.owner)
-      projectileDamageResponsible = (Entity) this;
+    if (this.owner == null)
+      projectileDamageResponsible = this;
     if (this.configuration.healAmount != 0)
       hitEntity.receiveHeal(this.configuration.healAmount, projectileDamageResponsible);
     if (this.configuration.healthDamageAmount != 0)
@@ -251,16 +251,16 @@ public class nProjectile : Entity
       hitEntity.drainEnergy(this.configuration.energyDamageAmount, projectileDamageResponsible);
     // Gibs and knockback apply only to type 5 targets, and only if Setup found the hit emitter
     // data.
-    if (hitEntity.entityTypeID != (byte)5 || nProjectile.hitEmitterData == null)
+    if (hitEntity.entityTypeID != EntityType.Creature || nProjectile.hitEmitterData == null)
       return;
-    Creature cre = hitEntity as Creature;
-    if (((CreatureData) cre.data).gibSheet != string.Empty)
-      this.currentWorld.overParticleManager.SpawnParticals((byte) 3, 1f, ((CreatureData) cre.data).gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
+    Creature creature = hitEntity as Creature;
+    if (creature.data.gibSheet != string.Empty)
+      this.currentWorld.overParticleManager.SpawnParticals(3, 1f, creature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
     // Knockback pushes along the travel direction for 0.2, scaled by knockBackStrength. A strength
     // of zero or less gives no knockback.
-    if ((double) this.configuration.knockBackStrength <= 0.0)
+    if (this.configuration.knockBackStrength <= 0f)
       return;
-    cre.Knockback(0.2f, this.vel.normalized * this.configuration.knockBackStrength);
+    creature.Knockback(0.2f, this.vel.normalized * this.configuration.knockBackStrength);
   }
 
   /// <summary>
@@ -269,22 +269,22 @@ public class nProjectile : Entity
   /// </summary>
   private void DoAreaDamage(EoSEntity hitEntity)
   {
-    Entity entity = (Entity) this.owner;
-    if ((EoSEntity) null == this.owner)
-      entity = (Entity) this;
+    Entity projectileDamageResponsible = (Entity) this.owner;
+    if (this.owner == null)
+      projectileDamageResponsible = this;
     if (this.configuration.areaHealAmount != 0)
-      hitEntity.receiveHeal(this.configuration.areaHealAmount, entity);
+      hitEntity.receiveHeal(this.configuration.areaHealAmount, projectileDamageResponsible);
     if (this.configuration.areaHealthDamage != 0)
-      hitEntity.receiveDamage(this.configuration.damageType, this.configuration.areaHealthDamage, entity, DamageInfo.None, this.owner == EGame.i.getLocalPlayer());
+      hitEntity.receiveDamage(this.configuration.damageType, this.configuration.areaHealthDamage, projectileDamageResponsible, DamageInfo.None, this.owner == EGame.i.getLocalPlayer());
     if (this.configuration.areaEnergyDamage != 0)
-      hitEntity.drainEnergy(this.configuration.areaEnergyDamage, entity);
-    if (hitEntity.entityTypeID != (byte)5 || nProjectile.hitEmitterData == null)
+      hitEntity.drainEnergy(this.configuration.areaEnergyDamage, projectileDamageResponsible);
+    if (hitEntity.entityTypeID != EntityType.Creature || nProjectile.hitEmitterData == null)
       return;
-    Creature cre = hitEntity as Creature;
-    this.currentWorld.overParticleManager.SpawnParticals((byte) 3, 1f, ((CreatureData) cre.data).gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
-    if ((double) this.configuration.knockBackStrength <= 0.0)
+    Creature creature = hitEntity as Creature;
+    this.currentWorld.overParticleManager.SpawnParticals(3, 1f, creature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
+    if (this.configuration.knockBackStrength <= 0f)
       return;
-    cre.Knockback(0.2f, this.vel.normalized * this.configuration.knockBackStrength);
+    creature.Knockback(0.2f, this.vel.normalized * this.configuration.knockBackStrength);
   }
 
   /// <summary>
@@ -298,15 +298,15 @@ public class nProjectile : Entity
     if (this.onProjectileEvent != null)
       this.onProjectileEvent(this, ProjectileEvent.collideTerrain);
     Entity projectileDamageResponsible = (Entity) this.owner;
-    if ((EoSEntity) null == this.owner)
-      projectileDamageResponsible = (Entity) this;
+    if (this.owner == null)
+      projectileDamageResponsible = this;
     if (this.configuration.deployOnHit != null)
     {
-      DeployableData tangible = EGame.i.getDatabase().getTangible<DeployableData>(this.configuration.deployOnHit);
+      DeployableData deployable = EGame.i.getDatabase().getTangible<DeployableData>(this.configuration.deployOnHit);
       // A deployable is created only when this side is not a network client. It is placed 2.75
       // units below the impact point.
-      if (tangible != null && !gc.net.IsClient)
-        EGame.i.getDeployableFactory().Create(tangible, this.currentWorld, this.pos.x, this.pos.y - 2.75f);
+      if (deployable != null && !gc.net.IsClient)
+        EGame.i.getDeployableFactory().Create(deployable, this.currentWorld, this.pos.x, this.pos.y - 2.75f);
     }
     if (trace.placeableHit)
     {
@@ -324,12 +324,12 @@ public class nProjectile : Entity
     {
       if (nProjectile.GetTerrainDebris(foreground) != null)
       {
-        TileData tangible = EGame.i.getDatabase().getTangible<TileData>(nProjectile.GetTerrainDebris(foreground));
-        this.currentWorld.overParticleManager.SpawnParticals((byte) 2, 1f, tangible.tileParticle, this.pos, new Vector2(2f, 2f), nProjectile.hitTileEmitterData);
+        TileData tileData = EGame.i.getDatabase().getTangible<TileData>(nProjectile.GetTerrainDebris(foreground));
+        this.currentWorld.overParticleManager.SpawnParticals(2, 1f, tileData.tileParticle, this.pos, new Vector2(2f, 2f), nProjectile.hitTileEmitterData);
       }
       // Tiles take damage from the local player's projectiles, or from owners other than type 2
       // when this side is not a client. Debris particles show on every side.
-      if (this.owner == EGame.i.getLocalPlayer() || this.owner != null && this.owner.entityTypeID != (byte)2 && !gc.net.IsClient)
+      if (this.owner == EGame.i.getLocalPlayer() || this.owner != null && this.owner.entityTypeID != EntityType.Player && !gc.net.IsClient)
       {
         if (this.configuration.tileDamage > 0 && TileRules.IsEditable(foreground))
           this.eWorld.DoDamageTile(true, TileDamageType.Blast, this.configuration.tileLoot, this.configuration.tileDamage, trace.tile.x, trace.tile.y, true, true);
@@ -355,29 +355,29 @@ public class nProjectile : Entity
         {
             if (this.pooled)
                 return false;
-            if (entity.entityTypeID == (byte)3 || entity.entityTypeID == (byte)4 || (entity.factionID == this.factionID || (object)entity == (object)this.owner))
+            if (entity.entityTypeID == EntityType.Projectile || entity.entityTypeID == EntityType.Item || (entity.factionID == this.factionID || (object)entity == (object)this.owner))
                 return true;
-            Vector2 vector2_1 = entity.pos + entity.size / 2f;
-            double num1 = (double)this.configuration.areaRange * (double)this.configuration.areaRange;
-            double sqrMagnitude = (vector2_1 - this.pos).sqrMagnitude;
-            double num2 = (double)Mathf.Max(entity.size.x, entity.size.y);
-            if (sqrMagnitude > num1 - num2)
+            Vector2 targetCenter = entity.pos + entity.size / 2f;
+            double rangeSquared = (double)this.configuration.areaRange * (double)this.configuration.areaRange;
+            double sqrMagnitude = (targetCenter - this.pos).sqrMagnitude;
+            double largestSide = Mathf.Max(entity.size.x, entity.size.y);
+            if (sqrMagnitude > rangeSquared - largestSide)
                 return true;
-            Vector2 vector2_2 = entity.pos + entity.size / 2f - center;
+            Vector2 toTarget = entity.pos + entity.size / 2f - center;
             float n;
             Point p;
             // Targets behind collision geometry are left untouched.
-            if (this.eWorld.collisionMap.raycastCollision(center.x, center.y, vector2_2.x, vector2_2.y, out n, out p, CollisionType.B))
+            if (this.eWorld.collisionMap.raycastCollision(center.x, center.y, toTarget.x, toTarget.y, out n, out p, CollisionType.B))
                 return true;
-            if (entity.entityTypeID == (byte)12)
+            if (entity.entityTypeID == EntityType.Pawn)
             {
-                ((Pawn)entity)._receiveDamage(this.configuration.damageType, (int)((double)this.configuration.areaHealthDamage), (Entity)this.owner);
+                ((Pawn)entity)._receiveDamage(this.configuration.damageType, this.configuration.areaHealthDamage, (Entity)this.owner);
                 return true;
             }
-            EoSEntity eoSEntity = entity as EoSEntity;
-            if ((EoSEntity)null == eoSEntity)
+            EoSEntity hitEntity = entity as EoSEntity;
+            if (hitEntity == null)
                 return true;
-            this.DoAreaDamage(eoSEntity);
+            this.DoAreaDamage(hitEntity);
             return true;
         } );
   }
@@ -395,7 +395,7 @@ public class nProjectile : Entity
   /// </summary>
   public override void kill()
   {
-    Debug.LogError(("nProjectile: Someone tried to kill a projectile with the default kill(){} *not good*"));
+    Debug.LogError("nProjectile: Someone tried to kill a projectile with the default kill(){} *not good*");
     base.kill();
   }
 
@@ -415,7 +415,7 @@ public class nProjectile : Entity
   {
     if (!this.pooled)
     {
-      Debug.LogError(("nProjectile: Why was this allocated when it isn't pooled?"));
+      Debug.LogError("nProjectile: Why was this allocated when it isn't pooled?");
     }
     else
     {
@@ -426,7 +426,7 @@ public class nProjectile : Entity
       this.size = this.configuration.size;
       this.vel = vel;
       this.customV2 = Vector2.zero;
-      this.customEntity = (Entity) null;
+      this.customEntity = null;
       this.customFloat = 0.0f;
       this.customInt = 0;
       this.customDouble = 0.0;
@@ -442,18 +442,18 @@ public class nProjectile : Entity
         this.factionID = owner.factionID;
       this.nearEntityRange = 1.0f;
       this.placeableCollides = CollisionType.B;
-      this.expireLifeTimer.set((double) lifeTime);
+      this.expireLifeTimer.set(lifeTime);
       // Forced done so the first contact damages immediately.
       this.minDamageTimer.forceDone();
       this.eWorld = world;
       this.owner = owner;
       // A light is created only when both brightness and radius are nonzero.
-      if (this.eWorld != null && (double) configuration.lightBrightness != 0.0 && (double) configuration.lightRadius != 0.0)
+      if (this.eWorld != null && configuration.lightBrightness != 0f && configuration.lightRadius != 0f)
         this.light = world.nLighting.CreatePointLight(position, configuration.lightRadius, configuration.lightBrightness);
       // The frame count is animFrames.x × animFrames.y; for example, (4,2) gives 8 frames. Sheet
       // sizes start at 0 and update fills them in once the image is loaded.
-      int num = (int) ((double) this.configuration.animFrames.x * (double) this.configuration.animFrames.y);
-      this.currentAnim = new Animation(new AnimationSheet("Sprites/projectiles/" + this.configuration.spriteSheet, 0, 0, SpriteType.Projectile), this.configuration.fps, Animation.ToFrom(0, num), false);
+      int frameCount = (int) ((double) this.configuration.animFrames.x * (double) this.configuration.animFrames.y);
+      this.currentAnim = new Animation(new AnimationSheet("Sprites/projectiles/" + this.configuration.spriteSheet, 0, 0, SpriteType.Projectile), this.configuration.fps, Animation.ToFrom(0, frameCount), false);
       // Cleared just before the world registers the entity, so the per-frame overrides start
       // running.
       this.pooled = false;
@@ -469,24 +469,24 @@ public class nProjectile : Entity
   {
     if (this.onProjectileEvent != null)
       this.onProjectileEvent(this, ProjectileEvent.deallocate);
-    if ((double) this.configuration.areaRange > 0.0)
+    if (this.configuration.areaRange > 0f)
       this.DoAreaEffect();
     if (this.pooled)
     {
-      Debug.LogError(("nProjectile: Deallocating a pool projectile *not good*"));
+      Debug.LogError("nProjectile: Deallocating a pool projectile *not good*");
     }
     else
     {
       // Handlers are dropped so that subscribers from this life receive no events in the next.
-      this.onProjectileEvent = (OnProjectileEvent) null;
+      this.onProjectileEvent = null;
       if (this.eWorld != null)
       {
         if (this.light != null)
           this.eWorld.nLighting.RemoveLightSource(this.light);
-        SoundData tangible = EGame.i.getDatabase().getTangible<SoundData>(this.configuration.impactSound);
+        SoundData impactSound = EGame.i.getDatabase().getTangible<SoundData>(this.configuration.impactSound);
         // The impact sound plays only when this projectile is in the world currently shown.
-        if (tangible != null && EGame.i.currentWorld == this.currentWorld)
-          gc.system.sound.Play(tangible, this.pos);
+        if (impactSound != null && EGame.i.currentWorld == this.currentWorld)
+          gc.system.sound.Play(impactSound, this.pos);
         if (this.configuration.impactSprite != null)
         {
           AnimationEffect animationEffect = new AnimationEffect(this.pos.x, this.pos.y, "Sprites/" + this.configuration.impactSprite, (int) this.configuration.impactSpritePixelSize.x, (int) this.configuration.impactSpritePixelSize.y, 0.05f, Animation.ToFrom(0, this.configuration.impactFrameCount), false);
@@ -499,10 +499,10 @@ public class nProjectile : Entity
       if (this.loopSound != null)
       {
         this.loopSound.Stop();
-        this.loopSound = (SoundInstance) null;
+        this.loopSound = null;
       }
       this.pooled = true;
-      this.currentWorld.forceRemoveEntity((Entity) this);
+      this.currentWorld.forceRemoveEntity(this);
     }
   }
 }
