@@ -10,14 +10,14 @@ using Lidgren.Network;
 public class Clinchworm : BaseCreature
 {
     /// <summary>
-    /// Distance per fixed step; with SEGMENT_RADIUS 3 this gives crumLength = round(3 / 0.16) = 19
+    /// Distance per fixed step; with SEGMENT_RADIUS 3 this gives crumbLength = round(3 / 0.16) = 19
     /// trail points between segments.
     /// </summary>
     public const float MOVE_SPEED = 0.16f;
     public const float SEGMENT_RADIUS = 3.0f;
     public const int MIDDLE_SEGMENTS = 10;
-    public const float WONDER_POWER = 0.08f;
-    public const float MAX_WONDER_DISTANCE = 50.0f;
+    public const float WANDER_POWER = 0.08f;
+    public const float MAX_WANDER_DISTANCE = 50.0f;
     public const float MAX_TRACK_FIRE_DISTANCE = 300.0f;
     public const float PAUSE_FOR_TRACK_SHOT = 5.0f;
     public const float TIME_PLAYER_NOMED = 5.0f;
@@ -28,7 +28,7 @@ public class Clinchworm : BaseCreature
     /// <summary>
     /// Number of trail entries between adjacent pawns.
     /// </summary>
-    int crumLength = 0;
+    int crumbLength = 0;
     /// <summary>
     /// Pause state copied from the host so clients stop moving in step with it.
     /// </summary>
@@ -93,7 +93,7 @@ public class Clinchworm : BaseCreature
         aggroSound = EGame.i.getDatabase().getTangible<SoundData>("Eat");
         shotData = EGame.i.getDatabase().getTangible<ProjectileData>("0d7feb98-aac7-4c13-a5d1-c4ee6c350fee");
         circleData = EGame.i.getDatabase().getTangible<ProjectileData>("Circle_Collider");
-        crumLength = Mathf.RoundToInt((SEGMENT_RADIUS / MOVE_SPEED));
+        crumbLength = Mathf.RoundToInt((SEGMENT_RADIUS / MOVE_SPEED));
 
         // The tail is made before the loop so the loop can set its properties like the rest.
         pawns[pawns.Length - 1] = PawnManager.CreatePawn("Clinchworm_tail_3", spawnPosition + -Vector2.up * (pawns.Length * 3), "worm");
@@ -110,13 +110,13 @@ public class Clinchworm : BaseCreature
             pawns[i].rotation = 90;
             pawns[i].ignoreTerrain = true;
         }
-        Vector2 previouPos = spawnPosition;
+        Vector2 previousPos = spawnPosition;
         // Fills the trail back down from the spawn so every segment has a target from the first
         // frame.
-        for (int i = 0; i < crumLength * pawns.Length; i++)
+        for (int i = 0; i < crumbLength * pawns.Length; i++)
         {
-            previouPos += -Vector2.up * MOVE_SPEED;
-            pawnPositions.AddLast(previouPos);
+            previousPos += -Vector2.up * MOVE_SPEED;
+            pawnPositions.AddLast(previousPos);
         }
         // Starts the nom cooldown as already done so the worm can swallow at once.
         nomTime.forceDone();
@@ -378,10 +378,10 @@ public class Clinchworm : BaseCreature
                     toNom = players[i];
                 }
             }
-            // Chases only while within MAX_WONDER_DISTANCE of the spawn; otherwise it wanders.
-            if (toNom!=null && (scriptedEntity.pos - spawnPosition).sqrMagnitude<MAX_WONDER_DISTANCE*MAX_WONDER_DISTANCE)
+            // Chases only while within MAX_WANDER_DISTANCE of the spawn; otherwise it wanders.
+            if (toNom!=null && (scriptedEntity.pos - spawnPosition).sqrMagnitude<MAX_WANDER_DISTANCE*MAX_WANDER_DISTANCE)
             {
-                direction = (direction + (toNom.pos - scriptedEntity.pos)*WONDER_POWER).normalized;
+                direction = (direction + (toNom.pos - scriptedEntity.pos)*WANDER_POWER).normalized;
                 if (fireCircleTimer.ratio() >= .5f || nomedPlayer!=null)
                     toNom = null;
                 
@@ -389,11 +389,11 @@ public class Clinchworm : BaseCreature
             else
             {
                 //wander
-                direction = (direction + rand.Direction() * WONDER_POWER).normalized;
+                direction = (direction + rand.Direction() * WANDER_POWER).normalized;
             }
 
             // Past the leash radius the heading reverses so the worm turns back.
-            if ((scriptedEntity.pos - spawnPosition).sqrMagnitude > MAX_WONDER_DISTANCE * MAX_WONDER_DISTANCE)
+            if ((scriptedEntity.pos - spawnPosition).sqrMagnitude > MAX_WANDER_DISTANCE * MAX_WANDER_DISTANCE)
                 direction = -direction;
 
             scriptedEntity.pos += direction * MOVE_SPEED;
@@ -422,7 +422,7 @@ public class Clinchworm : BaseCreature
             {
                 if (nearEntities[i] == null)
                     break;
-                if (nearEntities[i].entityTypeID != (byte)(EntityType.Player))
+                if (nearEntities[i].entityTypeID != EntityType.Player)
                     continue;
                 Vector2 path = new Vector2(Mathf.Cos(pawns[0].rotation * Mathf.Deg2Rad), Mathf.Sin(pawns[0].rotation * Mathf.Deg2Rad));
                 Vector2 delta = pawns[0].pos - nearEntities[i].pos;
@@ -445,8 +445,8 @@ public class Clinchworm : BaseCreature
         }
         
 
-        // Keeps the trail at exactly pawns.Length * crumLength entries.
-        if (pawnPositions.Count > pawns.Length * crumLength)
+        // Keeps the trail at exactly pawns.Length * crumbLength entries.
+        if (pawnPositions.Count > pawns.Length * crumbLength)
         {
             pawnPositions.RemoveLast();
         }
@@ -454,19 +454,19 @@ public class Clinchworm : BaseCreature
         int index = 0;
         for (LinkedListNode<Vector2> node = pawnPositions.First; node != null; node = node.Next)
         {
-            // Every crumLength-th trail point is the target for one segment, which eases toward
+            // Every crumbLength-th trail point is the target for one segment, which eases toward
             // it.
-            if (index % crumLength == 0)
+            if (index % crumbLength == 0)
             {
-                Vector2 newDir = node.Value - pawns[index / crumLength].pos;
-                pawns[index / crumLength].vel = newDir;
+                Vector2 newDir = node.Value - pawns[index / crumbLength].pos;
+                pawns[index / crumbLength].vel = newDir;
                 newDir.Normalize();
-                pawns[index / crumLength].rotation = Mathf.LerpAngle(pawns[index / crumLength].rotation, Mathf.Atan2(newDir.y, newDir.x) * Mathf.Rad2Deg, Time.fixedDeltaTime * 4);
-                pawns[index / crumLength].pos = Vector2.Lerp(pawns[index / crumLength].pos, node.Value, Time.fixedDeltaTime * 5);
-                pawns[index / crumLength].vel = Vector2.zero;
+                pawns[index / crumbLength].rotation = Mathf.LerpAngle(pawns[index / crumbLength].rotation, Mathf.Atan2(newDir.y, newDir.x) * Mathf.Rad2Deg, Time.fixedDeltaTime * 4);
+                pawns[index / crumbLength].pos = Vector2.Lerp(pawns[index / crumbLength].pos, node.Value, Time.fixedDeltaTime * 5);
+                pawns[index / crumbLength].vel = Vector2.zero;
             }
             index++;
-            if (index >= pawns.Length * crumLength)
+            if (index >= pawns.Length * crumbLength)
             {
                 break;
             }
