@@ -10,7 +10,7 @@ public class SmallKamakaziBoom : FState<BaseCreature> {
 	}
 	public static SmallKamakaziBoom i = new SmallKamakaziBoom();
 	public void doEnter(FSM<BaseCreature> fsm, SmallKamakaziDrone entity) {
-		entity.exploidTimeBuffer.reset();
+		entity.explodeTimeBuffer.reset();
 		// The fuse lasts a random 8 to 12 seconds from entering this state.
 		entity.lifeTimer.set(SmallKamakaziDrone.rand.Range(8f, 12f));
 	}
@@ -18,7 +18,7 @@ public class SmallKamakaziBoom : FState<BaseCreature> {
 	public void doExecute(FSM<BaseCreature> fsm, SmallKamakaziDrone entity) {
 		// The drone cannot explode until it has landed once and 2 seconds have passed since that
 		// landing.
-		if(entity.hasFirstLanded && entity.exploidTimeBuffer.expired()) {
+		if(entity.hasFirstLanded && entity.explodeTimeBuffer.expired()) {
 			if(entity.MostHated != null) {
 				// The drone blows up when it is within 4 units of its target, or when its lifetime
 				// runs out.

@@ -14,7 +14,7 @@ public class SmallKamakaziDrone : BaseCreature {
 	public Timer jumpTimer = new Timer(1.5d);
 	public Timer jumpSoundCoolDown = new Timer(1.2d);
 	public Timer attackSound = new Timer(1.5d);
-	public Timer exploidTimeBuffer = new Timer(2d);
+	public Timer explodeTimeBuffer = new Timer(2d);
 	public Timer lifeTimer = new Timer(8d);
 	public int damageRange = 5;
 
@@ -62,7 +62,7 @@ public class SmallKamakaziDrone : BaseCreature {
 		// so the fuse counts from touchdown.
 		if(scriptedEntity.standing && !hasFirstLanded) {
 			SetAnimation(f.S.A.jw(-1342748223));
-			exploidTimeBuffer.reset();
+			explodeTimeBuffer.reset();
 			hasFirstLanded = true;
 		}
 		if(scriptedEntity.standing && hasJumped) {
@@ -73,7 +73,7 @@ public class SmallKamakaziDrone : BaseCreature {
 
 	public void forceJump(int jumpPower) {
 		// Negative y velocity is used as an upward jump, matching the states' jump code.
-		scriptedEntity.vel.y = (float) -jumpPower;
+		scriptedEntity.vel.y = -jumpPower;
 	}
 
 	/// <summary>
@@ -86,9 +86,9 @@ public class SmallKamakaziDrone : BaseCreature {
 			response.Write((byte) 0);
 			SendMessage(response, false);
 		}
-		AggroTarget[] AoEAttacks = GetAggroTargets();
+		AggroTarget[] blastTargets = GetAggroTargets();
 		BlastIndicator.SetIndicator(damageRange, scriptedEntity.pos.x, scriptedEntity.pos.y, (EdgeDynamicWorld) scriptedEntity.currentWorld, 0, -1);
-		foreach(AggroTarget i in AoEAttacks) {
+		foreach(AggroTarget i in blastTargets) {
 			if(i.target == null)
 				continue;
 			// Only targets of faction 1 strictly within damageRange (5) are hit. Placeables also
@@ -101,8 +101,8 @@ public class SmallKamakaziDrone : BaseCreature {
 					}
 				}
 				else if(i.target.GetEoSEntity() != null) {
-					EoSEntity damageTarget2 = (EoSEntity) i.target;
-					damageTarget2.receiveDamage(this.CreatureData.attackDamageType, this.CreatureData.attackDamage, (Entity) scriptedEntity, DamageInfo.None, true);
+					EoSEntity entityTarget = (EoSEntity) i.target;
+					entityTarget.receiveDamage(this.CreatureData.attackDamageType, this.CreatureData.attackDamage, scriptedEntity, DamageInfo.None, true);
 				}
 			}
 		}

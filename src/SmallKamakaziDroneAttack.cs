@@ -20,7 +20,7 @@ public class SmallKamakaziDroneAttack : FState<BaseCreature> {
 
 	public void collideTerrain(FSM<BaseCreature> fsm, SmallKamakaziDrone entity, TraceResult trace) {
 		if(trace.collision.x && entity.scriptedEntity.standing) {
-			entity.scriptedEntity.vel.y = -this.TheJumpPower(20f, entity);
+			entity.scriptedEntity.vel.y = -this.RollJumpPower(20f, entity);
 		}
 		entity.lastTrace = trace;
 	}
@@ -45,7 +45,7 @@ public class SmallKamakaziDroneAttack : FState<BaseCreature> {
 					// units above the drone. It then jumps with 70% chance.
 					if(entity.MostHated.GetPosition().y < entity.scriptedEntity.pos.y - 3f && entity.jumpTimer.expired()) {
 						if(SmallKamakaziDrone.rand.NextDouble() > 0.3) {
-							entity.scriptedEntity.vel.y = -TheJumpPower(20f, entity);
+							entity.scriptedEntity.vel.y = -RollJumpPower(20f, entity);
 						}
 						entity.jumpTimer.set((float) (SmallKamakaziDrone.rand.NextDouble() * 2.0));
 					}
@@ -60,10 +60,9 @@ public class SmallKamakaziDroneAttack : FState<BaseCreature> {
 		}
 	}
 
-	public float TheJumpPower(float powerVariance, SmallKamakaziDrone entity) {
+	public float RollJumpPower(float powerVariance, SmallKamakaziDrone entity) {
 		// The result is the creature's jumpPower plus 0 to 20. For example, a jumpPower of 30
 		// gives 30 to 50.
-		float output = entity.CreatureData.jumpPower + (float) (SmallKamakaziDrone.rand.NextDouble() * 20.0);
-		return output;
+		return entity.CreatureData.jumpPower + (float) (SmallKamakaziDrone.rand.NextDouble() * 20.0);
 	}
 }
