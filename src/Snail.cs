@@ -65,12 +65,12 @@ public class Snail : BaseCreature {
 	}
 
 	public void forceJump(int jumpPower) {
-		scriptedEntity.vel.y = (float) -jumpPower;
+		scriptedEntity.vel.y = -jumpPower;
 	}
 
 	public void changeWanderTime(Snail entity) {
 		// The next wander period lasts a random 2 to 15 seconds. It applies to the snail passed
 		// in, not necessarily this one.
-		entity.wanderVariance.set((float) (Snail.rand.Range(2f, 15f)));
+		entity.wanderVariance.set(Snail.rand.Range(2f, 15f));
 	}
 }
