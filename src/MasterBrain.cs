@@ -61,7 +61,7 @@ public class MasterBrain : BaseCreature
 			return;
 		}
 		// Targets only entity type 2 of faction 1.
-		targetEntityTypeID = 2;
+		targetEntityTypeID = EntityType.Player;
 		targetFactionID = 1;
 		scriptedEntity.mask = CollisionType.B;
 		scriptedEntity.checkAgaints = CollisionType.Both;
@@ -113,7 +113,7 @@ public class MasterBrain : BaseCreature
 		AnimationPsiChargeOne.setFrame(3);
 		AnimationPsiChargeThree.setFrame(5);
 
-		// Charge orbs start hidden; SetPsiCharg shows them when psiCharge is set.
+		// Charge orbs start hidden; SetPsiCharge shows them when psiCharge is set.
 		AnimationPsiChargeOne.visible = false;
 		AnimationPsiChargeTwo.visible = false;
 		AnimationPsiChargeThree.visible = false;
@@ -160,9 +160,9 @@ public class MasterBrain : BaseCreature
 		// The orbs follow psiCharge: shown (and the charge sound played) or hidden once as it changes.
 		if(chargedUp != psiCharge)
 		{
-			SetPsiCharg(1, psiCharge);
-			SetPsiCharg(2, psiCharge);
-			SetPsiCharg(3, psiCharge);
+			SetPsiCharge(1, psiCharge);
+			SetPsiCharge(2, psiCharge);
+			SetPsiCharge(3, psiCharge);
 			chargedUp = psiCharge;
 		}
 
@@ -220,7 +220,7 @@ public class MasterBrain : BaseCreature
 			tDirectionChangeLeft.set(9);
 		}
 	}
-	public void SetPsiCharg(int psiNode, bool charge)
+	public void SetPsiCharge(int psiNode, bool charge)
 	{
 		switch(psiNode)
 		{
@@ -269,7 +269,7 @@ public class MasterBrain : BaseCreature
 		foreach(Entity entity in scriptedEntity.nearEntities)
 		{
 			if(entity == null) continue;
-			if(entity.entityTypeID == 5)
+			if(entity.entityTypeID == EntityType.Creature)
 			{
 				if(((Creature)(entity)).data.guid == F.Dx("enemies/TwinHypnoOrb"))
 				{
@@ -280,7 +280,7 @@ public class MasterBrain : BaseCreature
 		if(currentCreatures < maxCreatures)
 		{
 			// Spawns at the visual center, with the sprite offset removed.
-			var spawn = EGame.i.getCreatureFactory().Create(orbData, scriptedEntity.currentWorld, scriptedEntity.pos.x - scriptedEntity.offset.x, scriptedEntity.pos.y - scriptedEntity.offset.y, false);
+			EGame.i.getCreatureFactory().Create(orbData, scriptedEntity.currentWorld, scriptedEntity.pos.x - scriptedEntity.offset.x, scriptedEntity.pos.y - scriptedEntity.offset.y, false);
 		}
 	}
 	public override void onKill()
