@@ -56,9 +56,7 @@ public class MassiveJelly : BaseCreature
 	/// </summary>
 	public void ApplyAoEEffect()
 	{
-		var self = this;
-		var targets = self.GetAggroTargets();
-		foreach(var target in targets)
+		foreach(var target in GetAggroTargets())
 		{
 			if(target.target == null) continue;
 			if(Vector2.Distance(target.target.GetPosition(), scriptedEntity.GetPosition()) < CreatureData.aggroRange / 2.0f)
@@ -67,7 +65,7 @@ public class MassiveJelly : BaseCreature
 				{
 					// The cast is guarded by the GetEoSEntity check above.
 					EoSEntity entity = (EoSEntity)(target.target);
-					if(entity.entityTypeID == 2)
+					if(entity.entityTypeID == EntityType.Player)
 					{
 						entity.ApplyEffect(aoeEffect, scriptedEntity);
 					}
@@ -82,23 +80,22 @@ public class MassiveJelly : BaseCreature
 		Vector2 pos = new Vector2();
 		Vector2 pos2 = new Vector2();
 		// Center of the body, used as the base for both muzzle offsets.
-		Vector2 ass = scriptedEntity.pos + (scriptedEntity.size / 2.0f);
+		Vector2 bodyCenter = scriptedEntity.pos + (scriptedEntity.size / 2.0f);
 		// Side is picked from the target's x against the entity's corner position, not its center.
 		if(MostHated.GetPosition().x > scriptedEntity.pos.x)
 		{
 			dir = new Vector2(0.5f, 0.5f);
-			pos = ass + new Vector2(0.875f, 0.125f);
-			pos2 = ass + new Vector2(1.6875f, -0.0625f);
+			pos = bodyCenter + new Vector2(0.875f, 0.125f);
+			pos2 = bodyCenter + new Vector2(1.6875f, -0.0625f);
 		}
 		else
 		{
 			dir = new Vector2(-0.5f, 0.5f);
-			pos = ass + new Vector2(-1.0f, 0.1875f);
-			pos2 = ass + new Vector2(-2.125f, -0.0625f);
+			pos = bodyCenter + new Vector2(-1.0f, 0.1875f);
+			pos2 = bodyCenter + new Vector2(-2.125f, -0.0625f);
 		}
-		// Two shots from two muzzle points share the same direction. The do/while(false) blocks
-		// only scope each config.
-		do
+		// Two shots from two muzzle points share the same direction. The blocks only scope each
+		// config.
 		{
 			ProjectileConfig config = new ProjectileConfig() {
 				position = pos,
@@ -109,8 +106,7 @@ public class MassiveJelly : BaseCreature
 				lightRadius = 3.0f
 			};
 			FireProjectile(projectileData, config);
-		} while(false);
-		do
+		}
 		{
 			ProjectileConfig config = new ProjectileConfig() {
 				position = pos2,
@@ -121,6 +117,6 @@ public class MassiveJelly : BaseCreature
 				lightRadius = 3.0f
 			};
 			FireProjectile(projectileData, config);
-		} while(false);
+		}
 	}
 }

@@ -49,12 +49,12 @@ public class MassiveJellyAttack : FState<BaseCreature>
 		if(target == null) return;
 		if(target is EoSEntity)
 		{
-			EoSEntity entity2 = (EoSEntity)(target);
-			steeringConfig.pursuitNav = entity2.nav;
+			EoSEntity targetEntity = (EoSEntity)(target);
+			steeringConfig.pursuitNav = targetEntity.nav;
 			// Holds position 5 units below and to one side of the target, mirrored so the jelly
 			// stays on its own side.
 			Vector2 offset = new Vector2(-5, -5);
-			if(entity2.pos.x < entity.scriptedEntity.pos.x)
+			if(targetEntity.pos.x < entity.scriptedEntity.pos.x)
 			{
 				offset.x *= -1;
 			}
