@@ -42,7 +42,7 @@ public class LaserShark : BaseCreature
     public override void BaseCreature_OnInit()
     {
         this.scriptedEntity.useNaviator = true;
-        targetEntityTypeID = 2;
+        targetEntityTypeID = EntityType.Player;
         targetFactionID = 1;
 
         this.scriptedEntity.mask = CollisionType.B;
@@ -75,7 +75,7 @@ public class LaserShark : BaseCreature
     public override void BaseCreature_Update()
     {
         // The sprite faces right only while moving right. At zero horizontal speed it faces left.
-        scriptedEntity.currentAnim.flipX = ((scriptedEntity.vel.x > 0) && true);
+        scriptedEntity.currentAnim.flipX = scriptedEntity.vel.x > 0;
     }
     public override void BaseCreature_onKill()
     {

@@ -34,7 +34,7 @@ public class LaserSharkStalk : FState<BaseCreature>
             }
             // Scans up to 10 tiles upward from the target for the first non-empty foreground tile.
             // If none is found, stalkY keeps its previous value.
-            for (int c = 0; c < (int)10; c++)
+            for (int c = 0; c < 10; c++)
             {
                 if (_entity.scriptedEntity.EOSWorld.GetForeground((int)targetPos.x, (int)targetPos.y + c) != PointType.None)
                 {

@@ -150,24 +150,24 @@ public class Leaper : BaseCreature
         // At most 16 entities within 7 units are gathered.
         scriptedEntity.currentWorld.getEntitiesInRange(scriptedEntity.pos - scriptedEntity.offset, 7, null, ref foundEntities);
 
-        foreach (Entity entty in foundEntities)
+        foreach (Entity nearEntity in foundEntities)
         {
             // The first empty slot ends the scan, since the filled entries come first.
-            if (entty == null)
+            if (nearEntity == null)
             {
                 return;
             }
-            if (entty.factionID == 1)
+            if (nearEntity.factionID == 1)
             {
                 Vector2 bottom = scriptedEntity.pos;
                 bottom.x += scriptedEntity.size.x / 2;
                 bottom.y += scriptedEntity.size.y / 2;
                 // Hits only type-2 faction-1 entities within 5 units of the reference point and no
                 // more than 3 vertically from it.
-                if ((Vector2.Distance(entty.pos, bottom) <= 5) && Mathf.Abs(entty.pos.y-bottom.y) <= 3 && entty.entityTypeID == 2)
+                if ((Vector2.Distance(nearEntity.pos, bottom) <= 5) && Mathf.Abs(nearEntity.pos.y-bottom.y) <= 3 && nearEntity.entityTypeID == EntityType.Player)
                 {
-                    EoSEntity fEntty = (EoSEntity)entty;
-                    fEntty.receiveDamage(DamageType.Physical, CreatureData.contactDamage + 5, scriptedEntity, DamageInfo.None, true);
+                    EoSEntity hitTarget = (EoSEntity)nearEntity;
+                    hitTarget.receiveDamage(DamageType.Physical, CreatureData.contactDamage + 5, scriptedEntity, DamageInfo.None, true);
                 }
             }
         }
