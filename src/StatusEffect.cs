@@ -121,7 +121,7 @@ public class StatusEffect
 	public void Load(BinaryReader reader)
 	{
 		this.lifeTimeRemaining = reader.ReadSingle();
-		this.stacks = (int)reader.ReadByte();
+		this.stacks = reader.ReadByte();
 		this.customData.Load(reader);
 		this.OnPostLoad(reader);
 	}

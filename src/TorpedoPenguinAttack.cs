@@ -31,13 +31,12 @@ using UnityEngine;
 				{
 					position = position
 				};
-				projectileConfig.muzzleForward = new Vector2((float)((!penguin.scriptedEntity.currentAnim.flipX) ? -1 : 1), 0f);
+				projectileConfig.muzzleForward = new Vector2((!penguin.scriptedEntity.currentAnim.flipX) ? -1 : 1, 0f);
 				projectileConfig.fireSpeed = 20f;
 				projectileConfig.maxLifeTime = 5f;
 				projectileConfig.brightness = 0.23f;
 				projectileConfig.lightRadius = 5f;
-				ProjectileConfig config = projectileConfig;
-				penguin.FireProjectile(EGame.i.getDatabase().getTangible<ProjectileData>("projectiles/eos_acid_01"), config);
+				penguin.FireProjectile(EGame.i.getDatabase().getTangible<ProjectileData>("projectiles/eos_acid_01"), projectileConfig);
 				penguin.ClearHate(0.0);
 			}
 		}

@@ -37,7 +37,7 @@ public class TorpedoPenguinWander : FState<BaseCreature>
 					}
 					if (player.factionID == 1)
 					{
-						penguin.AddHate((IAggroTarget)player, 0.5f);
+						penguin.AddHate(player, 0.5f);
 					}
 					i++;
 				}

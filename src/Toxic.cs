@@ -29,7 +29,7 @@ using UnityEngine;
 		{
 			this.ComponentPower = 1 * data.rank;
 			this.ComponentSound = "eos_tool_component_add_toxic";
-			data.tool.DamageByType[3] += (int)((float)data.rank * 1.35f);
+			data.tool.DamageByType[(int)DamageType.Energy] += (int)(data.rank * 1.35f);
 		}
 
 		public override void OnDamageTarget(ToolComponentData data, nProjectile projectile, Entity target)
