@@ -86,7 +86,7 @@ public class DefenceMech : ScriptedEntityBehaviour
         this.projectileConfig.impactFps     = 1.0f/20.0f;
         this.projectileConfig.impactSound   = projectileData.impactSound;
         this.projectileConfig.impactSpritePixelSize = projectileData.baseImpactSize;
-        this.projectileConfig.inhertOwnerVelocity = false;
+        this.projectileConfig.inheritOwnerVelocity = false;
     }
     
     public override void update()

@@ -135,7 +135,7 @@ public class HolopetLightSource : ScriptedEntityBehaviour
 				projectileConfig.impactFps = 0.05f;	
 				projectileConfig.impactSound = projectileData.impactSound;
 				projectileConfig.impactSpritePixelSize = projectileData.baseImpactSize;
-				projectileConfig.inhertOwnerVelocity = projectileData.inheritOwnerVelocity;
+				projectileConfig.inheritOwnerVelocity = projectileData.inheritOwnerVelocity;
 				
 				
 				projectileConfig.lightBrightness = 1;
@@ -227,13 +227,13 @@ public class HolopetLightSource : ScriptedEntityBehaviour
 				projectileConfig.impactFps = 0.05f;	
 				projectileConfig.impactSound = projectileData.impactSound;
 				projectileConfig.impactSpritePixelSize = projectileData.baseImpactSize;
-				projectileConfig.inhertOwnerVelocity = projectileData.inheritOwnerVelocity;
+				projectileConfig.inheritOwnerVelocity = projectileData.inheritOwnerVelocity;
 				
 				
 				projectileConfig.lightBrightness = 1;
 				projectileConfig.lightRadius = 5;
 				
-				projectileConfig.destoryOnTerrainCollide = false;
+				projectileConfig.destroyOnTerrainCollide = false;
 				
 				
 				

@@ -39,7 +39,7 @@ public class ProjectileData : TangibleData
 		c.impactFrameCount = impactFrames;
 		c.impactSpritePixelSize = baseImpactSize;
 		c.impactSound = impactSound;
-		c.inhertOwnerVelocity = inheritOwnerVelocity;
+		c.inheritOwnerVelocity = inheritOwnerVelocity;
 		getInt(data, "damage", out c.healthDamageAmount);
 		getInt(data, "heal", out c.healAmount);
 		getInt(data, "energyDamage", out c.energyDamageAmount);
@@ -51,15 +51,15 @@ public class ProjectileData : TangibleData
 		getBoolean(data, "tileLoot", out c.tileLoot);
 		getFloat(data, "knockBack", out c.knockBackStrength);
 		getString(data, "deployOnHit", out c.deployOnHit);
-		bool flag;
-		if (getBoolean(data, "destroyOnEntityHit", out flag))
-			c.destroyOnEntityHit = flag;
-		if (getBoolean(data, "showAreaBlast", out flag))
-			c.showAreaBlast = flag;
-		if (getBoolean(data, "ignorePlatforms", out flag))
-			c.ignorePlatforms = flag;
-		if (getBoolean(data, "destroyOnTerrainCollide", out flag))
-			c.destoryOnTerrainCollide = flag;
+		bool value;
+		if (getBoolean(data, "destroyOnEntityHit", out value))
+			c.destroyOnEntityHit = value;
+		if (getBoolean(data, "showAreaBlast", out value))
+			c.showAreaBlast = value;
+		if (getBoolean(data, "ignorePlatforms", out value))
+			c.ignorePlatforms = value;
+		if (getBoolean(data, "destroyOnTerrainCollide", out value))
+			c.destroyOnTerrainCollide = value;
 		if (!getEnum(data, "damageType", out c.damageType))
 			c.damageType = DamageType.Kinetic;
 	}

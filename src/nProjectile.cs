@@ -26,7 +26,7 @@ public class nProjectile : Entity
   public SoundInstance loopSound;
   /// <summary>
   /// Each instance owns its configuration. Allocate copies the caller's values into it, so
-  /// SetCurrentDamage or clearing inhertOwnerVelocity affects only this projectile.
+  /// SetCurrentDamage or clearing inheritOwnerVelocity affects only this projectile.
   /// </summary>
   private nProjectileConfiguration configuration = new nProjectileConfiguration();
   public Vector2 customV2 = Vector2.zero;
@@ -123,13 +123,13 @@ public class nProjectile : Entity
 
     // Moves the projectile by the owner's movement this step. Once it is more than 30 units from
     // the owner (squared distance above 900), it stops following for the rest of this life.
-    if (this.owner != null && this.configuration.inhertOwnerVelocity)
+    if (this.owner != null && this.configuration.inheritOwnerVelocity)
     {
       Vector2 ownerStep = this.owner.pos - this.owner.last;
       this.pos += ownerStep;
       Vector2 fromOwner = this.owner.pos - this.pos;
       if (fromOwner.sqrMagnitude > 30f*30f)
-        this.configuration.inhertOwnerVelocity = false;
+        this.configuration.inheritOwnerVelocity = false;
     }
     bool wasDestroyed = false;
     if (!this.ignoreDamage)
@@ -335,8 +335,8 @@ public class nProjectile : Entity
           this.eWorld.DoDamageTile(true, TileDamageType.Blast, this.configuration.tileLoot, this.configuration.tileDamage, trace.tile.x, trace.tile.y, true, true);
       }
     }
-    // When destoryOnTerrainCollide is false, the projectile keeps flying after the hit.
-    if (!this.configuration.destoryOnTerrainCollide)
+    // When destroyOnTerrainCollide is false, the projectile keeps flying after the hit.
+    if (!this.configuration.destroyOnTerrainCollide)
       return;
     nProjectile.DestroyProjectile(this);
   }

@@ -30,18 +30,18 @@ public class nProjectileConfiguration
   public float areaRange;
   public int tileDamage;
   public bool tileLoot;
-  public bool inhertOwnerVelocity;
+  public bool inheritOwnerVelocity;
   public bool ignorePlatforms;
-  public bool destoryOnTerrainCollide;
+  public bool destroyOnTerrainCollide;
   public float knockBackStrength;
   public string deployOnHit;
 
   public nProjectileConfiguration()
   {
     this.destroyOnEntityHit = true;
-    this.inhertOwnerVelocity = true;
+    this.inheritOwnerVelocity = true;
     this.ignorePlatforms = true;
-    this.destoryOnTerrainCollide = true;
+    this.destroyOnTerrainCollide = true;
     this.damageType = DamageType.Kinetic;
     this.size = new Vector2(0.6f, 0.6f);
     // Minus half the size centres the sprite; with the default size of (0.6,0.6) this gives
@@ -79,9 +79,9 @@ public class nProjectileConfiguration
     dest.areaEnergyDamage = source.areaEnergyDamage;
     dest.areaHealAmount = source.areaHealAmount;
     dest.areaRange = source.areaRange;
-    dest.inhertOwnerVelocity = source.inhertOwnerVelocity;
+    dest.inheritOwnerVelocity = source.inheritOwnerVelocity;
     dest.ignorePlatforms = source.ignorePlatforms;
-    dest.destoryOnTerrainCollide = source.destoryOnTerrainCollide;
+    dest.destroyOnTerrainCollide = source.destroyOnTerrainCollide;
     dest.knockBackStrength = source.knockBackStrength;
     dest.deployOnHit = source.deployOnHit;
     dest.tileDamage = source.tileDamage;
