@@ -34,14 +34,14 @@ public class CreatureSpawner
 				rule.rarity = rarity;
 			rules.Add(rule);
 		}
-		float f;
-		int n;
-		if (TangibleData.getFloat(json, "spawnInterval", out f))
-			interval = f;
-		if (TangibleData.getInt(json, "maxCreatures", out n))
-			maxCreatures = n;
-		if (TangibleData.getInt(json, "maxDocile", out n))
-			maxDocile = n;
+		float seconds;
+		int count;
+		if (TangibleData.getFloat(json, "spawnInterval", out seconds))
+			interval = seconds;
+		if (TangibleData.getInt(json, "maxCreatures", out count))
+			maxCreatures = count;
+		if (TangibleData.getInt(json, "maxDocile", out count))
+			maxDocile = count;
 		timer = new Timer(interval);
 	}
 

@@ -19,12 +19,12 @@ public class TorpedoPenguinWander : FState<BaseCreature>
 			{
 				return;
 			}
-			EdgeDynamicWorld eOSWorld = penguin.scriptedEntity.EOSWorld;
+			EdgeDynamicWorld world = penguin.scriptedEntity.EOSWorld;
 			float start_x = penguin.scriptedEntity.pos.x + 0.5f;
 			float start_y = penguin.scriptedEntity.pos.y + 0.5f;
 			int dir_x = (!penguin.scriptedEntity.currentAnim.flipX) ? -10 : 10;
-			int num = eOSWorld.raycastEntities(start_x, start_y, dir_x, 0f, penguin.scriptedEntity, ref penguin.raycastEntities);
-			if (num != 0)
+			int hitCount = world.raycastEntities(start_x, start_y, dir_x, 0f, penguin.scriptedEntity, ref penguin.raycastEntities);
+			if (hitCount != 0)
 			{
 				Entity[] raycastEntities = penguin.raycastEntities;
 				int i = 0;
