@@ -148,13 +148,13 @@ public class nProjectile : Entity
                     // owner.
                     if (entity.entityTypeID == EntityType.Projectile || entity.entityTypeID == EntityType.Item || entity.factionID == this.factionID || (object)entity == (object)this.owner)
                         return true;
-                    Vector2 center = this.pos + this.size / 2f;
-                    Vector2 toTarget = entity.pos + entity.size / 2f - center;
+                    Vector2 projectileCenter = this.pos + this.size / 2f;
+                    Vector2 toTarget = entity.pos + entity.size / 2f - projectileCenter;
                     float n;
                     Point p;
                     // No hit when collision geometry blocks the line from this centre to the
                     // target's centre.
-                    if (this.currentWorld.collisionMap.raycastCollision(center.x, center.y, toTarget.x, toTarget.y, out n, out p, CollisionType.B))
+                    if (this.currentWorld.collisionMap.raycastCollision(projectileCenter.x, projectileCenter.y, toTarget.x, toTarget.y, out n, out p, CollisionType.B))
                         return true;
                     // Type 12 entities only take health damage through Pawn: no heal, energy
                     // drain, gibs or knockback.
@@ -165,12 +165,12 @@ public class nProjectile : Entity
                             ((Pawn)entity)._receiveDamage(this.configuration.damageType, this.configuration.healthDamageAmount, (Entity)this.owner);
                         return true;
                     }
-                    EoSEntity hitEntity = entity as EoSEntity;
-                    if (hitEntity == null)
+                    EoSEntity hitTarget = entity as EoSEntity;
+                    if (hitTarget == null)
                         return true;
                     hitSomething = true;
                     if (this.minDamageTimer.expired())
-                        this.DoDamage(hitEntity);
+                        this.DoDamage(hitTarget);
                     // Only EoSEntity hits set this. Destruction waits until the search has
                     // finished.
                     wasDestroyed = this.configuration.destroyOnEntityHit;
@@ -253,14 +253,14 @@ public class nProjectile : Entity
     // data.
     if (hitEntity.entityTypeID != EntityType.Creature || nProjectile.hitEmitterData == null)
       return;
-    Creature creature = hitEntity as Creature;
-    if (creature.data.gibSheet != string.Empty)
-      this.currentWorld.overParticleManager.SpawnParticals(3, 1f, creature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
+    Creature hitCreature = hitEntity as Creature;
+    if (hitCreature.data.gibSheet != string.Empty)
+      this.currentWorld.overParticleManager.SpawnParticals(3, 1f, hitCreature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
     // Knockback pushes along the travel direction for 0.2, scaled by knockBackStrength. A strength
     // of zero or less gives no knockback.
     if (this.configuration.knockBackStrength <= 0f)
       return;
-    creature.Knockback(0.2f, this.vel.normalized * this.configuration.knockBackStrength);
+    hitCreature.Knockback(0.2f, this.vel.normalized * this.configuration.knockBackStrength);
   }
 
   /// <summary>
@@ -280,11 +280,11 @@ public class nProjectile : Entity
       hitEntity.drainEnergy(this.configuration.areaEnergyDamage, projectileDamageResponsible);
     if (hitEntity.entityTypeID != EntityType.Creature || nProjectile.hitEmitterData == null)
       return;
-    Creature creature = hitEntity as Creature;
-    this.currentWorld.overParticleManager.SpawnParticals(3, 1f, creature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
+    Creature hitCreature = hitEntity as Creature;
+    this.currentWorld.overParticleManager.SpawnParticals(3, 1f, hitCreature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
     if (this.configuration.knockBackStrength <= 0f)
       return;
-    creature.Knockback(0.2f, this.vel.normalized * this.configuration.knockBackStrength);
+    hitCreature.Knockback(0.2f, this.vel.normalized * this.configuration.knockBackStrength);
   }
 
   /// <summary>
@@ -374,10 +374,10 @@ public class nProjectile : Entity
                 ((Pawn)entity)._receiveDamage(this.configuration.damageType, this.configuration.areaHealthDamage, (Entity)this.owner);
                 return true;
             }
-            EoSEntity hitEntity = entity as EoSEntity;
-            if (hitEntity == null)
+            EoSEntity hitTarget = entity as EoSEntity;
+            if (hitTarget == null)
                 return true;
-            this.DoAreaDamage(hitEntity);
+            this.DoAreaDamage(hitTarget);
             return true;
         } );
   }
