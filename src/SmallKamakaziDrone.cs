@@ -88,20 +88,20 @@ public class SmallKamakaziDrone : BaseCreature {
 		}
 		AggroTarget[] blastTargets = GetAggroTargets();
 		BlastIndicator.SetIndicator(damageRange, scriptedEntity.pos.x, scriptedEntity.pos.y, (EdgeDynamicWorld) scriptedEntity.currentWorld, 0, -1);
-		foreach(AggroTarget i in blastTargets) {
-			if(i.target == null)
+		foreach(AggroTarget aggro in blastTargets) {
+			if(aggro.target == null)
 				continue;
 			// Only targets of faction 1 strictly within damageRange (5) are hit. Placeables also
 			// need to be targetable and the creature data must give them non-zero damage.
-			if(UnityEngine.Vector2.Distance(i.target.GetPosition(), scriptedEntity.GetPosition()) < damageRange && i.target.GetFactionID() == 1) {
-				if(i.target.GetPlaceableUID() != -1) {
-					if(i.target.IsTargetable() && i.target.GetFactionID() == targetFactionID && this.CreatureData.contactPlaceableDamage != 0) {
-						Placeable damageTarget = (Placeable) i.target;
+			if(UnityEngine.Vector2.Distance(aggro.target.GetPosition(), scriptedEntity.GetPosition()) < damageRange && aggro.target.GetFactionID() == 1) {
+				if(aggro.target.GetPlaceableUID() != -1) {
+					if(aggro.target.IsTargetable() && aggro.target.GetFactionID() == targetFactionID && this.CreatureData.contactPlaceableDamage != 0) {
+						Placeable damageTarget = (Placeable) aggro.target;
 						damageTarget.receiveDamage(this.CreatureData.contactPlaceableDamageType, this.CreatureData.contactPlaceableDamage, scriptedEntity, true);
 					}
 				}
-				else if(i.target.GetEoSEntity() != null) {
-					EoSEntity entityTarget = (EoSEntity) i.target;
+				else if(aggro.target.GetEoSEntity() != null) {
+					EoSEntity entityTarget = (EoSEntity) aggro.target;
 					entityTarget.receiveDamage(this.CreatureData.attackDamageType, this.CreatureData.attackDamage, scriptedEntity, DamageInfo.None, true);
 				}
 			}
