@@ -114,27 +114,27 @@ public class ToolRenderer
 		{
 			rotation -= 180f;
 		}
-		float num = this.offset.x;
-		float num2 = this.offset.y;
-		float num3 = -this.recoilDistance * Mathf.Cos(0.0174532924f * Mathf.Abs(rotation)) * (1f - Mathf.Clamp(this.recoilTimer.ratio(), 0f, 1f));
-		float num4 = this.recoilDistance * Mathf.Sin(0.0174532924f * Mathf.Abs(rotation)) * (1f - Mathf.Clamp(this.recoilTimer.ratio(), 0f, 1f));
+		float offsetX = this.offset.x;
+		float offsetY = this.offset.y;
+		float recoilX = -this.recoilDistance * Mathf.Cos(Mathf.Deg2Rad * Mathf.Abs(rotation)) * (1f - Mathf.Clamp(this.recoilTimer.ratio(), 0f, 1f));
+		float recoilY = this.recoilDistance * Mathf.Sin(Mathf.Deg2Rad * Mathf.Abs(rotation)) * (1f - Mathf.Clamp(this.recoilTimer.ratio(), 0f, 1f));
 		if (flip)
 		{
-			num = -num;
-			num3 = -num3;
-			num4 = -num4;
+			offsetX = -offsetX;
+			recoilX = -recoilX;
+			recoilY = -recoilY;
 		}
 		if (rotation > 0f && rotation < 90f)
 		{
-			num4 = -num4;
+			recoilY = -recoilY;
 		}
 		for (int i = 0; i < this.toolParts.Length; i++)
 		{
 			if (this.partVisible[i])
 			{
-				GL.Begin(7);
+				GL.Begin(GL.QUADS);
 				GL.Color(this.color);
-				this.toolParts[i].draw(x + num + num3, y + num2 + num4, this.pivot.x, this.pivot.y, rotation, flip, false);
+				this.toolParts[i].draw(x + offsetX + recoilX, y + offsetY + recoilY, this.pivot.x, this.pivot.y, rotation, flip, false);
 				GL.End();
 			}
 		}
@@ -144,9 +144,9 @@ public class ToolRenderer
 			{
 				GL.Color(this.detailColor);
 			}
-			Vector2 v = this.detailPivot + this.pivot;
-			GL.Begin(7);
-			this.detail.draw(x + num, y + num2, v.x, v.y, rotation, flip, false);
+			Vector2 combinedPivot = this.detailPivot + this.pivot;
+			GL.Begin(GL.QUADS);
+			this.detail.draw(x + offsetX, y + offsetY, combinedPivot.x, combinedPivot.y, rotation, flip, false);
 			GL.End();
 			if (this.detailColor != this.color)
 			{
@@ -156,11 +156,11 @@ public class ToolRenderer
 		if (this.showOverlayFX && this.overlayFX != null)
 		{
 			this.overlayFX.update();
-			Vector2 vector = new Vector2((float)this.overlayFX.sheet.width / (float)gc.system.scale * 0.5f, (float)this.overlayFX.sheet.height / (float)gc.system.scale * 0.5f);
-			this.overlayFX.pivot = -(this.pivot + vector);
+			Vector2 halfSheet = new Vector2(this.overlayFX.sheet.width / gc.system.scale * 0.5f, this.overlayFX.sheet.height / gc.system.scale * 0.5f);
+			this.overlayFX.pivot = -(this.pivot + halfSheet);
 			this.overlayFX.angle = rotation;
 			this.overlayFX.flipX = flip;
-			this.overlayFX.draw(x + num, y + num2, this.color);
+			this.overlayFX.draw(x + offsetX, y + offsetY, this.color);
 		}
 		if (this.muzzleFlare != null && this.muzzleFlare.loopCount == 0)
 		{
@@ -168,7 +168,7 @@ public class ToolRenderer
 			this.muzzleFlare.pivot = -this.muzzle;
 			this.muzzleFlare.angle = rotation;
 			this.muzzleFlare.flipX = flip;
-			this.muzzleFlare.draw(x + num, y + num2, Color.white);
+			this.muzzleFlare.draw(x + offsetX, y + offsetY, Color.white);
 		}
 	}
 }
