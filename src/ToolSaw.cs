@@ -6,7 +6,7 @@ public class ToolSaw : Tool
 	private SoundData cuttingSoundData;
 	private ToolSawData sawData;
 	private Laser laser;
-	private Timer cutTimer = new Timer(0.20000000298023224);
+	private Timer cutTimer = new Timer(0.2f);
 	private Vector2 target = Vector2.zero;
 
 	public ToolSaw()
@@ -52,29 +52,29 @@ public class ToolSaw : Tool
 		{
 			return;
 		}
-		float num = this.sawData.length;
+		float maxLength = this.sawData.length;
 		Vector2 muzzlePosition = this.owner.GetMuzzlePosition();
 		this.target = this.owner.GetTargetPosition();
-		Vector2 vector = muzzlePosition - this.owner.GetMuzzleForward() * this.toolRenderer.muzzle.x;
-		Vector2 vector2 = this.target - vector;
-		float num3;
-		Point point;
-		if (this.owner.EOSWorld.collisionMap.raycastTest(vector.x, vector.y, vector2.x, vector2.y, true, new CollisionTest(this.owner.EOSWorld.IsLaserPickBlocked), out num3, out point))
+		Vector2 beamOrigin = muzzlePosition - this.owner.GetMuzzleForward() * this.toolRenderer.muzzle.x;
+		Vector2 toTarget = this.target - beamOrigin;
+		float hitDistance;
+		Point hitTile;
+		if (this.owner.EOSWorld.collisionMap.raycastTest(beamOrigin.x, beamOrigin.y, toTarget.x, toTarget.y, true, new CollisionTest(this.owner.EOSWorld.IsLaserPickBlocked), out hitDistance, out hitTile))
 		{
-			this.target = vector + vector2.normalized * num3;
-			if (Vector2.Distance(vector, this.target) < Vector2.Distance(vector, muzzlePosition))
+			this.target = beamOrigin + toTarget.normalized * hitDistance;
+			if (Vector2.Distance(beamOrigin, this.target) < Vector2.Distance(beamOrigin, muzzlePosition))
 			{
 				this.target.x = -1f;
 				this.target.y = -1f;
 				return;
 			}
 		}
-		vector2 = this.target - muzzlePosition;
-		vector2 = Vector2.ClampMagnitude(vector2, num);
-		this.target = vector2 + muzzlePosition;
-		this.owner.EOSWorld.collisionMap.raycastTest(muzzlePosition.x, muzzlePosition.y, vector2.x, vector2.y, true, new CollisionTest(this.owner.EOSWorld.IsLaserPickBlocked), out num3, out point);
-		vector2 = Vector2.ClampMagnitude(vector2, num3);
-		this.target = vector2 + muzzlePosition;
+		toTarget = this.target - muzzlePosition;
+		toTarget = Vector2.ClampMagnitude(toTarget, maxLength);
+		this.target = toTarget + muzzlePosition;
+		this.owner.EOSWorld.collisionMap.raycastTest(muzzlePosition.x, muzzlePosition.y, toTarget.x, toTarget.y, true, new CollisionTest(this.owner.EOSWorld.IsLaserPickBlocked), out hitDistance, out hitTile);
+		toTarget = Vector2.ClampMagnitude(toTarget, hitDistance);
+		this.target = toTarget + muzzlePosition;
 		if (this.owner.LeftTriggerDown)
 		{
 			this.laser.SetVisible(true);
