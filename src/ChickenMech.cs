@@ -190,9 +190,9 @@ public class ChickenMech : ScriptedEntityBehaviour
 				runSound.Pitch = runSoundPitch * 0.75f;
 				runSound.Volume = runSoundVolume * 0.5f;
 			} else {
-				float vel = Mathf.Abs(scriptedEntity.vel.x / scriptedEntity.maxVel.x);
-				runSound.Pitch = runSoundPitch + runSoundPitch * vel;
-				runSound.Volume = runSoundVolume + runSoundVolume * vel;
+				float speedRatio = Mathf.Abs(scriptedEntity.vel.x / scriptedEntity.maxVel.x);
+				runSound.Pitch = runSoundPitch + runSoundPitch * speedRatio;
+				runSound.Volume = runSoundVolume + runSoundVolume * speedRatio;
 			}
 		}
 
@@ -318,7 +318,7 @@ public class ChickenMech : ScriptedEntityBehaviour
 			{
 				if(entity == null)
 					break;
-				if (entity.entityTypeID != 5)
+				if (entity.entityTypeID != EntityType.Creature)
 					continue;
 				if (entity.factionID == 1)
 					continue;

@@ -180,9 +180,9 @@ public class DefenceMech : ScriptedEntityBehaviour
             {
                 // Pitch and volume scale with speed: at half of maxVel.x both run at 1.5 times
                 // their base, and at full speed at double.
-                float f = Mathf.Abs( this.scriptedEntity.vel.x / this.scriptedEntity.maxVel.x );
-                this.runSound.Pitch = this.runSoundPitch + (this.runSoundPitch*f);
-                this.runSound.Volume = this.runSoundVolume + (this.runSoundVolume*f);
+                float speedRatio = Mathf.Abs( this.scriptedEntity.vel.x / this.scriptedEntity.maxVel.x );
+                this.runSound.Pitch = this.runSoundPitch + (this.runSoundPitch*speedRatio);
+                this.runSound.Volume = this.runSoundVolume + (this.runSoundVolume*speedRatio);
             }
         }
 
