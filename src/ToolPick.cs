@@ -30,7 +30,7 @@ public class ToolPick : Tool
     private float beamLength = 9f;
     private Vector2 start = Vector2.zero;
     private Vector2 end = Vector2.zero;
-    private Vector2 vec = Vector2.zero;
+    private Vector2 beamVector = Vector2.zero;
     private Vector2 visualEnd = Vector2.zero;
     private Vector2 castPosition = Vector2.zero;
     private bool drawTargetBeam = true;
@@ -89,7 +89,7 @@ public class ToolPick : Tool
         }
 
         start = owner.GetMuzzlePosition();
-        vec = owner.GetMuzzleForward() * laserPickData.beamLength;
+        beamVector = owner.GetMuzzleForward() * laserPickData.beamLength;
         castPosition = start - owner.GetMuzzleForward();
         // The timer starts out expired, so the first "locked" banner shows at once.
         messageTimer.forceDone();
@@ -224,11 +224,11 @@ public class ToolPick : Tool
             #endregion
 
             float modifier = 1;
-            if (owner.entityTypeID == 2)
+            if (owner.entityTypeID == EntityType.Player)
             {
                 // DigRateModifier is a percentage, so 150 gives a modifier of 1.5 and digging goes
-                // 50% faster. The cast depends on entityTypeID 2 meaning a PlayerEntity.
-                modifier = ((PlayerEntity)owner).Stats.attributes[PlayerAttribute.DigRateModifier] / 100f;
+                // 50% faster.
+                modifier = owner.Stats.attributes[PlayerAttribute.DigRateModifier] / 100f;
             }
 
             // Damage builds up over time: 100 × modifier ÷ digSpeed per second. With digSpeed 5,
@@ -331,9 +331,9 @@ public class ToolPick : Tool
 
             // Only player entities (entityTypeID 2) collect science XP. The XP is summed over the
             // main tile and the splash tiles and awarded once per frame.
-            if (totalXP > 0 && owner.entityTypeID == 2)
+            if (totalXP > 0 && owner.entityTypeID == EntityType.Player)
             {
-                ((PlayerEntity)owner).Stats.AddScienceXP(totalXP);
+                owner.Stats.AddScienceXP(totalXP);
             }
 
             DigEmitter(new Vector2(targetPoint.x, targetPoint.y));
@@ -428,7 +428,7 @@ public class ToolPick : Tool
 
         Vector2 muzzle = owner.GetWeaponPivot();
         Vector2 forward = owner.GetMuzzleForward();
-        vec = forward * laserPickData.beamLength;
+        beamVector = forward * laserPickData.beamLength;
         castPosition = start - forward;
         hit = false;
 
@@ -460,7 +460,7 @@ public class ToolPick : Tool
             {
                 // The main cast starts one unit behind the muzzle (castPosition) and covers
                 // beamLength. The tile it returns becomes the dig target in ControlLaser.
-                if (owner.EOSWorld.collisionMap.raycastTest(castPosition.x, castPosition.y, vec.x, vec.y, true, owner.EOSWorld.IsLaserPickBlocked, out distance, out tile))
+                if (owner.EOSWorld.collisionMap.raycastTest(castPosition.x, castPosition.y, beamVector.x, beamVector.y, true, owner.EOSWorld.IsLaserPickBlocked, out distance, out tile))
                 {
                     length = distance;
                     hit = true;
@@ -476,9 +476,9 @@ public class ToolPick : Tool
 
                 // In background mode both layers are cast. Both casts write to tile, so after this
                 // step tile holds the background result.
-                hitfg = owner.EOSWorld.collisionMap.raycastTest(castPosition.x, castPosition.y, vec.x, vec.y, true, owner.EOSWorld.IsLaserPickBlocked, out fgLength, out tile);
+                hitfg = owner.EOSWorld.collisionMap.raycastTest(castPosition.x, castPosition.y, beamVector.x, beamVector.y, true, owner.EOSWorld.IsLaserPickBlocked, out fgLength, out tile);
 
-                hitbg = owner.EOSWorld.collisionMap.raycastTest(castPosition.x, castPosition.y, vec.x, vec.y, false, owner.EOSWorld.CanDig, out bgLength, out tile);
+                hitbg = owner.EOSWorld.collisionMap.raycastTest(castPosition.x, castPosition.y, beamVector.x, beamVector.y, false, owner.EOSWorld.CanDig, out bgLength, out tile);
 
                 // The background hit is used only when it is nearer than the foreground distance
                 // and not at zero distance. Otherwise the beam stops at the foreground length, and
@@ -603,10 +603,10 @@ public class ToolPick : Tool
             {
                 // This nudges the muzzle particles 0.2 along x and 0.05 down from the forward
                 // point.
-                var tempPos = owner.GetMuzzleForward();
-                tempPos.y = owner.GetMuzzleForward().y - .05f;
-                tempPos.x = owner.GetMuzzleForward().x + .2f;
-                MuzzleEmitter.position = owner.GetMuzzlePosition() + tempPos;
+                var emitterOffset = owner.GetMuzzleForward();
+                emitterOffset.y = owner.GetMuzzleForward().y - .05f;
+                emitterOffset.x = owner.GetMuzzleForward().x + .2f;
+                MuzzleEmitter.position = owner.GetMuzzlePosition() + emitterOffset;
                 MuzzleEmitter.Update(0);
             }
 
