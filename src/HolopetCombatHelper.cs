@@ -36,7 +36,7 @@ public class HolopetCombatHelper: ScriptedEntityBehaviour
 		{
 			return;
 		}
-		Tool tool = ((PlayerEntity)pet.owner).Container.getActiveTool();
+		Tool tool = pet.owner.Container.getActiveTool();
 		
 		if (tool == null)
 		{
@@ -70,34 +70,34 @@ public class HolopetCombatHelper: ScriptedEntityBehaviour
 		
 		// Filled from the first slot; scanning stops at the first null, so at most 10 entities are
 		// considered.
-		Entity[] ignoreList = new Entity[10];
-		pet.EOSWorld.raycastEntities(firingPos.x,firingPos.y,firingDir.x,firingDir.y,null,ref ignoreList);
+		Entity[] hits = new Entity[10];
+		pet.EOSWorld.raycastEntities(firingPos.x,firingPos.y,firingDir.x,firingDir.y,null,ref hits);
 		
-		for (int i = 0; i < ignoreList.Length; i++)
+		for (int i = 0; i < hits.Length; i++)
 		{
-			if (ignoreList[i] == null)
+			if (hits[i] == null)
 			{
 				break;
 			}
 			
-			if ( ignoreList[i]._killed )
+			if ( hits[i]._killed )
 			{
 				continue;
 			}
-			if ( ignoreList[i].health == 0)
+			if ( hits[i].health == 0)
 			{
 				continue;
 			}
-			if ( ignoreList[i].factionID == pet.owner.factionID)
+			if ( hits[i].factionID == pet.owner.factionID)
 			{
 				continue;
 			}
-			if ( ignoreList[i].entityTypeID != EntityType.Creature)
+			if ( hits[i].entityTypeID != EntityType.Creature)
 			{
 				continue;
 			}
 			
-			targetPos = ignoreList[i].pos;
+			targetPos = hits[i].pos;
 			dir = targetPos - pet.pos;
 			break;
 		}
@@ -117,33 +117,33 @@ public class HolopetCombatHelper: ScriptedEntityBehaviour
 		{
 			attackTimer.reset();
 			
-			pet.EOSWorld.raycastEntities(pet.pos.x,pet.pos.y,dir.x,dir.y,null,ref ignoreList);
+			pet.EOSWorld.raycastEntities(pet.pos.x,pet.pos.y,dir.x,dir.y,null,ref hits);
 			
-			for (int i = 0; i < ignoreList.Length; i++)
+			for (int i = 0; i < hits.Length; i++)
 			{
-				if (ignoreList[i] == null)
+				if (hits[i] == null)
 				{
 					break;
 				}
 			
-				if ( ignoreList[i]._killed )
+				if ( hits[i]._killed )
 				{
 					continue;
 				}
-				if ( ignoreList[i].health == 0)
+				if ( hits[i].health == 0)
 				{
 					continue;
 				}
-				if ( ignoreList[i].factionID == pet.owner.factionID)
+				if ( hits[i].factionID == pet.owner.factionID)
 				{
 					continue;
 				}
-				if ( ignoreList[i].entityTypeID != EntityType.Creature)
+				if ( hits[i].entityTypeID != EntityType.Creature)
 				{
 					continue;
 				}
 				
-				Creature target = (Creature)ignoreList[i];
+				Creature target = (Creature)hits[i];
 				
 				target.receiveDamage(DamageType.Kinetic, petDamage, pet.owner, DamageInfo.None, true);
 			}

@@ -37,21 +37,21 @@ public class HolopetData : TangibleData
 	
 	protected override ElementLayout	_GetToolTip(Item item, bool addIcon)
 	{
-		ElementLayout Layout = base._GetToolTip(item, addIcon);
+		ElementLayout layout = base._GetToolTip(item, addIcon);
 		
 		HolopetData data = item.getTangibleData() as HolopetData;
 		PlayerAttributes attribs = data.attributes;
 
 		// Lists only the non-zero attributes, by index 0 to 48 of PlayerAttribute.
-		for (int i = 0; i < 49; i++)
+		for (int i = 0; i < PlayerAttributes.COUNT; i++)
 		{
-			PlayerAttribute ia = (PlayerAttribute)i;
-			if (attribs[ia] != 0)
+			PlayerAttribute attribute = (PlayerAttribute)i;
+			if (attribs[attribute] != 0)
 			{
-				Layout.AddAttribute(PlayerAttributes.attributeName[i] + string.Empty, attribs.Get(ia), null);
+				layout.AddAttribute(PlayerAttributes.attributeName[i], attribs.Get(attribute), null);
 			}
 		}
         
-		return Layout;
+		return layout;
 	}
 }

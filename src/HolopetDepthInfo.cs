@@ -154,8 +154,8 @@ public class HolopetDepthInfo: ScriptedEntityBehaviour
 	{
 		string helpResult = string.Empty;
 		
-		// Only the first occupied placeable is checked; the owner must be a PlayerEntity.
-		List<Placeable> placeables = ((PlayerEntity)pet.owner).occupyingPlaceables;
+		// Only the first occupied placeable is checked.
+		List<Placeable> placeables = pet.owner.occupyingPlaceables;
 		
 		if (placeables.Count > 0)
 		{

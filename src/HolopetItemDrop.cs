@@ -44,6 +44,6 @@ public class HolopetItemDrop : ScriptedEntityBehaviour
 		dropTimer.set (customInterval);
 		
 		var item = new Item() { TangibleGUID = customItemGUID, Charges = 1 };
-		WorldItem itemEntity = WorldItem.CreateWorldItem( pet.pos.x, pet.pos.y, pet.currentWorld, item );
+		WorldItem.CreateWorldItem( pet.pos.x, pet.pos.y, pet.currentWorld, item );
 	}
 }

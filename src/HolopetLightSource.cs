@@ -171,22 +171,22 @@ public class HolopetLightSource : ScriptedEntityBehaviour
 				flashTimer.reset();
 				
 				// At most 25 entities within 30 units are considered.
-				Entity[] ignoreList = new Entity[25];
-				pet.currentWorld.getEntitiesInRange( pet.pos, 30f, null, ref ignoreList);
+				Entity[] nearEntities = new Entity[25];
+				pet.currentWorld.getEntitiesInRange( pet.pos, 30f, null, ref nearEntities);
 				
-				for (int i = 0; i < ignoreList.Length; i++)
+				for (int i = 0; i < nearEntities.Length; i++)
 				{
-					if (ignoreList[i] == null)
+					if (nearEntities[i] == null)
 					{
 						break;
 					}
 					
-					if (ignoreList[i].entityTypeID != EntityType.Creature)
+					if (nearEntities[i].entityTypeID != EntityType.Creature)
 					{
 						continue;
 					}
 					
-					Creature target = (Creature)ignoreList[i];
+					Creature target = (Creature)nearEntities[i];
 					
 					if (target == null)
 					{
@@ -260,7 +260,7 @@ public class HolopetLightSource : ScriptedEntityBehaviour
 						
 					
 					// The handler stops each flame where it hits terrain.
-					projectile.onProjectileEvent += OnProjectileEvent3;	
+					projectile.onProjectileEvent += OnCoolFlameEvent;	
 				}
 				break;
 					
@@ -279,7 +279,7 @@ public class HolopetLightSource : ScriptedEntityBehaviour
 		}
 	}
 	
-	public bool OnProjectileEvent3(nProjectile projectile, ProjectileEvent evt)
+	public bool OnCoolFlameEvent(nProjectile projectile, ProjectileEvent evt)
 	{
 		if ( evt == ProjectileEvent.collideTerrain )
 		{

@@ -44,7 +44,7 @@ public class HolopetMiningHelper : ScriptedEntityBehaviour
 			return;
 		}
 		
-		Tool tool = ((PlayerEntity)pet.owner).Container.getActiveTool();
+		Tool tool = pet.owner.Container.getActiveTool();
 		
 		if (tool == null)
 		{
@@ -55,7 +55,7 @@ public class HolopetMiningHelper : ScriptedEntityBehaviour
 			return;
 		}
 		
-		bool foreGround = ((ToolPick)tool).GetForegroundMode();
+		bool foreground = ((ToolPick)tool).GetForegroundMode();
 		
 		currentTarget = ((ToolPick)tool).GetTargetPoint( );
 		
@@ -79,9 +79,9 @@ public class HolopetMiningHelper : ScriptedEntityBehaviour
 		if ((pet.owner == EGame.i.getLocalPlayer())&& !pet.EOSWorld.IsPredefinedEventLocked(currentTarget.x, currentTarget.y))
 		{
 			
-			// Background mode passes !foreGround as the last argument; the damage amount comes
+			// Background mode passes !foreground as the last argument; the damage amount comes
 			// from petDamage.
-			pet.EOSWorld.DoDamageTile(foreGround, TileDamageType.Heat, true, petDamage, currentTarget.x, currentTarget.y, true, !foreGround);
+			pet.EOSWorld.DoDamageTile(foreground, TileDamageType.Heat, true, petDamage, currentTarget.x, currentTarget.y, true, !foreground);
 		}
 		
 	}
