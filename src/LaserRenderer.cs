@@ -70,16 +70,12 @@ public class LaserRenderer
 
         // If start and end are equal, this length is zero, the loop below never runs and nothing
         // is drawn.
-        Vector2 sharkLine = endPoint - startPoint;
-        float hitLength = sharkLine.magnitude;
-        float hitAngle = Mathf.Atan2(sharkLine.y, sharkLine.x);
+        Vector2 beamLine = endPoint - startPoint;
+        float beamAngle = Mathf.Atan2(beamLine.y, beamLine.x);
         // The beam direction as a rotation, used both to push quads across the line and to step
         // the cursor along it.
-        Quaternion qAngle = Quaternion.Euler(0, 0, hitAngle * Mathf.Rad2Deg);
+        Quaternion qAngle = Quaternion.Euler(0, 0, beamAngle * Mathf.Rad2Deg);
         Vector2 cursor = Vector2.zero;
-        float beamWidth = width;
-
-        float lifeTime=0;
 
         Vector2 v1, v2, v3, v4; //just to keep them from always reinstantiating
         float ampChange;
@@ -88,7 +84,7 @@ public class LaserRenderer
         float timeIndex = Time.time*.5f;
         // Comparing squared lengths avoids a square root on every step. The last quad can
         // overshoot the end by up to one step.
-        while (cursor.sqrMagnitude < sharkLine.sqrMagnitude)
+        while (cursor.sqrMagnitude < beamLine.sqrMagnitude)
         {
             //NOTE TO SELF
             //startpoint and endpoint already have height and width of the object accounted for
@@ -138,8 +134,6 @@ public class LaserRenderer
 			v3 = startPoint + cursor + new Vector2 (width, width) + quatOffset;
 			v4 = startPoint + cursor + new Vector2 (-width, width) + quatOffset;
 
-
-			lifeTime -= Time.deltaTime;
 
             //plop down a quad
 			
