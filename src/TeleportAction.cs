@@ -13,8 +13,8 @@ public class TeleportAction : Action {
             // Decremented before use, so the first try is nine units and the last is zero, the
             // current position.
             distance--;
-            Vector2 velocity = owner.vel.normalized * distance;
-            Vector2 targetPosition = velocity + owner.pos;
+            Vector2 offset = owner.vel.normalized * distance;
+            Vector2 targetPosition = offset + owner.pos;
 
             // Position and size are cut to whole tiles; size is rounded up so a partial tile still
             // has to be free.
