@@ -282,14 +282,14 @@ public class EventActivateOrBoom : PredefinedEventStageScript {
             Placeable p = ((Placeable)parameter);
             if (p.NameTag == targetName) {
                 // Verifies this is a new placeable
-                bool bContinue = false;
+                bool alreadyActivated = false;
                 for (int i = 0; i < activatedPlaceables.Length; i++) {
                     if (activatedPlaceables[i].x == p.area[0].x && activatedPlaceables[i].y == p.area[0].y) {
-                        bContinue = true;
+                        alreadyActivated = true;
                         break;
                     }
                 }
-                if (bContinue) {
+                if (alreadyActivated) {
                     return;
                 }
 

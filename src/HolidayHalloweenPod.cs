@@ -148,7 +148,7 @@ public class HolidayHalloweenPod : PlaceableScript
 					if (successState == 0)
 					{
 						int undeployed = 0;
-						int inProgess = 0;
+						int inProgress = 0;
 						int done = 0;
 
 						// A hardpoint with no tower counts as undeployed, UpgradeValue above 0 as
@@ -166,7 +166,7 @@ public class HolidayHalloweenPod : PlaceableScript
 							//Upgraders!
 							else
 							{
-								inProgess++;
+								inProgress++;
 							}
 						}
 
@@ -179,7 +179,7 @@ public class HolidayHalloweenPod : PlaceableScript
 						else
 							riftQuest.ForceUpdateGoal(quest, 1, "Pumpkins Souls: " + Time + "", false);
 
-						riftQuest.ForceUpdateGoal(quest, 2, "Pumpkin Towers: U/He/D - " + undeployed + "/" + inProgess + "/" + done, false);
+						riftQuest.ForceUpdateGoal(quest, 2, "Pumpkin Towers: U/He/D - " + undeployed + "/" + inProgress + "/" + done, false);
 						riftQuest.ForceState(quest, QuestState.Active);
 					}
 
