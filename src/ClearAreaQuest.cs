@@ -69,13 +69,13 @@ public class ClearAreaQuest : QuestScript
     }
 
     /// <summary>
-    /// Only a creature (entity type 5) whose data guid matches one of the targets counts as marked.
+    /// Only a creature whose data guid matches one of the targets counts as marked.
     /// </summary>
     public override bool OnCheckMarked(Quest quest, IEventMarker marker)
     {
         //if we have a entity its our only shot at marking it
         EoSEntity e = marker as EoSEntity;
-        if (e != null && e.entityTypeID == 5 && targetGUIDs != null)
+        if (e != null && e.entityTypeID == EntityType.Creature && targetGUIDs != null)
         {
             Creature c = (Creature)e;
             if (c == null)
@@ -147,7 +147,7 @@ public class ClearAreaQuest : QuestScript
             //find all the entities in range and count them
             quest.owner.EOSWorld.getEntitiesInAreaStep(quest.owner.pos.x - 35, quest.owner.pos.y - 35, 70, 70, (Entity entity) =>
             {
-                if (entity.entityTypeID != 5)
+                if (entity.entityTypeID != EntityType.Creature)
                     return true;
                 //are they not in the type
                 Creature c = (Creature)entity;

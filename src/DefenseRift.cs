@@ -146,7 +146,7 @@ public class DefenseRift : RiftBehaviour
 				this.rift.Range, null, ref entities );
 			for (var i = 0; i < count; i++)
 			{
-				if( entities[i].entityTypeID == (int)EntityType.Player )
+				if( entities[i].entityTypeID == EntityType.Player )
 				{
 					var player = (PlayerEntity)entities[i];
 

@@ -95,9 +95,9 @@ public class EventActivateOrBoom : PredefinedEventStageScript {
             int sy = evt.GetSize().y;
             bool hasPlayersInside = false;
             evt.world.getEntitiesInAreaStep(x, y, sx, sy, delegate (Entity entity) {
-                // Entity type 2 is what counts as a player here; returning false stops the area
+                // Only a player counts here; returning false stops the area
                 // scan.
-                if(entity.entityTypeID == 2) {
+                if(entity.entityTypeID == EntityType.Player) {
                     hasPlayersInside = true;
                     return false;
                 }
