@@ -45,8 +45,8 @@ public class EventMarkerRenderer {
 
 			for (int i = 0; i < delegates.Length; i++)
 			{
-				bool r = (bool)delegates[i].Method.Invoke(delegates[i].Target, parameter);
-				if (r)
+				bool accepted = (bool)delegates[i].Method.Invoke(delegates[i].Target, parameter);
+				if (accepted)
 				{
 					used = true;
 					break;
@@ -73,8 +73,8 @@ public class EventMarkerRenderer {
 		// seconds.
 		rotationTimer += Time.deltaTime * 2f;
 
-		// Mode 7 is GL.QUADS, so all arrow sprites are drawn in one batch.
-		GL.Begin(7);
+		// All arrow sprites are drawn as quads in one batch.
+		GL.Begin(GL.QUADS);
 		GL.Color(Color.white);
 		for(int i = 0; i < eventMarkers.size; i++)
         {
@@ -87,13 +87,13 @@ public class EventMarkerRenderer {
 			{
 				// Offsets of j * 90 are in radians, so the three arrows are spread at angles that
 				// are not evenly spaced.
-				float r = rotationTimer + (j * 90);
+				float angle = rotationTimer + (j * 90);
 
-				Vector2 position = middle + (AngleToVector(r) * radius);
+				Vector2 position = middle + (AngleToVector(angle) * radius);
 
 				// The angle is converted to degrees and turned 90 degrees so the arrow faces along
 				// its orbit.
-				arrowMarker.draw(position.x, position.y, 0, 0, (r * Mathf.Rad2Deg) + 90, false, false);
+				arrowMarker.draw(position.x, position.y, 0, 0, (angle * Mathf.Rad2Deg) + 90, false, false);
 			}
 			
 		}
