@@ -173,7 +173,7 @@ public class ClearAreaQuest : QuestScript
                     //send the data
                     Lidgren.Network.NetOutgoingMessage outmsg = gc.net.CreateMessage();
                     // Counts go as single bytes, so a count above 255 wraps on the client.
-                    outmsg.Write((byte)4);
+                    outmsg.Write(Quest.ScriptMessage);
                     outmsg.Write((byte)i);
                     outmsg.Write((byte)foundTargets[i]);
                     quest.info.SendSubjectMessage(quest, false, outmsg);
@@ -244,7 +244,7 @@ public class ClearAreaQuest : QuestScript
             if (gc.net.IsServer)
             {
                 Lidgren.Network.NetOutgoingMessage msg = gc.net.CreateMessage();
-                msg.Write((byte)4);
+                msg.Write(Quest.ScriptMessage);
                 msg.Write((byte)i);
                 msg.Write((byte)required[i]);
                 quest.info.SendSubjectMessage(quest, false, msg);

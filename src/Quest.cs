@@ -15,8 +15,8 @@ public class Quest : INetworkSubject
 	private readonly string[] goalTexts = new string[8];
 	private readonly bool[] goalDone = new bool[8];
 	private readonly NetworkSubjectInfo subjectInfo = new NetworkSubjectInfo();
-	/// <summary>Its messages' first byte: its state, or its script's message (ClearAreaQuest writes 4).</summary>
-	private const byte StateMessage = 1, ScriptMessage = 4;
+	/// <summary>Its messages' first byte: its state, or its script's message (ClearAreaQuest's target counts).</summary>
+	internal const byte StateMessage = 1, ScriptMessage = 4;
 
 	private readonly QuestLog log;
 	private readonly int[] progress;
