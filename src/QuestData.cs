@@ -29,9 +29,9 @@ public class QuestData : TangibleData
 	public QuestData(JsonData data) : base(data)
 	{
 		getBoolean(data, "local", out local);
-		bool flag;
-		if (getBoolean(data, "abortable", out flag))
-			abortable = flag;
+		bool canAbort;
+		if (getBoolean(data, "abortable", out canAbort))
+			abortable = canAbort;
 		string text;
 		if (getString(data, "behaviour", out text) && text != null)
 			behaviour = text;
