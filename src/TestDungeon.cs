@@ -27,16 +27,16 @@ public class TestDungeon : DungeonScript {
         foreach(RoomInfo room in dungeon.Data.rooms) {
 
             // Get list if it exists, otherwise create //
-            List<RoomInfo> types = new List<RoomInfo>();
+            List<RoomInfo> roomsOfType;
             if(roomsByType.ContainsKey(room.roomType)) {
-                types = roomsByType[room.roomType];
+                roomsOfType = roomsByType[room.roomType];
             } else {
-                types = new List<RoomInfo>();
-                roomsByType.Add(room.roomType, types);
+                roomsOfType = new List<RoomInfo>();
+                roomsByType.Add(room.roomType, roomsOfType);
             }
 
             // Add to existing list //
-            types.Add(room);
+            roomsOfType.Add(room);
         }
 
         // Start generating from root //
@@ -57,16 +57,16 @@ public class TestDungeon : DungeonScript {
     RoomInfo GetRandomByType(Dungeon dungeon, DungeonRoom parent, RoomType roomType, int depth, int minDoor = 1, int maxDoor = 10) {
 
         // Pull all valid rooms from the type list //
-        List<RoomInfo> types = roomsByType[roomType];
+        List<RoomInfo> roomsOfType = roomsByType[roomType];
         List<RoomInfo> validRooms = new List<RoomInfo>();
-        for(int i = 0; i < types.Count; i++) {
-            if(parent != null && parent.roomInfo == types[i]) continue; // Prevent same room 
+        for(int i = 0; i < roomsOfType.Count; i++) {
+            if(parent != null && parent.roomInfo == roomsOfType[i]) continue; // Prevent same room 
 
-            if(types[i].doorCount < minDoor || types[i].doorCount > maxDoor) continue; // Door filter
+            if(roomsOfType[i].doorCount < minDoor || roomsOfType[i].doorCount > maxDoor) continue; // Door filter
 
             // Required rooms are never drawn randomly; they only enter through ReplaceAddRequired.
-            if(!types[i].required && depth >= types[i].minDepth) {
-                validRooms.Add(types[i]);
+            if(!roomsOfType[i].required && depth >= roomsOfType[i].minDepth) {
+                validRooms.Add(roomsOfType[i]);
             }
         }
 
@@ -75,7 +75,7 @@ public class TestDungeon : DungeonScript {
         RoomInfo selected = validRooms[dungeon.rand.Next(0, validRooms.Count)];
         
         if(selected.unique) {
-            types.Remove(selected);
+            roomsOfType.Remove(selected);
         }
 
         return selected;
@@ -106,26 +106,26 @@ public class TestDungeon : DungeonScript {
 
     void AddExitRoom(Dungeon dungeon, DungeonRoom root) {
         int maxDepth = dungeon.DeepestRoom.depth;
-        List<byte> roomIndex = new List<byte>();
+        List<byte> deepestIndices = new List<byte>();
         
         for(int i = 0;i < dungeon.rooms.Count;i++) {
             if(dungeon.rooms[(byte)i].depth == maxDepth && !dungeon.rooms[(byte)i].roomInfo.required) {
-                roomIndex.Add((byte)i);
+                deepestIndices.Add((byte)i);
             }
         }
 
         // One candidate gets the exit directly; with none the deepest room does, even if it is a
         // required room.
-        if(roomIndex.Count <= 1) { // if only one deepest room, it is not random
-            (roomIndex.Count == 1 ? dungeon.rooms[roomIndex[0]] : dungeon.DeepestRoom).roomInfo = new RoomInfo() {
+        if(deepestIndices.Count <= 1) { // if only one deepest room, it is not random
+            (deepestIndices.Count == 1 ? dungeon.rooms[deepestIndices[0]] : dungeon.DeepestRoom).roomInfo = new RoomInfo() {
                 worldFileName = dungeon.Data.exitRoom,
                 doorCount = 2,
                 roomType = RoomType.Exit
             };
         } else { // if more than one deepest room, it is random
 
-            int index = dungeon.rand.Next(0, roomIndex.Count);
-            dungeon.rooms[roomIndex[index]].roomInfo = new RoomInfo() {
+            int index = dungeon.rand.Next(0, deepestIndices.Count);
+            dungeon.rooms[deepestIndices[index]].roomInfo = new RoomInfo() {
                 worldFileName = dungeon.Data.exitRoom,
                 doorCount = 2,
                 roomType = RoomType.Exit
