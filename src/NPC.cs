@@ -29,9 +29,9 @@ public class NPC : Entity, INetworkSubject
 	/// <summary>settings: a ScriptedEntitySettings with its NPCData and script (or none).</summary>
 	public NPC(object settings)
 	{
-		ScriptedEntitySettings s = (ScriptedEntitySettings)settings;
-		base.data = s.data;
-		script = s.script;
+		ScriptedEntitySettings entitySettings = (ScriptedEntitySettings)settings;
+		base.data = entitySettings.data;
+		script = entitySettings.script;
 		entityTypeID = EntityType.npc;
 		name = data.name;
 		size = new Vector2(1f, 2f);

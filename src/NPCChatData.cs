@@ -29,11 +29,11 @@ public class NPCChatData : TangibleData
 		if(data.Keys.Contains("entries") && data["entries"].IsArray) {
 			entries = new ChatEntry[data["entries"].Count];
 			for(int i = 0; i < entries.Length; i++) {
-				JsonData e = data["entries"][i];
+				JsonData entryData = data["entries"][i];
 				entries[i] = new ChatEntry();
-				getString(e, "speakerGUID", out entries[i].speakerGUID);
-				getString(e, "speakerLine", out entries[i].speakerLine);
-				getFloat(e, "delay", out entries[i].delay);
+				getString(entryData, "speakerGUID", out entries[i].speakerGUID);
+				getString(entryData, "speakerLine", out entries[i].speakerLine);
+				getFloat(entryData, "delay", out entries[i].delay);
 			}
 		}
 	}

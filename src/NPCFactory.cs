@@ -7,16 +7,16 @@ public class NPCFactory
 
 	public NPC Create( NPCData data, World world, float x, float y )
 	{
-		ScriptedEntityBehaviour beh = null;
+		ScriptedEntityBehaviour script = null;
 
 		if( data == null )
 		{ return null; }
 
 		// The return value is ignored, so an unknown behaviour name still spawns the NPC, with a
 		// null script.
-		factory.Create( data.behaviour, out beh );
+		factory.Create( data.behaviour, out script );
 
-		NPC npc = (NPC)world.spawnEntity( EntityType.npc, x, y, new ScriptedEntitySettings(){ data = data, script = beh } );
+		NPC npc = (NPC)world.spawnEntity( EntityType.npc, x, y, new ScriptedEntitySettings(){ data = data, script = script } );
 
 		npc.info.worldID = world.worldID;
 
@@ -29,11 +29,11 @@ public class NPCFactory
 
 	public ScriptedEntityBehaviour CreateScriptBehaviour( string behaviour )
 	{
-		ScriptedEntityBehaviour beh = null;
+		ScriptedEntityBehaviour script = null;
 
-		if( !factory.Create( behaviour, out beh ) )
+		if( !factory.Create( behaviour, out script ) )
 		{ return null; }
 
-		return beh;
+		return script;
 	}
 }
