@@ -22,7 +22,7 @@ public class NPCManager : INetworkSubject
     private Timer chatTimer = new Timer(30);
     private int chatStep = 0;
     private int chatCheckIndex = 0;
-    private bool fineousCheck = true;
+    private bool awaitingFineousRenewal = true;
 
     public NPCManager()
 	{
@@ -50,13 +50,13 @@ public class NPCManager : INetworkSubject
     {
         writer.Write( CURRENT_VERSION );
         writer.Write( (ushort)activeRegisteredNPCs.Count );
-        foreach( NPC n in activeRegisteredNPCs.Values )
+        foreach( NPC npc in activeRegisteredNPCs.Values )
         {
-            writer.Write( n.data.guid );
+            writer.Write( npc.data.guid );
             // The state index is written as a byte, so an index above 255 is cut down to its low
             // byte.
-            writer.Write( (byte)n.GetStateIndex() );
-            n.customData.Flush(writer);
+            writer.Write( (byte)npc.GetStateIndex() );
+            npc.customData.Flush(writer);
         }
     }
     
@@ -72,28 +72,28 @@ public class NPCManager : INetworkSubject
         for( int i = 0; i < count; i++ )
         {
             string guid = reader.ReadString();
-            byte nState = reader.ReadByte();
+            byte state = reader.ReadByte();
 
-            CustomData data = new CustomData();
+            CustomData customData = new CustomData();
             if( version >= 2 )
-            { data.Load( reader ); }
+            { customData.Load( reader ); }
 
-            NPCData ndata = EGame.i.getDatabase().getTangible<NPCData>( guid );
+            NPCData npcData = EGame.i.getDatabase().getTangible<NPCData>( guid );
             // A record with an unknown guid, or with no anchor, is skipped. Its bytes have already
             // been read, so the stream stays aligned.
-            if( ndata == null )
+            if( npcData == null )
             { 
                 Debug.LogError("NPCManager: could not find npc with guid " + guid);
                 continue;
             }
 
-            if( ndata.anchorPlaceableGUID == string.Empty )
+            if( npcData.anchorPlaceableGUID == string.Empty )
             {
                 Debug.LogError("NPCManager: NPC with guid " + guid + " has no anchor placeable");
                 continue;
             }
 
-            savedNPCs.Add(new NPCInfo(){data = ndata, state = nState, customData = data});
+            savedNPCs.Add(new NPCInfo(){data = npcData, state = state, customData = customData});
         }
     }
 
@@ -148,7 +148,7 @@ public class NPCManager : INetworkSubject
     private void AnchorNPC(NPC npc)
 	{
         EdgeOverworld overworld = EGame.i.getOverworld();
-        List<Placeable> anchors = overworld.placeableLayer.GetPlaceables( (npc.data as NPCData).anchorPlaceableGUID );
+        List<Placeable> anchors = overworld.placeableLayer.GetPlaceables( npc.data.anchorPlaceableGUID );
         Placeable anchor = null;
 
         // With no placed anchor of the right kind, the NPC falls back to the master pod's
@@ -175,7 +175,7 @@ public class NPCManager : INetworkSubject
             if( npc.data == null )
             { continue; }
 
-            if( (npc.data as NPCData).anchorPlaceableGUID != anchor.data.guid )
+            if( npc.data.anchorPlaceableGUID != anchor.data.guid )
 			{ continue; }
 
 			if( anchor == npc.GetAnchor() )
@@ -236,12 +236,12 @@ public class NPCManager : INetworkSubject
 		switch( evtType )
 		{
 			case NPCMANAGEREVENT.NPCChat:
-			uint id = evt.message.ReadUInt32();
+			uint chatId = evt.message.ReadUInt32();
 			ushort npcId = evt.message.ReadUInt16();
 			byte step = evt.message.ReadByte();
 
 			if( gc.net.IsClient )
-			{ DoSingleChat( id, npcId, step ); }
+			{ DoSingleChat( chatId, npcId, step ); }
 			break;
 		}
 	}
@@ -270,7 +270,7 @@ public class NPCManager : INetworkSubject
 
         if( selectedChat == null )
         {
-            if( fineousCheck )
+            if( awaitingFineousRenewal )
             {
                 NPC fineousNPC = EGame.i.getOverworld().npcManager.GetRegisteredNPCByGUID("merchant_fineous");
                 if( fineousNPC == null )
@@ -278,7 +278,7 @@ public class NPCManager : INetworkSubject
 
                 if( fineousNPC.customData._data.ContainsKey("speech_fineous_renewal") )
                 {
-                    fineousCheck = false;
+                    awaitingFineousRenewal = false;
                 }
                 else
                 {
@@ -308,9 +308,9 @@ public class NPCManager : INetworkSubject
                         continue;
                     }
 
-				    // The tick count divided by 10,000,000 gives whole seconds, so lastSpokenTime
+				    // The ticks divided by TicksPerSecond give whole seconds, so lastSpokenTime
 				    // and repeatTime are both in seconds.
-				    if( allChats[chatCheckIndex].lastSpokenTime + allChats[chatCheckIndex].repeatTime > DateTime.Now.Ticks / 10000000 )
+				    if( allChats[chatCheckIndex].lastSpokenTime + allChats[chatCheckIndex].repeatTime > DateTime.Now.Ticks / TimeSpan.TicksPerSecond )
 				    {
 					    ++chatCheckIndex;
 					    continue;
@@ -332,7 +332,7 @@ public class NPCManager : INetworkSubject
 				    }
 			
 				    selectedChat = allChats[chatCheckIndex];
-				    allChats[chatCheckIndex].lastSpokenTime = DateTime.Now.Ticks / 10000000;
+				    allChats[chatCheckIndex].lastSpokenTime = DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
 				
 				    chatCheckIndex++;
 				    chatStep = 0;
@@ -343,7 +343,7 @@ public class NPCManager : INetworkSubject
 
 		// Each tick speaks one line and then waits that line's delay. Once past the last entry,
 		// the chat ends and 60 seconds pass before the next one is picked.
-		if( selectedChat != null ) // new chat
+		if( selectedChat != null )
 		{
 			if( chatStep >= selectedChat.entries.Length )
 			{
@@ -352,9 +352,9 @@ public class NPCManager : INetworkSubject
 				return;
 			}
 
-			ChatEntry ce = selectedChat.entries[chatStep];
+			ChatEntry entry = selectedChat.entries[chatStep];
 
-			NPC speaker = GetRegisteredNPCByGUID( ce.speakerGUID );
+			NPC speaker = GetRegisteredNPCByGUID( entry.speakerGUID );
 			if( speaker != null )
 			{
 				if( gc.net.IsServer )
@@ -366,12 +366,12 @@ public class NPCManager : INetworkSubject
 				// they get the broadcast.
 				if( !gc.net.IsConnected )
 				{
-					speaker.Chat.Speak( ce.speakerLine );
+					speaker.Chat.Speak( entry.speakerLine );
 				}
 			}
 
 			chatStep++; // next chat line
-			chatTimer.set(ce.delay);
+			chatTimer.set(entry.delay);
 		}
 		else
 		{
@@ -398,16 +398,16 @@ public class NPCManager : INetworkSubject
 		}
 		else
 		{
-			NPCChatData data = EGame.i.getDatabase().getTangible<NPCChatData>(chatId);
-			if( data == null || step >= data.entries.Length )
+			NPCChatData chat = EGame.i.getDatabase().getTangible<NPCChatData>(chatId);
+			if( chat == null || step >= chat.entries.Length )
 			{ return; }
 
-			ChatEntry ce = data.entries[step];
+			ChatEntry entry = chat.entries[step];
 			NPC speaker = (NPC)ENet.i.GetNetworkSubject( npcId );
 			if( speaker == null )
 			{ return; }
 
-			speaker.Chat.Speak( ce.speakerLine );
+			speaker.Chat.Speak( entry.speakerLine );
 		}
 	}
 }
