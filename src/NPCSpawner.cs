@@ -62,11 +62,11 @@ public class NPCSpawner : PlaceableScript
 		if( creature != null )
 		{ creature.allowAutoCleanup = false; return; }
 
-		string guid = string.Empty;
-		string schemGUID = string.Empty;
-		placeable.customData.get("creatureGUID", out guid);
-		placeable.customData.get("schematicGUID", out schemGUID );
-		if( guid == string.Empty )
+		string creatureGUID = string.Empty;
+		string schematicGUID = string.Empty;
+		placeable.customData.get("creatureGUID", out creatureGUID);
+		placeable.customData.get("schematicGUID", out schematicGUID );
+		if( creatureGUID == string.Empty )
 		{
 			Debug.Log("NPCSPawner missing creature GUID.");
 			return;
@@ -74,20 +74,20 @@ public class NPCSpawner : PlaceableScript
 
 		// Once the linked schematic is in the overworld's global schematics, the marker removes
 		// itself and spawns nothing more.
-		if( schemGUID != string.Empty )
+		if( schematicGUID != string.Empty )
 		{
-			SchematicData sd = EGame.i.getDatabase().getTangible<SchematicData>(schemGUID);
-			if( sd != null && EGame.i.getOverworld().globalSchematics.Contains(sd) )
+			SchematicData schematic = EGame.i.getDatabase().getTangible<SchematicData>(schematicGUID);
+			if( schematic != null && EGame.i.getOverworld().globalSchematics.Contains(schematic) )
 			{
 				placeable.world.placeableLayer.DelayedRemovedPlaceable(placeable);
 				return;
 			}
 		}
 
-		creature = EGame.i.getCreatureFactory().Create( EGame.i.getDatabase().getTangible<CreatureData>(guid), placeable.world, placeable.Middle.x, placeable.Middle.y, true );
+		creature = EGame.i.getCreatureFactory().Create( EGame.i.getDatabase().getTangible<CreatureData>(creatureGUID), placeable.world, placeable.Middle.x, placeable.Middle.y, true );
 		if( creature == null )
 		{
-			Debug.Log("NPCSpawner couldn't spawn creature with GUID " + guid);
+			Debug.Log("NPCSpawner couldn't spawn creature with GUID " + creatureGUID);
 			return;
 		}
 
@@ -98,24 +98,23 @@ public class NPCSpawner : PlaceableScript
 
 	public override void OnDungeonPlayerEnter (PlayerEntity player)
 	{
-		EdgeAlternateWorld w = placeable.world as EdgeAlternateWorld;
-		if( w == null )
+		EdgeAlternateWorld world = placeable.world as EdgeAlternateWorld;
+		if( world == null )
 		{ return; }
 
-		if( w.dungeonID == 0 )
+		if( world.dungeonID == 0 )
 		{ return; }
-		Dungeon d = EGame.i.getOverworld().dungeonManager.GetDungeon(w.dungeonID);
-		if( d == null )
+		Dungeon dungeon = EGame.i.getOverworld().dungeonManager.GetDungeon(world.dungeonID);
+		if( dungeon == null )
 		{ return; }
 
-		// Entity type 2 is treated as a player already in the world. In that case the entering
-		// player does not trigger a spawn.
+		// A player already in the world keeps the entering player from triggering a spawn.
 		for( int i = 0; i < placeable.world.entities.Count; i++ )
 		{
 			if( placeable.world.entities[i] == null )
 			{ continue; }
 
-			if( placeable.world.entities[i].entityTypeID == 2 )
+			if( placeable.world.entities[i].entityTypeID == EntityType.Player )
 			{
 				// player already here.
 				return;
