@@ -10,9 +10,9 @@ public class ClientInfo
     /// </summary>
     public bool approved;
     /// <summary>
-    /// Latacy of the user
+    /// Latency of the user
     /// </summary>
-    public float latancy;
+    public float latency;
 
     /// <summary>
     /// The network connection of the player
