@@ -72,7 +72,7 @@ public class ENet
 		chunks.TryGetValue(WorldNetChunk.Key(worldID, (int)(x / WorldNetChunk.Size), (int)(y / WorldNetChunk.Size)), out chunk);
 	}
 
-	private readonly System.Collections.Generic.Dictionary<ushort, INetworkSubject> subjects = new System.Collections.Generic.Dictionary<ushort, INetworkSubject>();
+	private readonly Dictionary<ushort, INetworkSubject> subjects = new Dictionary<ushort, INetworkSubject>();
 	private ushort nextSubjectID = 1;
 
 	/// <summary>Gives the subject the next network id (its info.uniqueID) and keeps it under that id.</summary>
