@@ -288,13 +288,13 @@ namespace Lidgren.Network
             listener = new TcpListener(Configuration.LocalAddress, Configuration.Port);
             listener.Start();
             base.Start();
-            TcpListener l = listener;
+            TcpListener listening = listener;
             RunThread(() => {
                 try
                 {
                     while (true)
                     {
-                        TcpClient socket = l.AcceptTcpClient();
+                        TcpClient socket = listening.AcceptTcpClient();
                         if (ConnectionsCount >= Configuration.MaximumConnections) { socket.Close(); continue; }
                         var c = new NetConnection(this, socket, (IPEndPoint)socket.Client.RemoteEndPoint);
                         RunThread(() => c.Run(null, 0));
