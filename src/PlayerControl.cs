@@ -553,6 +553,7 @@ public class PlayerControl
 					player.vel.y = -player.Stats.attributes[PlayerAttribute.Jump];
 					player.OnJump();
 					didJump = true;
+					this.remainingGraceJump = 0f;
 				}
 			}
 			// Letting go of jump while rising halves upward speed, giving short hops on a tap.

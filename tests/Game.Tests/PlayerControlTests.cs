@@ -19,6 +19,8 @@ public class PlayerControlTests
     {
         float held = GameRun.Position(GameRun.Game("hold Space", "wait 0.3", GameRun.Pos, "wait 0.05"))[1];
         float tapped = GameRun.Position(GameRun.Game("key Space", "wait 0.3", GameRun.Pos, "wait 0.05"))[1];
+        // A second press in the air, within a second of the jump, does not jump again.
+        float pressedTwice = GameRun.Position(GameRun.Game("key Space", "wait 0.1", "key Space", "wait 0.2", GameRun.Pos, "wait 0.05"))[1];
         float landed = GameRun.Position(GameRun.Game("key Space", "wait 1.5", GameRun.Pos, "wait 0.05"))[1];
         // Off the platform's right edge, falling, a press within the grace second still jumps.
         float offLedge = GameRun.Position(GameRun.Game("hold D", "wait 1.5", "release D", "hold Space", "wait 0.6", "release Space", "wait 1",
@@ -27,6 +29,7 @@ public class PlayerControlTests
         Assert.True(offLedge < 20.5f, "off the ledge at " + offLedge);
         Assert.True(held < tapped, held + " should be above " + tapped);
         Assert.True(tapped < 22.2f);
+        Assert.True(pressedTwice >= tapped, pressedTwice + " should not be above " + tapped);
         Assert.Equal(22.2f, landed, 1);
     }
 
@@ -44,9 +47,8 @@ public class PlayerControlTests
     [Fact]
     public void TheJetpackLiftsOnlyWithGearInTheBackSlot()
     {
-        // A second press within a second of leaving the ground jumps again; a press after that starts the jetpack.
-        string[] flight = { "hold Space", "wait 0.5", "release Space", "wait 0.1", "hold Space", "wait 0.5", "release Space", "wait 0.1",
-            "hold Space", "wait 1", GameRun.Pos, "wait 0.05" };
+        // A second press in the air starts the jetpack, with gear in the back slot.
+        string[] flight = { "hold Space", "wait 0.5", "release Space", "wait 0.1", "hold Space", "wait 1", GameRun.Pos, "wait 0.05" };
         float bare = GameRun.Position(GameRun.Game(flight))[1];
         float suited = GameRun.Position(GameRun.Game(new[] { "hold A", "wait 0.4", "release A", "wait 0.1",
             "ui ItemSlot.Drop \"Inventory_Slot_0\" \"Gear_Slot_Back\"" }.Concat(flight).ToArray()))[1];
