@@ -322,13 +322,11 @@ public class HolidayHalloweenPod : PlaceableScript
 					activePlayers.Add(set[i] as PlayerEntity);
 
 					// The crafting-item removal with 64000 is done first, then 2 charges are
-					// inserted; item and teleport are the same object.
-					Item item = new Item() { TangibleGUID = "ConsumableGUID_Candycorn", Charges = 1 };
-					//Teleport Item
-					Item teleport = item;
-					(set[i] as PlayerEntity).Container.inventory.RemoveCraftingItems(teleport, 64000);
-					teleport.Charges = 2;
-					(set[i] as PlayerEntity).Container.inventory.Insert(teleport, true);
+					// inserted.
+					Item candyCorn = new Item() { TangibleGUID = "ConsumableGUID_Candycorn", Charges = 1 };
+					(set[i] as PlayerEntity).Container.inventory.RemoveCraftingItems(candyCorn, 64000);
+					candyCorn.Charges = 2;
+					(set[i] as PlayerEntity).Container.inventory.Insert(candyCorn, true);
 
 					// The three candy corn drops near the pod are made once per pod, for the first
 					// player added only.
@@ -336,14 +334,9 @@ public class HolidayHalloweenPod : PlaceableScript
 					{
 						givenCandyCorn = true;
 
-						item = new Item() { TangibleGUID = "ConsumableGUID_Candycorn", Charges = 3 };
-						Item item1 = item;
-
-						item = new Item() { TangibleGUID = "ConsumableGUID_Candycorn", Charges = 3 };
-						Item item2 = item;
-
-						item = new Item() { TangibleGUID = "ConsumableGUID_Candycorn", Charges = 3 };
-						Item item3 = item;
+						Item item1 = new Item() { TangibleGUID = "ConsumableGUID_Candycorn", Charges = 3 };
+						Item item2 = new Item() { TangibleGUID = "ConsumableGUID_Candycorn", Charges = 3 };
+						Item item3 = new Item() { TangibleGUID = "ConsumableGUID_Candycorn", Charges = 3 };
 
 						WorldItem.CreateWorldItem(placeable.Middle.x - 5, placeable.Middle.y - 5, placeable.world, item1);
 						WorldItem.CreateWorldItem(placeable.Middle.x, placeable.Middle.y - 5, placeable.world, item2);
