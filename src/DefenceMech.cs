@@ -11,12 +11,12 @@ using f=CleverLocalize.Lookup;
 [Factory("Vehicle", "DefenceMech")]
 public class DefenceMech : ScriptedEntityBehaviour
 {
-    private AnimationEffect armOutter           = null;
-    private AnimationEffect armFireOutter          = null;
+    private AnimationEffect armOuter            = null;
+    private AnimationEffect armFireOuter           = null;
     private AnimationEffect armInner            = null;
     private AnimationEffect armFireInner        = null;
-    private Vector2 armInnerFoward              = Vector2.zero;
-    private Vector2 armOutterForward            = Vector2.zero;
+    private Vector2 armInnerForward             = Vector2.zero;
+    private Vector2 armOuterForward             = Vector2.zero;
     private Timer shotTimer                     = new Timer( 0.2f );
 
     private bool WasJumping                     = false;
@@ -65,12 +65,12 @@ public class DefenceMech : ScriptedEntityBehaviour
 
         // The firing outer arm is not added to effects; update swaps it into backgroundLayer while
         // fire is held.
-        armFireOutter                       = new AnimationEffect( 3, 5.25f, f.S.A.get( "6B8B9932" ), 224, 96, 0.066f, new int[4] { 2,3,4,5 } );
-        armFireOutter.pivot                 = new Vector2( -2, 0 );
+        armFireOuter                        = new AnimationEffect( 3, 5.25f, f.S.A.get( "6B8B9932" ), 224, 96, 0.066f, new int[4] { 2,3,4,5 } );
+        armFireOuter.pivot                  = new Vector2( -2, 0 );
         
-        armOutter                           = new AnimationEffect( 3, 5.25f, f.S.A.get( "6B8B9932" ), 224, 96, 0.0f, new int[1] { 0 } );
-        armOutter.pivot                     = new Vector2( -2, 0 );
-        vehicle.backgroundLayer             = this.armOutter;
+        armOuter                            = new AnimationEffect( 3, 5.25f, f.S.A.get( "6B8B9932" ), 224, 96, 0.0f, new int[1] { 0 } );
+        armOuter.pivot                      = new Vector2( -2, 0 );
+        vehicle.backgroundLayer             = this.armOuter;
 
         vehicle.directionFlip               = false;
         
@@ -230,7 +230,7 @@ public class DefenceMech : ScriptedEntityBehaviour
             scriptedEntity.currentAnim.flipX = false;  
         if( vehicle.fire )
         {
-            vehicle.backgroundLayer   = this.armFireOutter;
+            vehicle.backgroundLayer   = this.armFireOuter;
             this.armFireInner.visible = true;
             this.armInner.visible     = false;
 
@@ -243,7 +243,7 @@ public class DefenceMech : ScriptedEntityBehaviour
 
                 //fire missiles
                 var FireShotInnerPos                           = this.scriptedEntity.pos + this.armFireInner.pos;
-                var FireShotInnerVelocity                      = this.armInnerFoward * 100;
+                var FireShotInnerVelocity                      = this.armInnerForward * 100;
                 gc.system.sound.Play( EGame.i.getDatabase().getTangible<SoundData>( f.S.A.get( "5A24201F" ) ), FireShotInnerPos );
                 // Assumes a rider whenever fire is set; mountedPlayer is dereferenced here without
                 // a check.
@@ -254,8 +254,8 @@ public class DefenceMech : ScriptedEntityBehaviour
                 FireShotInner.size.y                           = 1;
 
                 //fire shells
-                var FireShotOuterPos                           = this.scriptedEntity.pos + this.armFireOutter.pos;
-                var FireShotOuterVelocity                      = this.armOutterForward * 100;
+                var FireShotOuterPos                           = this.scriptedEntity.pos + this.armFireOuter.pos;
+                var FireShotOuterVelocity                      = this.armOuterForward * 100;
                 var FireShotOuter                              = nProjectile.CreateProjectile( FireShotOuterPos, FireShotOuterVelocity, 0.5f, vehicle.mountedPlayer, this.projectileConfig, vehicle.mountedPlayer.EOSWorld );
                 FireShotOuter.factionID                        = vehicle.mountedPlayer.factionID;
                 FireShotOuter.placeableCollides                = CollisionType.B;
@@ -267,7 +267,7 @@ public class DefenceMech : ScriptedEntityBehaviour
         }
         else 
         {
-            vehicle.backgroundLayer     = this.armOutter;
+            vehicle.backgroundLayer     = this.armOuter;
             this.armFireInner.visible   = false;
             this.armInner.visible       = true;
         }
@@ -276,66 +276,66 @@ public class DefenceMech : ScriptedEntityBehaviour
         // never accumulate.
         if( scriptedEntity.currentAnim.flipX == false )
         {
-            this.armOutter.flipY        = false;
-            this.armOutter.flipX        = false;
-            this.armFireOutter.flipY    = false;
-            this.armFireOutter.flipX    = false;
+            this.armOuter.flipY         = false;
+            this.armOuter.flipX         = false;
+            this.armFireOuter.flipY     = false;
+            this.armFireOuter.flipX     = false;
             this.armInner.flipY         = false;
             this.armInner.flipX         = false;
             this.armFireInner.flipY     = false;
             this.armFireInner.flipX     = false;
-            this.armOutter.pos          = new Vector2( 3, 5.25f );
-            this.armFireOutter.pos      = new Vector2( 3, 5.25f );
+            this.armOuter.pos           = new Vector2( 3, 5.25f );
+            this.armFireOuter.pos       = new Vector2( 3, 5.25f );
             this.armInner.pos           = new Vector2( 1, 5 );
             this.armFireInner.pos       = new Vector2( 1, 5 );
         
-            var aim                     = MouseLocation - (this.scriptedEntity.pos + this.armOutter.pos);
+            var aim                     = MouseLocation - (this.scriptedEntity.pos + this.armOuter.pos);
             aim.Normalize();
-            this.armOutterForward       = aim;
-            this.armOutter.angle        = Mathf.Atan2( aim.y, aim.x ) * Mathf.Rad2Deg;
+            this.armOuterForward        = aim;
+            this.armOuter.angle         = Mathf.Atan2( aim.y, aim.x ) * Mathf.Rad2Deg;
             // The bob is a small cosine sway, at most 1/200 units, and the inner arm is
             // phase-shifted by a constant so the two arms do not move in step.
-            this.armOutter.pos.y       += Mathf.Cos( Time.time * 10 ) * (1.0f/200.0f);  
+            this.armOuter.pos.y        += Mathf.Cos( Time.time * 10 ) * (1.0f/200.0f);  
 
             aim                         = MouseLocation - (this.scriptedEntity.pos + this.armInner.pos);
             aim.Normalize();
-            this.armInnerFoward         = aim;
+            this.armInnerForward        = aim;
             this.armInner.angle         = Mathf.Atan2( aim.y, aim.x ) * Mathf.Rad2Deg;
             this.armInner.pos.y        += Mathf.Cos( Time.time * 10 + 1337 ) * (1.0f/200.0f);
 
-            this.armFireOutter.angle    = this.armOutter.angle;
-            this.armFireOutter.pos.y   += Mathf.Cos( Time.time * 10 ) * (1.0f/200.0f);  
+            this.armFireOuter.angle      = this.armOuter.angle;
+            this.armFireOuter.pos.y    += Mathf.Cos( Time.time * 10 ) * (1.0f/200.0f);  
             this.armFireInner.angle     = this.armInner.angle;        
             this.armFireInner.pos.y    += Mathf.Cos( Time.time * 10 + 1337 ) * (1.0f/200.0f);
         }
         else
         {
-            this.armOutter.flipY        = true;
-            this.armOutter.flipX        = true;
-            this.armFireOutter.flipY    = true;
-            this.armFireOutter.flipX    = true;
+            this.armOuter.flipY         = true;
+            this.armOuter.flipX         = true;
+            this.armFireOuter.flipY     = true;
+            this.armFireOuter.flipX     = true;
             this.armInner.flipY         = true;
             // The inner arms flip on Y only here, while the outer arms flip on both axes.
             this.armFireInner.flipY     = true;
-            this.armOutter.pos          = new Vector2( 3.8f, 5.25f );
-            this.armFireOutter.pos      = new Vector2( 3.8f, 5.25f );
+            this.armOuter.pos           = new Vector2( 3.8f, 5.25f );
+            this.armFireOuter.pos       = new Vector2( 3.8f, 5.25f );
             this.armInner.pos           = new Vector2( 4.5f, 5 );
             this.armFireInner.pos       = new Vector2( 4.5f, 5 );
 
-            var aim                     = MouseLocation - (this.scriptedEntity.pos + this.armOutter.pos);
+            var aim                     = MouseLocation - (this.scriptedEntity.pos + this.armOuter.pos);
             aim.Normalize();
-            this.armOutterForward       = aim;            
-            this.armOutter.angle        = Mathf.Atan2( aim.y, aim.x ) * Mathf.Rad2Deg;
-            this.armOutter.pos.y       += Mathf.Cos( Time.time * 10 ) * (1.0f/200.0f);  
+            this.armOuterForward        = aim;            
+            this.armOuter.angle         = Mathf.Atan2( aim.y, aim.x ) * Mathf.Rad2Deg;
+            this.armOuter.pos.y        += Mathf.Cos( Time.time * 10 ) * (1.0f/200.0f);  
 
             aim                         = MouseLocation - (this.scriptedEntity.pos + this.armInner.pos);
             aim.Normalize();
-            this.armInnerFoward         = aim;            
+            this.armInnerForward        = aim;            
             this.armInner.angle         = Mathf.Atan2( aim.y, aim.x ) * Mathf.Rad2Deg;            
             this.armInner.pos.y        += Mathf.Cos( Time.time * 10 + 1337 ) * (1.0f/200.0f);
 
-            this.armFireOutter.angle    = this.armOutter.angle;
-            this.armFireOutter.pos.y   += Mathf.Cos( Time.time * 10 ) * (1.0f/200.0f);  
+            this.armFireOuter.angle      = this.armOuter.angle;
+            this.armFireOuter.pos.y    += Mathf.Cos( Time.time * 10 ) * (1.0f/200.0f);  
             this.armFireInner.angle     = this.armInner.angle;        
             this.armFireInner.pos.y    += Mathf.Cos( Time.time * 10 + 1337 ) * (1.0f/200.0f);
         }
