@@ -75,7 +75,7 @@ public class Creature : Entity
 		else if (currentAnim != null)
 			currentAnim.update();
 		effects.update();
-		if (useNaviator && knockTimer.expired())
+		if (useNavigator && knockTimer.expired())
 			nav.Update(this);
 		if (NearPlayer())
 			lonelyTimer.reset();

@@ -48,7 +48,7 @@ public class EParticleManager {
     /// One-off burst with no emitter; particles get emitter ID 0 and share one Image, so they batch
     /// into one draw group.
     /// </summary>
-    public void SpawnParticals(int amount, float rangeModifier, string texture, Vector2 position, Vector2 animationFrames, ParticleEmitterData data) {
+    public void SpawnParticles(int amount, float rangeModifier, string texture, Vector2 position, Vector2 animationFrames, ParticleEmitterData data) {
         Image spawnImage = new Image(texture, data.shader);
         for (int i = 0; i < amount; i++) {
             EParticle p = CreateParticle(0);

@@ -57,14 +57,14 @@ public class Entity : EoSEntity
 	public Animation currentAnim;
 	public Dictionary<string, Animation> anims = new Dictionary<string, Animation>();
 	public EffectList effects = new EffectList();
-	public bool ignoreDamage, useNaviator, continuousCollision, useBossHealthBar, visible = true;
-	/// <summary>A blocked axis's speed flips and scales by bounciness when faster than minBouceVelocity.</summary>
-	public float bounciness, minBouceVelocity;
+	public bool ignoreDamage, useNavigator, continuousCollision, useBossHealthBar, visible = true;
+	/// <summary>A blocked axis's speed flips and scales by bounciness when faster than minBounceVelocity.</summary>
+	public float bounciness, minBounceVelocity;
 	/// <summary>How far around its box an entity meets others (nearEntities, contact).</summary>
 	public float nearEntityRange = 2f;
 	/// <summary>The others UpdateNearEntities found, ended by a null.</summary>
 	public Entity[] nearEntities = new Entity[64];
-	public CollisionType mask, checkAgaints, placeableCollides;
+	public CollisionType mask, checkAgainst, placeableCollides;
 	public Collides collides;
 	public Color color = Color.white;
 	/// <summary>The last physics step's terrain contact.</summary>
@@ -323,7 +323,7 @@ public class Entity : EoSEntity
 			trace.collision.y = true;
 		trace.tile = new Point(c, r);
 		trace.placeableHit = PlaceableAt(c, r);
-		return bounciness > 0f && Math.Abs(speed) > minBouceVelocity ? -speed * bounciness : 0f;
+		return bounciness > 0f && Math.Abs(speed) > minBounceVelocity ? -speed * bounciness : 0f;
 	}
 
 	/// <summary>

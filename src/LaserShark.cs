@@ -41,12 +41,12 @@ public class LaserShark : BaseCreature
 
     public override void BaseCreature_OnInit()
     {
-        this.scriptedEntity.useNaviator = true;
+        this.scriptedEntity.useNavigator = true;
         targetEntityTypeID = EntityType.Player;
         targetFactionID = 1;
 
         this.scriptedEntity.mask = CollisionType.B;
-        this.scriptedEntity.checkAgaints = CollisionType.Both;
+        this.scriptedEntity.checkAgainst = CollisionType.Both;
         this.scriptedEntity.ignoreTerrain = true;
         this.scriptedEntity.ignoreGravity = true;
 

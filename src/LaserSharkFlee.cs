@@ -13,7 +13,7 @@ public class LaserSharkFlee : FState<BaseCreature>
     {
         Debug.Log("FLEEING");
         // The navigator is turned off so the raw acceleration set below takes effect.
-        _entity.scriptedEntity.useNaviator = false;
+        _entity.scriptedEntity.useNavigator = false;
         _entity.currentStateTimer.set(3);
     }
     public void doExecute(FSM<BaseCreature> fsm, LaserShark _entity)

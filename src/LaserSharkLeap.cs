@@ -12,7 +12,7 @@ public class LaserSharkLeap : FState<BaseCreature>
     public void doEnter(FSM<BaseCreature> fsm, LaserShark _entity)
     {
         Debug.Log("dashRIP");
-        _entity.scriptedEntity.useNaviator = false;
+        _entity.scriptedEntity.useNavigator = false;
         _entity.currentStateTimer.set(2f);
         if (_entity.MostHated != null && _entity.MostHated.IsTargetable())
         {

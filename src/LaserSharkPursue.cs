@@ -13,7 +13,7 @@ public class LaserSharkPursue : FState<BaseCreature>
     public void doEnter(FSM<BaseCreature> fsm, LaserShark _entity)
     {
         Debug.Log("beginning pursuit");
-        _entity.scriptedEntity.useNaviator = false;
+        _entity.scriptedEntity.useNavigator = false;
         _entity.currentStateTimer.set(15f);
         // This marks the last attack as a pursuit, so flee hands off to stalk next.
         _entity.state = 1;

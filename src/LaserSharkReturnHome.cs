@@ -11,7 +11,7 @@ public class LaserSharkReturnHome : FState<BaseCreature>
         // Dropping aggro before heading home keeps a hate change from pulling the shark straight
         // back.
         _entity.SetMostHated(null);
-        _entity.scriptedEntity.useNaviator = true;
+        _entity.scriptedEntity.useNavigator = true;
         _entity.scriptedEntity.nav.steering.wanderTarget = _entity.startingPos;
     }
     public void doExecute(FSM<BaseCreature> fsm, LaserShark _entity)

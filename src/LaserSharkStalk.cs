@@ -12,7 +12,7 @@ public class LaserSharkStalk : FState<BaseCreature>
     public void doEnter(FSM<BaseCreature> fsm, LaserShark _entity)
     {
         Debug.Log("begining stalk");
-        _entity.scriptedEntity.useNaviator = false;
+        _entity.scriptedEntity.useNavigator = false;
         _entity.currentStateTimer.set(3f);
         _entity.state = 0;
 

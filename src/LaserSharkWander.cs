@@ -12,7 +12,7 @@ public class LaserSharkWander : FState<BaseCreature>
     public void doEnter(FSM<BaseCreature> fsm, LaserShark _entity)
     {
         Debug.Log("new wander");
-        _entity.scriptedEntity.useNaviator = true;
+        _entity.scriptedEntity.useNavigator = true;
         fsm.agent.scriptedEntity.nav.SetConfiguration(new SteeringConfiguration()
         {
             wanderRadius = 16,

@@ -53,7 +53,7 @@ public class Leaper : BaseCreature
         this.scriptedEntity.nearEntityRange = .01f;
 
         this.scriptedEntity.mask = CollisionType.B;
-        this.scriptedEntity.checkAgaints = CollisionType.Both;
+        this.scriptedEntity.checkAgainst = CollisionType.Both;
         this.scriptedEntity.gravityFactor = 1;
 
         this.scriptedEntity.maxVel = new Vector2(8, 20);

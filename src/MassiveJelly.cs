@@ -14,14 +14,14 @@ public class MassiveJelly : BaseCreature
 	public Timer moveLoopDelay = new Timer(1);
 	public override void BaseCreature_OnInit()
 	{
-		scriptedEntity.useNaviator = true;
+		scriptedEntity.useNavigator = true;
 		targetFactionID = 1;
 
 		projectileData = EGame.i.getDatabase().getTangible<ProjectileData>(F.Dx("Projectiles/PlasmaBlue"));
 		scriptedEntity.mask = CollisionType.B;
-		scriptedEntity.checkAgaints = CollisionType.Both;
+		scriptedEntity.checkAgainst = CollisionType.Both;
 		scriptedEntity.bounciness = 1.2f;
-		scriptedEntity.minBouceVelocity = 0.1f;
+		scriptedEntity.minBounceVelocity = 0.1f;
 		scriptedEntity.ignoreGravity = true;
 		scriptedEntity.nav.mass = 5;
 		scriptedEntity.nav.maxSpeed = 2.0f;

@@ -64,7 +64,7 @@ public class MasterBrain : BaseCreature
 		targetEntityTypeID = EntityType.Player;
 		targetFactionID = 1;
 		scriptedEntity.mask = CollisionType.B;
-		scriptedEntity.checkAgaints = CollisionType.Both;
+		scriptedEntity.checkAgainst = CollisionType.Both;
 		scriptedEntity.name = F.Dx("The Master Brain");
 		scriptedEntity.useBossHealthBar = true;
 		faceVelocity = false;

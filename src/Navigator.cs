@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Steers an entity that uses it (Entity.useNaviator): each frame its acceleration is the
+/// Steers an entity that uses it (Entity.useNavigator): each frame its acceleration is the
 /// seek force of the configuration (see SteeringConfiguration) divided by mass, and its speed is
 /// held to maxSpeed.
 /// </summary>

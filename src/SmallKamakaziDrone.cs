@@ -24,7 +24,7 @@ public class SmallKamakaziDrone : BaseCreature {
 	public override void BaseCreature_OnInit() {
 		targetFactionID = 1;
 		scriptedEntity.mask = CollisionType.B;
-		scriptedEntity.checkAgaints = CollisionType.Both;
+		scriptedEntity.checkAgainst = CollisionType.Both;
 		scriptedEntity.gravityFactor = 1.0f;
 		scriptedEntity.maxVel = new UnityEngine.Vector2(8.0f, 20f);
 		if(!scriptedEntity.data.customData.getFloat(f.S.A.jw(-1342736636), out CHASE_SPEED, CHASE_SPEED)) {

@@ -23,7 +23,7 @@ public class Snail : BaseCreature {
 		// Unlike the drone, the snail sets a fixed collision response.
 		scriptedEntity.collides = Collides.Fixed;
 		scriptedEntity.mask = CollisionType.B;
-		scriptedEntity.checkAgaints = CollisionType.Both;
+		scriptedEntity.checkAgainst = CollisionType.Both;
 		scriptedEntity.gravityFactor = 1.0f;
 		scriptedEntity.maxVel = new UnityEngine.Vector2(4.0f, 20f);
 		if(!scriptedEntity.data.customData.getFloat("chase_speed", out CHASE_SPEED, CHASE_SPEED)) {

@@ -351,7 +351,7 @@ public class ToolPick : Tool
                 {
                     tiledata = EGame.i.getDatabase().getTangible<TileData>(debrisString);
                     tilehitParticleData = EGame.i.getDatabase().getTangible<ParticleEmitterData>("40aa53d8-0d24-4f2c-919a-ebdbe8ce26ca");
-                    owner.currentWorld.overParticleManager.SpawnParticals(1, 1, tiledata.tileParticle, new Vector2(targetPoint.x, targetPoint.y), new Vector2(2, 2), tilehitParticleData);
+                    owner.currentWorld.overParticleManager.SpawnParticles(1, 1, tiledata.tileParticle, new Vector2(targetPoint.x, targetPoint.y), new Vector2(2, 2), tilehitParticleData);
                 }
             }
         }

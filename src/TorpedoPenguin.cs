@@ -41,7 +41,7 @@ using UnityEngine;
 			this.targetFactionID = 1;
 			this.scriptedEntity.nearEntityRange = 0.01f;
 			this.scriptedEntity.mask = CollisionType.B;
-			this.scriptedEntity.checkAgaints = CollisionType.Both;
+			this.scriptedEntity.checkAgainst = CollisionType.Both;
 			this.scriptedEntity.gravityFactor = 1f;
 			this.scriptedEntity.maxVel = new Vector2(8f, 20f);
 			this.scriptedEntity.accel.x = ((BaseCreature.rand.NextDouble() > 0.5) ? this.CreatureData.maxSpeed : (-this.CreatureData.maxSpeed));

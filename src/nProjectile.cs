@@ -255,7 +255,7 @@ public class nProjectile : Entity
       return;
     Creature hitCreature = hitEntity as Creature;
     if (hitCreature.data.gibSheet != string.Empty)
-      this.currentWorld.overParticleManager.SpawnParticals(3, 1f, hitCreature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
+      this.currentWorld.overParticleManager.SpawnParticles(3, 1f, hitCreature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
     // Knockback pushes along the travel direction for 0.2, scaled by knockBackStrength. A strength
     // of zero or less gives no knockback.
     if (this.configuration.knockBackStrength <= 0f)
@@ -281,7 +281,7 @@ public class nProjectile : Entity
     if (hitEntity.entityTypeID != EntityType.Creature || nProjectile.hitEmitterData == null)
       return;
     Creature hitCreature = hitEntity as Creature;
-    this.currentWorld.overParticleManager.SpawnParticals(3, 1f, hitCreature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
+    this.currentWorld.overParticleManager.SpawnParticles(3, 1f, hitCreature.data.gibSheet, this.pos, new Vector2(3f, 2f), nProjectile.hitEmitterData);
     if (this.configuration.knockBackStrength <= 0f)
       return;
     hitCreature.Knockback(0.2f, this.vel.normalized * this.configuration.knockBackStrength);
@@ -325,7 +325,7 @@ public class nProjectile : Entity
       if (nProjectile.GetTerrainDebris(foreground) != null)
       {
         TileData tileData = EGame.i.getDatabase().getTangible<TileData>(nProjectile.GetTerrainDebris(foreground));
-        this.currentWorld.overParticleManager.SpawnParticals(2, 1f, tileData.tileParticle, this.pos, new Vector2(2f, 2f), nProjectile.hitTileEmitterData);
+        this.currentWorld.overParticleManager.SpawnParticles(2, 1f, tileData.tileParticle, this.pos, new Vector2(2f, 2f), nProjectile.hitTileEmitterData);
       }
       // Tiles take damage from the local player's projectiles, or from owners other than type 2
       // when this side is not a client. Debris particles show on every side.
@@ -436,7 +436,7 @@ public class nProjectile : Entity
       this.ignoreDamage = false;
       this.ignorePlatforms = configuration.ignorePlatforms;
       this.gravityFactor = 0.0f;
-      this.minBouceVelocity = 0.0f;
+      this.minBounceVelocity = 0.0f;
       this.bounciness = 0.0f;
       if (owner != null)
         this.factionID = owner.factionID;

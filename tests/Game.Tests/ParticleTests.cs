@@ -12,7 +12,7 @@ public class ParticleTests
         gc.net = new ENet();
         var data = new ParticleEmitterData(JsonMapper.ToObject("{\"guid\":\"p\",\"lifeTime\":1,\"sprite\":\"dot\"}"));
         var manager = new EParticleManager(null, 1);
-        manager.SpawnParticals(1, 1f, "dot", Vector2.zero, Vector2.one, data);
+        manager.SpawnParticles(1, 1f, "dot", Vector2.zero, Vector2.one, data);
 
         // With room for one particle, a new one can be had only once the first has died.
         for (int frame = 0; frame < 45; frame++)
