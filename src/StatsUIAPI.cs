@@ -175,13 +175,7 @@ public class StatsUIAPI
 		{
 			nextXP = nextRankData.xpRequirement;
 			elementLayout.AddParagraph("NEXT RANK >> " + nextRankData.name, "categoryTitle");
-			elementLayout.AddParagraph(string.Concat(new object[]
-			{
-				"experience ",
-				currentXP,
-				" / ",
-				nextRankData.xpRequirement
-			}), "medium");
+			elementLayout.AddParagraph("experience " + currentXP + " / " + nextRankData.xpRequirement, "medium");
 			elementLayout.AddParagraph(nextRankData.desc, null);
 			string[] schematicGUIDs = nextRankData.schematicGUIDs;
 			for (int i = 0; i < schematicGUIDs.Length; i++)
@@ -211,13 +205,7 @@ public class StatsUIAPI
 			float markerFraction = xpSpan != 0f ? markerOffset / xpSpan : 1f;
 			ElementLayout markerLayout = new ElementLayout();
 			markerLayout.AddParagraph("RANK " + markedRanks[j].name, "categoryTitle");
-			markerLayout.AddParagraph(string.Concat(new object[]
-			{
-				"experience ",
-				currentXP,
-				" / ",
-				markedRanks[j].xpRequirement
-			}), "medium");
+			markerLayout.AddParagraph("experience " + currentXP + " / " + markedRanks[j].xpRequirement, "medium");
 			markerLayout.AddParagraph(markedRanks[j].desc, null);
 			string[] schematicGUIDs = markedRanks[j].schematicGUIDs;
 			for (int i = 0; i < schematicGUIDs.Length; i++)
@@ -240,7 +228,7 @@ public class StatsUIAPI
 		currentRank = EGame.i.getLocalPlayer().Stats.research.GetCurrentRank(category);
 		return new KnowledgeInfo
 		{
-			category = string.Concat(category),
+			category = category.ToString(),
 			currentXP = currentXP,
 			nextXP = nextXP,
 			lastXP = lastXP,
@@ -294,7 +282,7 @@ public class StatsUIAPI
 		}
 		return new UpgradeInfo
 		{
-			upgrade = string.Concat(upgrade),
+			upgrade = upgrade.ToString(),
 			current = currentLevel,
 			max = UpgradeSet.MaxLevel,
 			tooltips = tooltips

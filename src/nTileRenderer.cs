@@ -185,12 +185,12 @@ public class nTileRenderer
   {
     for (int stack = 0; stack < this.images.Length; ++stack)
     {
-      if (this.terrainVerts[stack].buffer != null && this.terrainVerts[stack].size != 0 && (this.images[stack] != null && (!((Object) this.images[stack].material == (Object) null))))
+      if (this.terrainVerts[stack].buffer != null && this.terrainVerts[stack].size != 0 && (this.images[stack] != null && this.images[stack].material != null))
       {
         // _Amount receives the stack's vertex count.
         this.images[stack].material.SetFloat("_Amount", this.terrainVerts[stack].size);
         this.images[stack].material.SetPass(0);
-        if ((Object) this.meshes[stack] == (Object) null)
+        if (this.meshes[stack] == null)
         {
           this.meshes[stack] = new Mesh();
           this.meshes[stack].MarkDynamic();
